@@ -1,0 +1,13 @@
+using DORBEDEX.Unity;
+using UnityEngine;
+
+public class AudioUiComponent : MonoBehaviour
+{
+    public string FmodEvent;
+
+    public void Play()
+    {
+        Core.Game.AudioQueriesService.UiManager.Play(FmodEvent);
+    }
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class DummyBuildingAudioSystem : IBuildingAudioSystem
+{
+    public BuildingController BuildingController { get; set; }
+    public void OnStart()
+    {
+    }
+
+    public void OnBeginConstruction()
+    {
+    }
+
+    public void OnEndConstruction()
+    {
+    }
+
+    public void OnCreate()
+    {
+    }
+
+    public void OnDestroy()
+    {
+    }
+
+    public void OnUpdate()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PropComponent : MonoBehaviour
+{
+    public float Radius;
+
+}

@@ -1,0 +1,8 @@
+namespace Snowtopia.Graphics.Instancing
+{
+    public struct InstanceState
+    {
+        public uint ModelId;
+        public uint Enabled;
+    }
+}

@@ -1,0 +1,8 @@
+public class VisitorGameplayState
+{
+    public float TimeStartedHours;
+
+    public VisitorGameplayState()
+    {
+    }
+}

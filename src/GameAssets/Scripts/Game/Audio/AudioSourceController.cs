@@ -1,0 +1,7 @@
+using FMODUnity;
+using Sirenix.OdinInspector;
+using UnityEngine;
+
+public class AudioSourceController : MonoBehaviour
+{
+}

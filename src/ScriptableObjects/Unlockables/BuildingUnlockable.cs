@@ -1,0 +1,12 @@
+public class BuildingUnlockable : IUnlockable
+{
+	public BuildingDescriptor Building;
+
+	public void Apply()
+	{
+		if (Building != null)
+		{
+			Game.GameplaySession.Buildings.Unlock(Building);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+public class ModifierUnlockable : IUnlockable
+{
+	public Modifier Modifier = new Modifier();
+
+	public void Apply()
+	{
+		Game.ModifiableBinder.AddModifier(this.Modifier);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using System;
+using Sirenix.OdinInspector;
+
+namespace SpiritLand.BuildingSystem
+{
+    [Serializable]
+    public class BuildingTemplateAsset : SerializedScriptableObject
+    {
+    }
+}

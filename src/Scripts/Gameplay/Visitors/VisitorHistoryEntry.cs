@@ -1,0 +1,7 @@
+using Slothsoft.UnityExtensions;
+
+public class VisitorHistoryEntry                            
+{
+    public Slope Slope;
+    public float Satisfaction;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LiftChairComponent : MonoBehaviour
+{
+    public Transform[] Seats;
+    public bool[] SeatTaken;
+}

@@ -1,0 +1,75 @@
+using UnityEngine;
+
+public class ConstructorSelectionContent : BuildingSelectionContent
+{
+    //Properties
+    public ConstructorLodgeScript Building => BuildingController.Script as ConstructorLodgeScript;
+
+    [Header("General")]
+    [SerializeField] private SelectionOpenWidget m_OpenWidget;
+
+    [Header("Info")]
+    [SerializeField] private SelectionLineTextWidget m_AgentsCount;
+    [SerializeField] private SelectionLineTextWidget m_MoveSpeed;
+    [SerializeField] private SelectionLineTextWidget m_Efficiency;
+    [SerializeField] private SelectionLineTextWidget m_Autonomy;
+    [SerializeField] private SelectionLineTextWidget m_Attractivness;
+    [SerializeField] private SelectionLineTextWidget m_Security;
+
+    [Header("Modifers")]
+    [SerializeField] private SelectionUpgradesPassivesWidget m_UpgradesPassivesWidget;
+
+    public override GameObject GameObject => gameObject;
+
+    public override void OnSelection()
+    {
+        Building.RuntimeData.OnValueChanged += OnModifiersChanged;
+
+        base.OnSelection();
+    }
+
+    public override void OnDeselection()
+    {
+        base.OnDeselection();
+        Building.RuntimeData.OnValueChanged -= OnModifiersChanged;
+    }
+
+    /// <summary>
+    /// Call when the data changed
+    /// </summary>
+    private void OnModifiersChanged(ConstructorLodgeScript a_reference)
+    {
+        Build();
+    }
+
+    /// <summary>
+    /// Build the panel
+    /// </summary>
+    public override void Build()
+    {
+        base.Build();
+
+        m_UpgradesPassivesWidget.Inflate(Building.Modifiers);
+
+        m_AgentsCount.Inflate(string.Format("{0}", Building.RuntimeData.AgentsCount));
+        m_Efficiency.Inflate(string.Format("{0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_UNIT_PER_HOUR"), Building.RuntimeData.WorkSpeed));
+        m_MoveSpeed.Inflate(string.Format("{0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_METER_PER_HOUR"), Building.RuntimeData.MoveSpeed));
+        m_Autonomy.Inflate(string.Format("{0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_METER"), Building.RuntimeData.Autonomy));
+
+        m_Attractivness.Inflate(ValueFormater.FormatWithColor(Building.BuildingController.Descriptor.AttractivnessValue, "{0:0.####}"));
+        m_Security.Inflate(ValueFormater.FormatWithColor(Building.SecurityValue, "{0:0.####}"));
+    }
+
+    /// <summary>
+    /// On update
+    /// </summary>
+    private void Update()
+    {
+        string l_reason = "";
+        if (Building.GameplayData.IsOpen == false && Building.GameplayData.WorkerEfficiencyRatio == 0)
+        {
+            l_reason = "COMMON_OPEN_STATUS_NO_WORKER";
+        }
+        m_OpenWidget.SetStatus(Building.GameplayData.IsOpen, l_reason);
+    }
+}

@@ -1,0 +1,12 @@
+using DORBEDEX.Unity;
+using DORBEDEX.Unity.Framework;
+using DORBEDEX.Unity.SceneManagement;
+using UnityEngine;
+
+public class LaunchComponent : MonoBehaviour {
+    public string sceneName = "MainMenu";
+
+    public void Start() {
+        Framework.SceneController.ChangeScene(sceneName);
+    }
+}

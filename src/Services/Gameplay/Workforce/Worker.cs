@@ -1,0 +1,4 @@
+public class Worker : IWorker
+{
+    public IWorkSlot Slot { get; set; }
+}

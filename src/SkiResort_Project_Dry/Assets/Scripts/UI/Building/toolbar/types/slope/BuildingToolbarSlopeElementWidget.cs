@@ -1,0 +1,50 @@
+using System.Linq;
+
+using UnityEngine;
+
+public class BuildingToolbarSlopeElementWidget : BuildingToolbarWidget<BuildingToolbarSlopeWidget>
+{
+    #region Serialized Fields
+
+    [SerializeField]
+    private BuildingToolbarSlopeWidget m_ItemModel;
+
+    [SerializeField]
+    private BuildingToolbarSlopeTooltipWidget m_ElementTooltipWidget;
+
+    #endregion
+
+    protected override BuildingToolbarTooltipWidget<BuildingToolbarSlopeWidget> m_TooltipWidget => m_ElementTooltipWidget;
+
+    public override void Inflate()
+    {
+        base.Inflate();
+
+        foreach (var building in Game.GameplaySession.Buildings.Unlocked.Where(x => x.BuildingScript is SlopeScript))
+        {
+            // check if element already inflated
+            if (m_Elements.Find(x => x.BuidlingDescriptor == building) != null)
+            {
+                continue;
+            }
+
+            var tag = new BuildingToolbarElementWidget.BuildingToolbarElementCategoryData()
+            {
+                Tag = building.Category.Key,
+                Order = building.Category.Order
+            };
+
+            var element = Instantiate(m_ItemModel);
+            element.Inflate(tag, building.BuildingToolbarOrder, building, building.BuildingScript as SlopeScript);
+            AddElement(element);
+        }
+    }
+
+    public override void OnBuildingUnlocked(BuildingDescriptor a_descriptor)
+    {
+        if (a_descriptor.BuildingScript is SlopeScript)
+        {
+            Inflate();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+public class LayerSecurity : ILayer
+{
+    private ITerrainOverlay m_overlay;
+
+    public void Activate()
+    {
+        m_overlay = new InfluenceMapOverlay(
+                Game.Resources.InfluenceOverlayMaterial,
+                Game.InfluenceMaps.Security,
+                Game.Data.InfluenceData.Gradients[InfluenceColors.Security],
+                0f,
+                100f
+                );
+        World.TerrainSystem.TerrainComponent.SetOverlay(m_overlay);
+    }
+
+    public void Deactivate()
+    {
+        World.TerrainSystem.TerrainComponent.SetOverlay(null);
+    }
+
+    public ELayerType LayerType => ELayerType.SecurityLayer;
+}

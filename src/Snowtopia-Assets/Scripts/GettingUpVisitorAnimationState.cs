@@ -1,0 +1,20 @@
+using UnityEngine.Animations;
+using UnityEngine.Playables;
+
+public class GettingUpVisitorAnimationState : BaseVisitorAnimationState
+{
+    public bool IsComplete(VisitorAnimationGraph graph)
+    {
+        return graph.GettingUp.AnimationClipPlayable.IsDone();
+    }
+
+    public override void InitAnimationGraphState(VisitorAnimationGraph graph)
+    {
+        graph.GettingUp.AnimationClipPlayable.SetTime(0);
+    }
+
+    public override void UpdateAnimationGraphState(VisitorAnimationGraph graph)
+    {
+        graph.SetState(graph.GettingUp);
+    }
+}

@@ -1,0 +1,6 @@
+public class AgentSystemHandleResult
+{
+    public bool Complete;
+    public bool Success;
+    public NavigationNode ExitNode;
+}

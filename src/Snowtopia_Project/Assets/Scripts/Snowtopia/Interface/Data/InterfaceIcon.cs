@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class InterfaceIcon : ScriptableObject
+{
+    public Sprite Sprite;
+    public Color Color;
+}

@@ -1,0 +1,7 @@
+public class AgentDataHandle
+{
+    public SharedAgentData Data;
+    public Agent Agent;
+
+    public int EntityId;
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using Unity.Mathematics;
+using UnityEngine;
+
+public class ResearchLabComponent : SerializedMonoBehaviour
+{
+  [SerializeField]
+  private Animator m_Animator;
+  [TitleGroup("Signs - General")]
+  [SerializeField]
+  private SignsController m_SignsController;
+  [SerializeField]
+  private SignWidget m_NoWorkersSign;
+  private SignHolder m_NoWorkersSignHolder;
+  [SerializeField]
+  private SignWidget m_CloseSign;
+  private SignHolder m_CloseSignHolder;
+  [SerializeField]
+  private SignWidget m_BuildingSign;
+  private SignHolder m_BuildingSignHolder;
+
+
+  [TitleGroup("Signs - Intervention")]
+  [OdinSerialize]
+  private Dictionary<EAgentState, SignWidget> m_InterventionSign = new Dictionary<EAgentState, SignWidget>();
+  private SignHolder m_InterventionSignHolder;
+  private ResearchLabScript m_Building;
+
+  internal void Initialise(ResearchLabScript a_script)
+  {
+    m_Building = a_script;
+    m_NoWorkersSignHolder = new SignHolder(m_SignsController);
+    m_CloseSignHolder = new SignHolder(m_SignsController);
+    m_InterventionSignHolder = new SignHolder(m_SignsController);
+    m_BuildingSignHolder = new SignHolder(m_SignsController);
+  }
+  private EAgentState m_previousState;
+  public void SetInterventionSign(EAgentState a_state, bool a_force = false)
+  {
+    if(m_previousState == a_state && !a_force)
+      return;
+    m_previousState = a_state;
+    if(m_InterventionSign.ContainsKey(a_state))
+    {
+      m_InterventionSignHolder.SetSign(m_InterventionSign[a_state]);
+    }
+    else
+    {
+      m_InterventionSignHolder.SetSign(null);
+    }
+  }
+  public void SetNoWorkersSign(bool a_state)
+  {
+    if(a_state)
+    {
+      m_NoWorkersSignHolder.SetSign(m_NoWorkersSign);
+    }
+    else
+    {
+      m_NoWorkersSignHolder.SetSign(null);
+    }
+  }
+  public void SetBuilding(bool a_state)
+  {
+    if(a_state)
+    {
+      m_BuildingSignHolder.SetSign(m_BuildingSign);
+    }
+    else
+    {
+      m_BuildingSignHolder?.SetSign(null);
+    }
+  }
+
+  public void SetCloseSign(bool a_state)
+  {
+    if(a_state)
+    {
+      m_CloseSignHolder.SetSign(m_CloseSign);
+    }
+    else
+    {
+      m_CloseSignHolder.SetSign(null);
+    }
+  }
+
+	public void ResearchFinished()
+	{
+		m_Animator.SetTrigger("ResearchFinished");
+	}
+
+}

@@ -1,0 +1,9 @@
+using Sirenix.OdinInspector;
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ModifiableProperty
+{
+    public IModifierValue ModifierValue;
+}

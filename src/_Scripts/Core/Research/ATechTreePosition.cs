@@ -1,0 +1,7 @@
+using Sirenix.OdinInspector;
+using UnityEngine;
+
+public abstract class ATechTreePosition : SerializedScriptableObject
+{
+    public abstract int Position { get; }
+}

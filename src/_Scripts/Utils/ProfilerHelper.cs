@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ProfilerHelper
+{
+    public static void EndBeginSample(string name)
+    {
+    }
+}
