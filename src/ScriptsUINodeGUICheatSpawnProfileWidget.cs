@@ -1,5 +1,4 @@
 using I2.Loc;
-using Snowtopia.Graphics.Nav;
 using UnityEngine;
 using UnityEngine.UI;
 

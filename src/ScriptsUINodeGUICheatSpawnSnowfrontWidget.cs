@@ -1,6 +1,6 @@
-using Snowtopia.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using DORBEDEX.Unity;
 
 public class CheatSpawnSnowfrontWidget : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using DORBEDEX.Unity;
 
 public class SkiCenterSelectionContent : SerializedMonoBehaviour, IBuildingSelectionContent
 {

@@ -4,6 +4,7 @@ using DORBEDEX;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Gameplay/Visitors/Global data", fileName = "Visitors")]
 public class VisitorsData : SerializedScriptableObject

@@ -31,7 +31,7 @@ public class DebugCreateVisitorTool : BaseInterfaceTool
             teleportNode = zone.Nodes.FirstOrDefault();
         }
         
-        VisitorController visitor = Game.AgentSimulation.CreateNewVisitor(m_profile, teleportNode);
+        Visitor visitor = Game.AgentSimulation.CreateNewVisitor(m_profile, teleportNode);
         visitor.Agent.LocomotionSystem.Teleport(context.CursorPosition2D);
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using Game.Unit;
 using UnityEngine;
 
 public class VisitorHealingController
@@ -30,14 +29,14 @@ public class VisitorHealingController
 
     private VisitorHistoryEntryNew m_healingEntry;
 
-    private Interface.NotificationActionZoom m_actionZoom;
+    private NotificationActionZoom m_actionZoom;
 
     private bool m_hasHealStarted;
 
     public VisitorHealingController(Visitor a_visitor)
     {
         Visitor = a_visitor;
-        m_actionZoom = new Interface.NotificationActionZoom(Visitor.Agent.Targetable.CameraTarget);
+        m_actionZoom = new NotificationActionZoom(Visitor.Agent.Targetable.CameraTarget);
     }
 
     public void RegisterFall(VisitorFallingData a_data)

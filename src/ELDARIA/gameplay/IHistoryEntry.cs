@@ -1,0 +1,4 @@
+// An entry of a visitor's history log (IHistoryLog.Entries).
+public interface IHistoryEntry
+{
+}
