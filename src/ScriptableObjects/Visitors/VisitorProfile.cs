@@ -1,4 +1,3 @@
-using ChocDino.UIFX;
 using DORBEDEX;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
