@@ -1,0 +1,109 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine): components, enabling, coroutines.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject m_gameObject;
+
+        public GameObject gameObject => m_gameObject;
+        public Transform transform => m_gameObject?.m_transform;
+        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
+        public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
+        internal override string GetName() => m_gameObject != null ? m_gameObject.name : base.GetName();
+        internal override void SetName(string value)
+        {
+            if (m_gameObject != null)
+            {
+                m_gameObject.name = value;
+            }
+            else
+            {
+                base.SetName(value);
+            }
+        }
+
+        public T GetComponent<T>() => m_gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => m_gameObject.GetComponents(results);
+        public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
+        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type);
+        public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(List<T> results) => m_gameObject.GetComponentsInChildren(results);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_gameObject.GetComponentsInChildren(includeInactive, results);
+        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
+        public T GetComponentInParent<T>(bool includeInactive) => m_gameObject.GetComponentInParent<T>(includeInactive);
+        public Component GetComponentInParent(Type type) => m_gameObject.GetComponentInParent(type);
+        public T[] GetComponentsInParent<T>() => m_gameObject.GetComponentsInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive) => m_gameObject.GetComponentsInParent<T>(includeInactive);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_enabled = true;
+
+        public bool enabled
+        {
+            get => m_enabled;
+            set
+            {
+                if (m_enabled != value)
+                {
+                    m_enabled = value;
+                    Engine.SyncBehaviour(this);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled => m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy && !m_destroyed;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_started;
+        internal bool m_awoken;
+        internal bool m_onEnableCalled;
+        internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null)
+            {
+                routine.Stop();
+            }
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in m_coroutines.ToArray())
+            {
+                if (c.m_root == routine)
+                {
+                    c.Stop();
+                }
+            }
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine c in m_coroutines.ToArray())
+            {
+                c.Stop();
+            }
+        }
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.ComputeBuffer (Unity engine): GPU buffer kept as managed data, nothing uploaded.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ComputeBufferType
+    {
+        Default = 0,
+        Raw = 1,
+        Append = 2,
+        Counter = 4,
+        Constant = 8,
+        Structured = 16,
+        IndirectArguments = 256
+    }
+
+    public sealed class ComputeBuffer : IDisposable
+    {
+        Array m_data;
+
+        public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default) { }
+
+        public ComputeBuffer(int count, int stride, ComputeBufferType type)
+        {
+            this.count = count;
+            this.stride = stride;
+            this.type = type;
+        }
+
+        public int count { get; }
+        public int stride { get; }
+        public ComputeBufferType type { get; }
+        public bool IsValid() => count > 0;
+
+        public void SetData(Array data) => m_data = (Array)data.Clone();
+        public void SetData<T>(List<T> data) => m_data = data.ToArray();
+        public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
+        {
+            m_data ??= Array.CreateInstance(data.GetType().GetElementType(), this.count);
+            Array.Copy(data, managedBufferStartIndex, m_data, computeBufferStartIndex, count);
+        }
+
+        public void GetData(Array data)
+        {
+            if (m_data != null)
+            {
+                Array.Copy(m_data, data, Math.Min(m_data.Length, data.Length));
+            }
+        }
+
+        public void Release() => m_data = null;
+        public void Dispose() => Release();
+    }
+}
