@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Field;
-using Core;
 using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Structures;
 using Sirenix.OdinInspector;

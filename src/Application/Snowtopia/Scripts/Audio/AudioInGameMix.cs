@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FMOD;
 using FMODUnity;
-using Core;
 
 public class AudioInGameMix
 {

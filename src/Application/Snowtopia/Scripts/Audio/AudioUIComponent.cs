@@ -7,7 +7,7 @@ public class AudioUiComponent : MonoBehaviour
 
     public void Play()
     {
-        Core.Game.AudioQueriesService.UiManager.Play(FmodEvent);
+        Game.AudioQueriesService.UiManager.Play(FmodEvent);
     }
 
 }

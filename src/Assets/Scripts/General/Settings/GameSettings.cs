@@ -102,7 +102,7 @@ public class GameSettings : IInitializable
 
     public void ApplyVideoSettings()
     {
-        Screen.SetResolution(Graphics.CurrentSettings.Resolution.x, Graphics.CurrentSettings.Resolution.y, Graphics.CurrentSettings.ScreenMode == GraphicSettingsData.ScreenModes.FullScreen);
+        UnityEngine.Screen.SetResolution(Graphics.CurrentSettings.Resolution.x, Graphics.CurrentSettings.Resolution.y, Graphics.CurrentSettings.ScreenMode == GraphicSettingsData.ScreenModes.FullScreen);
         QualitySettings.SetQualityLevel(Graphics.CurrentSettings.QualityLevel);
         QualitySettings.vSyncCount = Graphics.CurrentSettings.VSync ? 1 : 0;
     }

@@ -4,7 +4,6 @@ using FMOD;
 using FMODUnity;
 using UnityEngine;
 using Sirenix.OdinInspector;
-using Core;
 
 [CreateAssetMenu(menuName = "Snowtopia/Views/AudioSystem")]
 public class AudioSystemView : BaseSystemView
@@ -85,13 +84,13 @@ public bool MuteMusic;
     {
         base.OnDrawGizmos();
         
-        if ( Core.Game.InfluenceMaps == null || Core.Game.InfluenceMaps.Nature == null ) return;
+        if ( Game.InfluenceMaps == null || Game.InfluenceMaps.Nature == null ) return;
 
-        BaseInfluenceMap _influenceMap = Core.Game.InfluenceMaps.Nature;
+        BaseInfluenceMap _influenceMap = Game.InfluenceMaps.Nature;
 
         if( AmbiantZone )
         {
-            if( Core.Game.AudioQueriesService.AmbianceController == null ) return;
+            if( Game.AudioQueriesService.AmbianceController == null ) return;
             if( Interface.InterfaceService == null ) return;
             OrbitalCameraController _camController = Interface.InterfaceService.CameraController as OrbitalCameraController;
             if( _camController == null ) return;
@@ -135,12 +134,12 @@ Vector2 _cellSize = _influenceMap.Grid.CellSize;
 
     private void DoEnableTreesWithBirds()
     {
-        Core.Game.AudioQueriesService.EnableAmbianceTreesWithBirds(TreesWithBirds);
+        Game.AudioQueriesService.EnableAmbianceTreesWithBirds(TreesWithBirds);
     }
 
     private void DoEnableTrees()
     {
-        Core.Game.AudioQueriesService.EnableAmbianceTrees(Trees);
+        Game.AudioQueriesService.EnableAmbianceTrees(Trees);
     }
 
     private void DoEnableQuickDebug()

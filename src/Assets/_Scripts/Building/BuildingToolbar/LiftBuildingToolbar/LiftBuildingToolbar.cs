@@ -1,4 +1,3 @@
-using Game;
 using System.Linq;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Game;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 
 public class BuildingToolbarMaintenanceElementWidget : BuildingToolbarWidget<BuildingToolbarMaintenanceWidget>
 {

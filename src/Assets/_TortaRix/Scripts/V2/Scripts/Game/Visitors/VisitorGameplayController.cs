@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game;
 using Game.LiftSystem;
 using UnityEngine;
 
