@@ -1,7 +1,5 @@
-using ChocDino.UIFX;
 using DORBEDEX;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

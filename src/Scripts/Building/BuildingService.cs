@@ -1,8 +1,6 @@
-using PathologicalGames;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using TeamUtility.IO;
 using DORBEDEX;
 using Object = UnityEngine.Object;
 

@@ -1,5 +1,4 @@
 using Sirenix.OdinInspector;
-using Slothsoft.UnityExtensions;
 using UnityEngine;
 
 public class VisitorAudio                            

@@ -8,7 +8,6 @@ using System;
 using Object = UnityEngine.Object;
 using SpiritLand.BuildingSystem;
 using SpiritLand.Localization;
-using PathologicalGames;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using DORBEDEX.Unity;

@@ -1,4 +1,3 @@
-using Slothsoft.UnityExtensions;
 
 public class VisitorHistoryEntry                            
 {

@@ -7,7 +7,6 @@ using DORBEDEX.Unity;
 using DORBEDEX.Unity.Framework;
 using DORBEDEX.Unity.Geometry.Polygon;
 using Sirenix.OdinInspector;
-using DG.Tweening;
 using DORBEDEX.Graph.AStar;
 using DORBEDEX.Time;
 using DORBEDEX.Unity.Spatial.Container;

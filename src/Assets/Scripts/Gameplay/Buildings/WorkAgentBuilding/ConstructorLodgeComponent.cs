@@ -1,6 +1,5 @@
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using Sirenix.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using Sirenix.Utilities;
 using UnityEngine;
 
 public class BuildingGameplayData<T> where T : IBuildingScript

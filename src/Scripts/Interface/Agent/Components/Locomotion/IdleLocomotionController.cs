@@ -1,6 +1,5 @@
 using UnityEngine;
 using DORBEDEX;
-using LBE;
 
 public class IdleLocomotionControler : IAgentLocomotionControler
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LBE;
 using DORBEDEX;
 using DORBEDEX.Unity;
 
