@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game.LiftSystem;
 using UnityEngine;
 
 public class VisitorGameplayController
