@@ -13,20 +13,9 @@ public interface IUnlockable
     void Apply();
 }
 
-public interface IProfileCondition
-{
-    bool IsTrue { get; }
-    float Progress { get; }
-}
-
 public interface IProfileUnlockable
 {
     void OnUnlock();
-}
-
-public interface INotificationAction
-{
-    void OnAction();
 }
 
 public interface ISettingsHolder<T>

@@ -64,15 +64,6 @@ public interface IMenuService
     void Togle();
 }
 
-public interface IPopup
-{
-    event Action OnClose;
-
-    void SetTitle(string text);
-    void SetContent(string text);
-    void Close();
-}
-
 public interface IToolbarIconNew
 {
     event Action<IToolbarIconNew> OnActivated;

@@ -23,6 +23,7 @@ public static class Game
     public static BuildingService BuildingService;
     public static ResortService ResortService;
     public static SimulationSystem SimulationSystem;
+    public static AgentSimulation AgentSimulation;
     public static AgentManager AgentManager;
     public static LayerService LayerService;
     public static ModifierBindingSystem ModifiableBinder;
@@ -36,6 +37,8 @@ public static class Game
     public static AudioQueriesService AudioQueriesService;
 
     // Visitors
+    public static VisitorMoodSystem VisitorMoodSystem;
+    public static VisitorEventAnimationSystem VisitorEventAnimationSystem;
     public static VisitorSatisfactionCoefficients VisitorSatisfactionCoefficients;
     public static VisitorSatisfactionComputer SatisfactionComputer;
 

@@ -10,15 +10,16 @@ public class AudioGeneric2DController
     private bool m_isPlaying;
     private EventInstance m_instance;
 
-    // Preloaded events get their instance at once instead of on the first Play
+    // Preloaded events load their samples and get their instance at once instead of on the first Play
     public bool Preload
     {
         get { return m_preload; }
         set
         {
             m_preload = value;
-            if (m_preload)
+            if (m_preload && !string.IsNullOrEmpty(Event))
             {
+                RuntimeManager.GetEventDescription(Event).loadSampleData();
                 Init();
             }
         }

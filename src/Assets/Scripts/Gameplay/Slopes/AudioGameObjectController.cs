@@ -17,6 +17,10 @@ public class AudioGameObjectController
             m_instance.release();
         }
         m_instance = RuntimeManager.CreateInstance(Event);
+        if (GameObject != null)
+        {
+            RuntimeManager.AttachInstanceToGameObject(m_instance, GameObject.transform);
+        }
     }
 
     public void SetParameter(string a_name, float a_value)

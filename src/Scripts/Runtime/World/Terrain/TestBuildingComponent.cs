@@ -31,7 +31,7 @@ public class TestBuildingComponent : MonoBehaviour
         var navAreaComponents = transform.GetComponentsInSelfAndChildren<NavigationAreaComponent>();
         foreach (var areaComponent in navAreaComponents)
         {
-            var area = Game.NavigationGeometryService.CreateArea(areaComponent.GetPolygon(), transform.position.y);
+            var area = Game.NavigationGeometryService.CreateArea(areaComponent.Polygon, transform.position.y);
             m_navAreas.Add(area);
         }
 

@@ -7,7 +7,7 @@ public static class SaveUtility
     /// <param name="data">The data to package</param>
     /// <returns>SaveDataBlock containing provided SaveData</returns>
     [System.Obsolete("Use SaveDataBlock constructor directly instead")]
-    public static SaveDataBlock AsDataBlock<T>(T data) where T: ISaveDataBlockVersion
+    public static SaveDataBlock AsDataBlock<T>(this T data) where T: ISaveDataBlockVersion
     {
         return new SaveDataBlock(data);
     }

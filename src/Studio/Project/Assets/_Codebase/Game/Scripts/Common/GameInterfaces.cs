@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IActionPopup : IPopup
-{
-    event Action OnValidate;
-}
-
 public interface IAgentAttachementTarget
 {
     Agent Agent { get; }
