@@ -196,7 +196,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || IsSkippedType(f.FieldType))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || IsSkippedType(f.FieldType))
                     {
                         continue;
                     }
