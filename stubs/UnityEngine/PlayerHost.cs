@@ -34,6 +34,7 @@ namespace UnityEngine
             Engine.RunStart();
             Engine.RunMessage("Update");
             Engine.RunCoroutines(false);
+            Playables.PlayableGraph.UpdateAll();
             if (FrameUpdate != null)
             {
                 foreach (Action handler in FrameUpdate.GetInvocationList())
@@ -67,6 +68,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Screen.Reset();
+            Playables.PlayableGraph.Reset();
             Application.s_quitRequested = false;
             FrameUpdate = null;
         }

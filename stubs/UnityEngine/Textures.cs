@@ -57,7 +57,14 @@ namespace UnityEngine
             m_pixels = new Color[width * height];
         }
 
+        public Texture2D(int width, int height, UnityEngine.Experimental.Rendering.GraphicsFormat format, UnityEngine.Experimental.Rendering.TextureCreationFlags flags)
+            : this(width, height, TextureFormat.RGBAFloat, false)
+        {
+            graphicsFormat = format;
+        }
+
         public TextureFormat format { get; }
+        public UnityEngine.Experimental.Rendering.GraphicsFormat graphicsFormat { get; }
 
         public static Texture2D whiteTexture
         {

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.Animations playables (Unity engine): mixer, clip and output playables keeping graph state.
+using UnityEngine.Playables;
+
+namespace UnityEngine.Animations
+{
+    public struct AnimationMixerPlayable : IPlayable
+    {
+        readonly PlayableHandle m_handle;
+
+        AnimationMixerPlayable(PlayableHandle handle) { m_handle = handle; }
+        public static AnimationMixerPlayable Null => default;
+        public PlayableHandle GetHandle() => m_handle;
+
+        public static AnimationMixerPlayable Create(PlayableGraph graph, int inputCount = 0, bool normalizeWeights = false)
+        {
+            return new AnimationMixerPlayable(graph.CreateNode(inputCount, normalizeWeights));
+        }
+
+        public static implicit operator Playable(AnimationMixerPlayable playable) => new Playable(playable.m_handle);
+    }
+
+    public struct AnimationClipPlayable : IPlayable
+    {
+        readonly PlayableHandle m_handle;
+
+        AnimationClipPlayable(PlayableHandle handle) { m_handle = handle; }
+        public PlayableHandle GetHandle() => m_handle;
+        public AnimationClip GetAnimationClip() => (AnimationClip)m_handle.m_node.Payload;
+
+        public static AnimationClipPlayable Create(PlayableGraph graph, AnimationClip clip)
+        {
+            PlayableHandle handle = graph.CreateNode(0, clip);
+            handle.m_node.Duration = clip != null ? clip.length : 0.0;
+            return new AnimationClipPlayable(handle);
+        }
+
+        public static implicit operator Playable(AnimationClipPlayable playable) => new Playable(playable.m_handle);
+    }
+
+    public struct AnimationPlayableOutput : IPlayableOutput
+    {
+        readonly PlayableOutputHandle m_handle;
+
+        AnimationPlayableOutput(PlayableOutputHandle handle) { m_handle = handle; }
+        public PlayableOutputHandle GetHandle() => m_handle;
+        public Animator GetTarget() => (Animator)m_handle.m_output.Target;
+        public void SetTarget(Animator value) => m_handle.m_output.Target = value;
+
+        public static AnimationPlayableOutput Create(PlayableGraph graph, string name, Animator target)
+        {
+            return new AnimationPlayableOutput(new PlayableOutputHandle(new OutputData { Name = name, Target = target }));
+        }
+    }
+}

@@ -1,0 +1,228 @@
+// Stand-in for UnityEngine.Playables (Unity engine): playable graphs keep time, weights and connections; nothing is animated.
+using System.Collections.Generic;
+
+namespace UnityEngine.Playables
+{
+    public enum DirectorUpdateMode
+    {
+        DSPClock,
+        GameTime,
+        UnscaledGameTime,
+        Manual
+    }
+
+    public enum PlayState
+    {
+        Paused,
+        Playing
+    }
+
+    internal sealed class PlayableNode
+    {
+        public GraphData Graph;
+        public double Time;
+        public double Duration = double.MaxValue;
+        public double Speed = 1.0;
+        public bool Done;
+        public PlayState State = PlayState.Playing;
+        public readonly List<PlayableNode> Inputs = new List<PlayableNode>();
+        public readonly List<float> Weights = new List<float>();
+        public object Payload;
+
+        public void SetInputCount(int count)
+        {
+            while (Inputs.Count < count)
+            {
+                Inputs.Add(null);
+                Weights.Add(0f);
+            }
+        }
+    }
+
+    internal sealed class GraphData
+    {
+        public static readonly List<GraphData> Playing = new List<GraphData>();
+        public string Name;
+        public DirectorUpdateMode Mode = DirectorUpdateMode.GameTime;
+        public readonly List<PlayableNode> Nodes = new List<PlayableNode>();
+        public bool IsPlaying;
+
+        public void Advance(double dt)
+        {
+            foreach (PlayableNode n in Nodes)
+            {
+                if (n.State != PlayState.Playing)
+                {
+                    continue;
+                }
+                n.Time += dt * n.Speed;
+                if (n.Time >= n.Duration)
+                {
+                    n.Done = true;
+                }
+            }
+        }
+    }
+
+    public interface IPlayable
+    {
+        PlayableHandle GetHandle();
+    }
+
+    public interface IPlayableOutput
+    {
+        PlayableOutputHandle GetHandle();
+    }
+
+    public struct PlayableHandle
+    {
+        internal PlayableNode m_node;
+
+        internal PlayableHandle(PlayableNode node) { m_node = node; }
+        public bool IsValid() => m_node != null;
+    }
+
+    public struct PlayableOutputHandle
+    {
+        internal OutputData m_output;
+
+        internal PlayableOutputHandle(OutputData output) { m_output = output; }
+        public bool IsValid() => m_output != null;
+    }
+
+    internal sealed class OutputData
+    {
+        public string Name;
+        public PlayableNode Source;
+        public Object Target;
+    }
+
+    public struct Playable : IPlayable
+    {
+        readonly PlayableHandle m_handle;
+
+        internal Playable(PlayableHandle handle) { m_handle = handle; }
+        public static Playable Null => default;
+        public PlayableHandle GetHandle() => m_handle;
+
+        public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable(graph.CreateNode(inputCount, null));
+    }
+
+    public struct PlayableGraph
+    {
+        internal GraphData m_data;
+
+        public static PlayableGraph Create() => Create(null);
+        public static PlayableGraph Create(string name) => new PlayableGraph { m_data = new GraphData { Name = name } };
+
+        internal PlayableHandle CreateNode(int inputCount, object payload)
+        {
+            PlayableNode node = new PlayableNode { Graph = m_data, Payload = payload };
+            node.SetInputCount(inputCount);
+            m_data.Nodes.Add(node);
+            return new PlayableHandle(node);
+        }
+
+        public bool IsValid() => m_data != null;
+        public bool IsPlaying() => m_data != null && m_data.IsPlaying;
+        public string GetEditorName() => m_data?.Name;
+        public int GetPlayableCount() => m_data.Nodes.Count;
+        public void SetTimeUpdateMode(DirectorUpdateMode value) => m_data.Mode = value;
+        public DirectorUpdateMode GetTimeUpdateMode() => m_data.Mode;
+
+        public void Play()
+        {
+            if (!m_data.IsPlaying)
+            {
+                m_data.IsPlaying = true;
+                GraphData.Playing.Add(m_data);
+            }
+        }
+
+        public void Stop()
+        {
+            m_data.IsPlaying = false;
+            GraphData.Playing.Remove(m_data);
+        }
+
+        public void Evaluate() => Evaluate(0f);
+        public void Evaluate(float deltaTime) => m_data.Advance(deltaTime);
+
+        public void Destroy()
+        {
+            if (m_data != null)
+            {
+                Stop();
+                m_data.Nodes.Clear();
+            }
+        }
+
+        internal static void UpdateAll()
+        {
+            foreach (GraphData g in GraphData.Playing.ToArray())
+            {
+                if (g.Mode == DirectorUpdateMode.GameTime)
+                {
+                    g.Advance(Time.deltaTime);
+                }
+                else if (g.Mode == DirectorUpdateMode.UnscaledGameTime || g.Mode == DirectorUpdateMode.DSPClock)
+                {
+                    g.Advance(Time.unscaledDeltaTime);
+                }
+            }
+        }
+
+        internal static void Reset() => GraphData.Playing.Clear();
+    }
+
+    public static class PlayableExtensions
+    {
+        static PlayableNode Node<U>(U playable) where U : struct, IPlayable => playable.GetHandle().m_node;
+
+        public static bool IsValid<U>(this U playable) where U : struct, IPlayable => Node(playable) != null;
+        public static void Destroy<U>(this U playable) where U : struct, IPlayable => Node(playable).Graph.Nodes.Remove(Node(playable));
+        public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable => new PlayableGraph { m_data = Node(playable).Graph };
+        public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable
+        {
+            PlayableNode n = Node(playable);
+            n.Time = value;
+            n.Done = value >= n.Duration;
+        }
+
+        public static double GetTime<U>(this U playable) where U : struct, IPlayable => Node(playable).Time;
+        public static void SetDuration<U>(this U playable, double value) where U : struct, IPlayable => Node(playable).Duration = value;
+        public static double GetDuration<U>(this U playable) where U : struct, IPlayable => Node(playable).Duration;
+        public static bool IsDone<U>(this U playable) where U : struct, IPlayable => Node(playable).Done;
+        public static void SetDone<U>(this U playable, bool value) where U : struct, IPlayable => Node(playable).Done = value;
+        public static void SetSpeed<U>(this U playable, double value) where U : struct, IPlayable => Node(playable).Speed = value;
+        public static double GetSpeed<U>(this U playable) where U : struct, IPlayable => Node(playable).Speed;
+        public static void Play<U>(this U playable) where U : struct, IPlayable => Node(playable).State = PlayState.Playing;
+        public static void Pause<U>(this U playable) where U : struct, IPlayable => Node(playable).State = PlayState.Paused;
+        public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable => Node(playable).State;
+        public static int GetInputCount<U>(this U playable) where U : struct, IPlayable => Node(playable).Inputs.Count;
+        public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable => Node(playable).SetInputCount(value);
+        public static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable => Node(playable).Weights[inputIndex] = weight;
+        public static float GetInputWeight<U>(this U playable, int inputIndex) where U : struct, IPlayable => Node(playable).Weights[inputIndex];
+        public static Playable GetInput<U>(this U playable, int inputIndex) where U : struct, IPlayable => new Playable(new PlayableHandle(Node(playable).Inputs[inputIndex]));
+
+        public static void ConnectInput<U, V>(this U playable, int inputIndex, V sourcePlayable, int sourceOutputIndex) where U : struct, IPlayable where V : struct, IPlayable
+        {
+            PlayableNode n = Node(playable);
+            n.SetInputCount(inputIndex + 1);
+            n.Inputs[inputIndex] = Node(sourcePlayable);
+        }
+
+        public static void DisconnectInput<U>(this U playable, int inputPort) where U : struct, IPlayable => Node(playable).Inputs[inputPort] = null;
+    }
+
+    public static class PlayableOutputExtensions
+    {
+        public static void SetSourcePlayable<U, V>(this U output, V value) where U : struct, IPlayableOutput where V : struct, IPlayable
+        {
+            output.GetHandle().m_output.Source = value.GetHandle().m_node;
+        }
+
+        public static Playable GetSourcePlayable<U>(this U output) where U : struct, IPlayableOutput => new Playable(new PlayableHandle(output.GetHandle().m_output.Source));
+        public static bool IsOutputValid<U>(this U output) where U : struct, IPlayableOutput => output.GetHandle().IsValid();
+    }
+}

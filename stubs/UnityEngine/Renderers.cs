@@ -1,0 +1,248 @@
+// Stand-in for UnityEngine.Renderer, MeshRenderer, MeshFilter, Graphics, ComputeShader, Gizmos and quality settings (Unity engine): state only, nothing drawn.
+using System.Collections.Generic;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        Material[] m_sharedMaterials = new Material[0];
+        bool m_instanced;
+        MaterialPropertyBlock m_block;
+
+        public bool enabled { get; set; } = true;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+
+        public Material sharedMaterial
+        {
+            get => m_sharedMaterials.Length > 0 ? m_sharedMaterials[0] : null;
+            set => m_sharedMaterials = new[] { value };
+        }
+
+        public Material[] sharedMaterials { get => (Material[])m_sharedMaterials.Clone(); set => m_sharedMaterials = (Material[])value.Clone(); }
+
+        public Material material
+        {
+            get
+            {
+                Instance();
+                return sharedMaterial;
+            }
+            set => sharedMaterial = value;
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                Instance();
+                return sharedMaterials;
+            }
+            set => sharedMaterials = value;
+        }
+
+        void Instance()
+        {
+            if (m_instanced)
+            {
+                return;
+            }
+            m_instanced = true;
+            for (int i = 0; i < m_sharedMaterials.Length; i++)
+            {
+                if (m_sharedMaterials[i] != null)
+                {
+                    m_sharedMaterials[i] = new Material(m_sharedMaterials[i]) { name = m_sharedMaterials[i].name + " (Instance)" };
+                }
+            }
+        }
+
+        public virtual Bounds bounds
+        {
+            get
+            {
+                MeshFilter f = GetComponent<MeshFilter>();
+                if (f == null || f.sharedMesh == null)
+                {
+                    return new Bounds(transform.position, Vector3.zero);
+                }
+                Bounds local = f.sharedMesh.bounds;
+                Bounds b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
+                Vector3 e = local.extents;
+                for (int i = 0; i < 8; i++)
+                {
+                    b.Encapsulate(transform.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+                }
+                return b;
+            }
+        }
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_block = properties;
+
+        public void GetPropertyBlock(MaterialPropertyBlock dest)
+        {
+            dest.Clear();
+            if (m_block != null)
+            {
+                foreach (KeyValuePair<int, object> pair in m_block.m_values)
+                {
+                    dest.m_values[pair.Key] = pair.Value;
+                }
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh m_mesh;
+        bool m_instanced;
+
+        public Mesh sharedMesh { get => m_mesh; set { m_mesh = value; m_instanced = false; } }
+
+        public Mesh mesh
+        {
+            get
+            {
+                if (!m_instanced && m_mesh != null)
+                {
+                    m_mesh = (Mesh)Object.Instantiate(m_mesh);
+                }
+                m_instanced = true;
+                return m_mesh ??= new Mesh();
+            }
+            set
+            {
+                m_mesh = value;
+                m_instanced = true;
+            }
+        }
+    }
+
+    public sealed class ComputeShader : Object
+    {
+        readonly Dictionary<string, int> m_kernels = new Dictionary<string, int>();
+        readonly MaterialPropertyBlock m_values = new MaterialPropertyBlock();
+
+        public int FindKernel(string name)
+        {
+            if (!m_kernels.TryGetValue(name, out int k))
+            {
+                k = m_kernels.Count;
+                m_kernels[name] = k;
+            }
+            return k;
+        }
+
+        public bool HasKernel(string name) => true;
+        public void SetInt(string name, int val) => m_values.SetInt(name, val);
+        public void SetInt(int nameID, int val) => m_values.SetInt(nameID, val);
+        public void SetFloat(string name, float val) => m_values.SetFloat(name, val);
+        public void SetFloat(int nameID, float val) => m_values.SetFloat(nameID, val);
+        public void SetVector(string name, Vector4 val) => m_values.SetVector(name, val);
+        public void SetVector(int nameID, Vector4 val) => m_values.SetVector(nameID, val);
+        public void SetMatrix(string name, Matrix4x4 val) => m_values.SetMatrix(name, val);
+        public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => m_values.SetBuffer(name, buffer);
+        public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => m_values.SetBuffer(nameID, buffer);
+        public void SetTexture(int kernelIndex, string name, Texture texture) => m_values.SetTexture(name, texture);
+        public void SetTexture(int kernelIndex, int nameID, Texture texture) => m_values.SetTexture(nameID, texture);
+        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
+    }
+
+    public static class Graphics
+    {
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) { }
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
+        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
+
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count = 1023, MaterialPropertyBlock properties = null,
+            ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
+        {
+        }
+
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices, MaterialPropertyBlock properties = null,
+            ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
+        {
+        }
+
+        public static void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, Bounds bounds, ComputeBuffer bufferWithArgs, int argsOffset = 0,
+            MaterialPropertyBlock properties = null, ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
+        {
+        }
+
+        public static void Blit(Texture source, RenderTexture dest) { }
+    }
+
+    public static class GeometryUtility
+    {
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            Plane[] planes = new Plane[6];
+            CalculateFrustumPlanes(camera, planes);
+            return planes;
+        }
+
+        public static void CalculateFrustumPlanes(Camera camera, Plane[] planes) => CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix, planes);
+
+        public static void CalculateFrustumPlanes(Matrix4x4 m, Plane[] planes)
+        {
+            Vector4 r0 = m.GetRow(0), r1 = m.GetRow(1), r2 = m.GetRow(2), r3 = m.GetRow(3);
+            Vector4[] eq = { r3 + r0, r3 - r0, r3 + r1, r3 - r1, r3 + r2, r3 - r2 };
+            for (int i = 0; i < 6; i++)
+            {
+                Vector3 n = new Vector3(eq[i].x, eq[i].y, eq[i].z);
+                float len = n.magnitude;
+                planes[i] = new Plane(n / len, eq[i].w / len);
+            }
+        }
+
+        public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
+        {
+            foreach (Plane p in planes)
+            {
+                Vector3 n = p.normal, e = bounds.extents;
+                float r = e.x * Mathf.Abs(n.x) + e.y * Mathf.Abs(n.y) + e.z * Mathf.Abs(n.z);
+                if (p.GetDistanceToPoint(bounds.center) < -r)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+        public static int antiAliasing { get; set; }
+        public static string[] names { get; } = { "Low", "Medium", "High", "Ultra" };
+        public static int GetQualityLevel() => s_level;
+        public static void SetQualityLevel(int index) => s_level = index;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_level = index;
+        static int s_level = 2;
+    }
+
+    public static class DynamicGI
+    {
+        public static bool isConverged => true;
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+    }
+}

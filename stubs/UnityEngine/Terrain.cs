@@ -1,0 +1,160 @@
+// Stand-in for UnityEngine.Terrain, TerrainData and RenderTexture (Unity engine): a real heightfield (normalised heights times size.y).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public bool enableRandomWrite { get; set; }
+        public bool Create() => true;
+        public void Release() { }
+        public static RenderTexture active { get; set; }
+    }
+
+    public sealed class TerrainData : Object
+    {
+        [SerializeField]
+        float[,] m_heights = new float[33, 33];
+        Vector3 m_size = new Vector3(1000f, 600f, 1000f);
+        RenderTexture m_heightmapTexture;
+
+        public int heightmapResolution
+        {
+            get => m_heights.GetLength(0);
+            set
+            {
+                if (value != m_heights.GetLength(0))
+                {
+                    m_heights = new float[value, value];
+                }
+            }
+        }
+
+        public Vector3 size { get => m_size; set => m_size = value; }
+        public Bounds bounds => new Bounds(m_size * 0.5f, m_size);
+        public Vector3 heightmapScale => new Vector3(m_size.x / (heightmapResolution - 1), m_size.y, m_size.z / (heightmapResolution - 1));
+        public RenderTexture heightmapTexture => m_heightmapTexture ??= new RenderTexture(heightmapResolution, heightmapResolution, 0) { name = name + " Heightmap" };
+
+        public float GetHeight(int x, int y)
+        {
+            int r = heightmapResolution - 1;
+            return m_heights[Math.Clamp(y, 0, r), Math.Clamp(x, 0, r)] * m_size.y;
+        }
+
+        public float GetInterpolatedHeight(float x, float y)
+        {
+            int r = heightmapResolution - 1;
+            float fx = Mathf.Clamp01(x) * r, fy = Mathf.Clamp01(y) * r;
+            int x0 = Math.Min((int)fx, r - 1), y0 = Math.Min((int)fy, r - 1);
+            float tx = fx - x0, ty = fy - y0;
+            float h0 = Mathf.LerpUnclamped(m_heights[y0, x0], m_heights[y0, x0 + 1], tx);
+            float h1 = Mathf.LerpUnclamped(m_heights[y0 + 1, x0], m_heights[y0 + 1, x0 + 1], tx);
+            return Mathf.LerpUnclamped(h0, h1, ty) * m_size.y;
+        }
+
+        public Vector3 GetInterpolatedNormal(float x, float y)
+        {
+            int r = heightmapResolution - 1;
+            float dx = 1f / r, dy = 1f / r;
+            float hx = GetInterpolatedHeight(x + dx, y) - GetInterpolatedHeight(x - dx, y);
+            float hy = GetInterpolatedHeight(x, y + dy) - GetInterpolatedHeight(x, y - dy);
+            return new Vector3(-hx / (2f * dx * m_size.x), 1f, -hy / (2f * dy * m_size.z)).normalized;
+        }
+
+        public float GetSteepness(float x, float y) => Vector3.Angle(GetInterpolatedNormal(x, y), Vector3.up);
+
+        public float[,] GetHeights(int xBase, int yBase, int width, int height)
+        {
+            float[,] result = new float[height, width];
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    result[y, x] = m_heights[yBase + y, xBase + x];
+                }
+            }
+            return result;
+        }
+
+        public void SetHeights(int xBase, int yBase, float[,] heights)
+        {
+            for (int y = 0; y < heights.GetLength(0); y++)
+            {
+                for (int x = 0; x < heights.GetLength(1); x++)
+                {
+                    m_heights[yBase + y, xBase + x] = Mathf.Clamp01(heights[y, x]);
+                }
+            }
+        }
+
+        public void SetHeightsDelayLOD(int xBase, int yBase, float[,] heights) => SetHeights(xBase, yBase, heights);
+        public void SyncHeightmap() { }
+
+        internal override Object CloneObject()
+        {
+            TerrainData copy = (TerrainData)base.CloneObject();
+            copy.m_heights = (float[,])m_heights.Clone();
+            copy.m_heightmapTexture = null;
+            return copy;
+        }
+    }
+
+    public sealed class Terrain : Behaviour
+    {
+        public TerrainData terrainData { get; set; }
+        public Material materialTemplate { get; set; }
+        public bool drawHeightmap { get; set; } = true;
+        public bool drawInstanced { get; set; }
+        public float heightmapPixelError { get; set; } = 5f;
+        public float basemapDistance { get; set; } = 1000f;
+        public bool allowAutoConnect { get; set; }
+
+        public static Terrain activeTerrain
+        {
+            get
+            {
+                foreach (Object o in Engine.FindAll(typeof(Terrain), false))
+                {
+                    if (((Terrain)o).isActiveAndEnabled)
+                    {
+                        return (Terrain)o;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public static Terrain[] activeTerrains
+        {
+            get
+            {
+                List<Terrain> list = new List<Terrain>();
+                foreach (Object o in Engine.FindAll(typeof(Terrain), false))
+                {
+                    list.Add((Terrain)o);
+                }
+                return list.ToArray();
+            }
+        }
+
+        public Vector3 GetPosition() => transform.position;
+
+        public float SampleHeight(Vector3 worldPosition)
+        {
+            Vector3 p = worldPosition - transform.position;
+            Vector3 size = terrainData.size;
+            return terrainData.GetInterpolatedHeight(p.x / size.x, p.z / size.z);
+        }
+
+        public void Flush() { }
+        public void ApplyDelayedHeightmapModification() { }
+        public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Video.VideoPlayer (Unity engine): playback state only, nothing shown.
+namespace UnityEngine.Video
+{
+    public sealed class VideoPlayer : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool isLooping { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public string url { get; set; }
+        public double time { get; set; }
+        public void Play() => isPlaying = true;
+        public void Pause() => isPlaying = false;
+
+        public void Stop()
+        {
+            isPlaying = false;
+            time = 0;
+        }
+    }
+}
