@@ -1,6 +1,5 @@
 using DORBEDEX.Unity.Framework;
 using DORBEDEX.Unity.Geometry;
-using Snowtopia.UI;
 using UnityEngine;
 
 public class CheatPlaceSkierInterfaceTool : BaseInterfaceTool {

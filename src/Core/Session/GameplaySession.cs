@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using SpiritLand.BuildingSystem;
 
 public class GameplaySession
 {

@@ -316,6 +316,11 @@ public class NativeSpatialContainer : ISpatialPolygonContainer
         return intersectedPolygons;
     }
 
+    public bool QueryCircleIntersects(Vector2 position, float radius, int layerMask)
+    {
+        return QueryCircle(position, radius, layerMask).Count > 0;
+    }
+
     public bool QueryPolygoneIntersects(Polygon polygon, int layerMask)
     {
         return QueryPolygon(polygon, layerMask).Count > 0;

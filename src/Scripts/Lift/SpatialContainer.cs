@@ -147,6 +147,16 @@ public class SpatialContainer : ISpatialPolygonContainer
         return polygons;
     }
 
+    public bool QueryPointIntersects(Vector2 position, int layerMask)
+    {
+        return QueryPoint(position, layerMask).Count > 0;
+    }
+
+    public bool QueryCircleIntersects(Vector2 position, float radius, int layerMask)
+    {
+        return QueryCircle(position, radius, layerMask).Count > 0;
+    }
+
     public bool QueryPolygoneIntersects(Polygon polygon, int layerMask)
     {
         return QueryPolygon(polygon, layerMask).Count > 0;

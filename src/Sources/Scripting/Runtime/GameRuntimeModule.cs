@@ -10,7 +10,7 @@ using Sirenix.OdinInspector;
 using DORBEDEX.Graph.AStar;
 using DORBEDEX.Time;
 using DORBEDEX.Unity.Spatial.Container;
-using Snowtopia.Graphics.Camera;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Modules/GameRuntime")]
 public class GameRuntimeModule : SerializedScriptableObject, IModule

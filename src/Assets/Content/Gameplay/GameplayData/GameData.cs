@@ -1,4 +1,5 @@
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/GameData")]
 public class GameData : Sirenix.OdinInspector.SerializedScriptableObject

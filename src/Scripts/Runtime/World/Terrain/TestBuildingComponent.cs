@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 public class TestBuildingComponent : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine.SceneManagement;
+using DORBEDEX.Unity;
 
 public class SaveManager
 {
@@ -140,7 +141,7 @@ public class SaveManager
         foreach (BuildingController controller in Game.BuildingService.Buildings)
         {
             // We don't save plot building
-            if (controller.State == BuildingController.BuildingState.PLACEHOLDER)
+            if (controller.State == BuildingState.Ghost)
             {
                 continue;
             }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using DORBEDEX.Unity;
+using SpiritLand.BuildingSystem;
 
 public interface IAgentAttachementTarget
 {
