@@ -2,6 +2,7 @@ using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using SpiritLand.BuildingSystem;
 
 public class SelectionUpgradePassiveWidget : MonoBehaviour
 {
@@ -42,11 +43,11 @@ public class SelectionUpgradePassiveWidget : MonoBehaviour
 		{
             if(Modifier.Slot.IsInverted == false)
 			{
-                m_ValueText.text = ValueFormater.FormatWithColor(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + Modifier.Slot.UnitKey.GetTranslation());
+                m_ValueText.text = ValueFormater.FormatWithColor(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + LocalizationUtils.GetTranslation(Modifier.Slot.UnitKey));
             }
             else
 			{
-                m_ValueText.text = ValueFormater.FormatWithColorInversed(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + Modifier.Slot.UnitKey.GetTranslation());
+                m_ValueText.text = ValueFormater.FormatWithColorInversed(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + LocalizationUtils.GetTranslation(Modifier.Slot.UnitKey));
             }
         }
         else

@@ -1,3 +1,4 @@
+using SpiritLand.BuildingSystem;
 public class BuildingUnlockable : IUnlockable
 {
 	public BuildingDescriptor Building;

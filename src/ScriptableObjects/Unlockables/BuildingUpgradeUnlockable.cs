@@ -1,3 +1,4 @@
+using SpiritLand.BuildingSystem;
 public class BuildingUpgradeUnlockable : IUnlockable
 {
 	public BuildingUpgradeDefinition Upgrade = new BuildingUpgradeDefinition();

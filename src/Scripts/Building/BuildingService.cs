@@ -1,10 +1,9 @@
-using PathologicalGames;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using TeamUtility.IO;
 using DORBEDEX;
 using Object = UnityEngine.Object;
+using DORBEDEX.Unity;
 
 namespace SpiritLand.BuildingSystem
 {

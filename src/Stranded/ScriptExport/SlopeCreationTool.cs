@@ -3,6 +3,7 @@ using System.Linq;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Curves;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 public class SlopeCreationTool : BaseInterfaceTool
 {

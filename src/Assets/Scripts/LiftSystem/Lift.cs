@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DORBEDEX.Unity.Geometry.Curves;
 using UnityEngine;
+using DORBEDEX.Unity;
 
 [Serializable]
 public class Lift

@@ -1,5 +1,3 @@
-using BezierSolution;
-using Minimalist;
 using UnityEngine;
 
 public class CablePointMatrices

@@ -23,6 +23,7 @@ public enum SlopeConstructionState
 
 public enum SlopeRating
 {
+    None = -1,
     Flat,
     Easy,
     Medium,

@@ -7,8 +7,6 @@ using UnityEditor;
 using System;
 using Object = UnityEngine.Object;
 using SpiritLand.BuildingSystem;
-using SpiritLand.Localization;
-using PathologicalGames;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using DORBEDEX.Unity;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpiritLand.BuildingSystem;
 using UnityEngine;
+using DORBEDEX.Unity;
 
 namespace SpiritLand.BuildingSystem
 {

@@ -1,7 +1,6 @@
 using SpiritLand.BuildingSystem;
 using UnityEngine;
 using DORBEDEX;
-using SpiritLand.Localization;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Polygon;
 
@@ -32,13 +31,13 @@ namespace SpiritLand.BuildingSystem
                     if (bSpatialComponent != null)
                         name = bSpatialComponent.Controller.Descriptor.NameLocalized;
                     else if (item.Owner != null)
-                        name = (item.Owner.GetType().Name).GetTranslation();
+                        name = LocalizationUtils.GetTranslation(item.Owner.GetType().Name);
                     else if (item.GameObject.GetComponent<ProceduralRock>() != null)
-                        name = ("COMMON_CLIFF_ROCK").GetTranslation();
+                        name = LocalizationUtils.GetTranslation("COMMON_CLIFF_ROCK");
                     else if (item.GameObject != null)
-                        name = (item.GameObject.name).GetTranslation();
+                        name = LocalizationUtils.GetTranslation(item.GameObject.name);
 
-                    var localizedString = string.Format(("BUILDING_CONSTRUCTION_RULE_BLOQUED_{0}").GetTranslation(), name);
+                    var localizedString = string.Format(LocalizationUtils.GetTranslation("BUILDING_CONSTRUCTION_RULE_BLOQUED_{0}"), name);
                     result.ErrorWithPosition(localizedString, World.Terrain.GetExactPositionAt(item.Polygon.Centroid()));
                 }
             }

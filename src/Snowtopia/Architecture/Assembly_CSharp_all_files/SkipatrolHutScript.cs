@@ -4,6 +4,7 @@ using System.Linq;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;
+using DORBEDEX.Unity;
 
 public class SkipatrolHutScript : AWorkAgentBuildingScript
 {

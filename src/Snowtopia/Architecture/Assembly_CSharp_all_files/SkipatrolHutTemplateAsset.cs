@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu (menuName = "Snowtopia/Gameplay/Ski patrol Hut/Template", fileName = "Ski patrol Hut - Data")]
 public class SkipatrolHutTemplateAsset : BuildingTemplateAsset {

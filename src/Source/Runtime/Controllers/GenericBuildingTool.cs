@@ -12,6 +12,7 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.Rendering;
+using SpiritLand.BuildingSystem;
 
 
 [System.Serializable]

@@ -1,7 +1,3 @@
-using AI.Tasks;
-using Focus.Utils;
-using Interface.FocusHandling;
-using Invector;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using Sirenix.OdinInspector;

@@ -1,6 +1,4 @@
-using AI.Tasks;
-using Interface;
-using Interface.FocusHandling;
+using static Interface;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using System;

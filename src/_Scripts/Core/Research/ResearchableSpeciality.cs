@@ -1,4 +1,3 @@
-using Invector;
 using DORBEDEX.Unity;
 using Sirenix.OdinInspector;
 using UnityEngine;

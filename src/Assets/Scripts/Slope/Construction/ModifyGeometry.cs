@@ -1,8 +1,6 @@
 using System;
 
-using DORBEDEX.Unity.Game;
 using DORBEDEX.Unity.Input;
-using DORBEDEX.Unity.World.DrawLines;
 using DORBEDEX.Unity.Geometry.Lines;
 using DORBEDEX.Unity.Geometry.Curves;
 

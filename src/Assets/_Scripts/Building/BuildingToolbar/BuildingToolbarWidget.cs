@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Game;
 
 public abstract class BuildingToolbarWidget<T> : AToolbarPanel where T : BuildingToolbarElementWidget
 {

@@ -1,4 +1,3 @@
-using S3Utils;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using S3Utils;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using System;
@@ -10,6 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ModelShark;
 using TMPro;
+using SpiritLand.BuildingSystem;
 
 public class ResearchesResearchableResearchWidget : SerializedMonoBehaviour
 {
@@ -317,7 +317,7 @@ public class ResearchesResearchableResearchWidget : SerializedMonoBehaviour
 
         SetNameDisplayed(ResearchItem.Status != ResearchItem.EResearchStatus.Locked);
 
-        if (Research.Speciality == ESpecialityType.NONE)
+        if (Research.Speciality == ESpecialityType.None)
         {
             if (ResearchItem.Status == ResearchItem.EResearchStatus.Locked)
             {

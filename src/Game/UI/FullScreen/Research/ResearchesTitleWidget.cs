@@ -1,4 +1,3 @@
-using ModelShark.Coconut;
 using TMPro;
 using UnityEngine;
 using static TechTreeData;

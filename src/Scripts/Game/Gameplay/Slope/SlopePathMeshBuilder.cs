@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DORBEDEX.Unity.Geometry.Curves;
 using DORBEDEX.Unity.Geometry.Scanners;
 using UnityEngine;
-using World.Systems;
 
 public class SlopePathMeshBuilder
 {

@@ -1,18 +1,10 @@
 using System;
-using Game.Data;
 using DORBEDEX.Unity.Geometry.Curves;
 using DORBEDEX.Unity.Geometry.Scanners;
-using NodeCanvas.Framework;
-using ParadoxNotion.Design;
-using Snowtopia.Gameplay.Gameorld;
 using UnityEngine;
 using UnityEngine.Rendering;
-using World.Data;
-using World.Systems;
 using Random = System.Random;
 using Shapes;
-using Game.Systems.SimulationSystem;
-using Shapes2D;
 
 public class SlopeScript : BaseBuildingScript
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 /// <summary>
 /// Holds the computed stats of a constructor lodge

@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(fileName = "Constructor Lodge - Data", menuName = "Snowtopia/Gameplay/Constructor Lodge/Template")]
 public class ConstructorLodgeTemplateAsset : BuildingTemplateAsset

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DORBEDEX.Unity;
 
 public class ConstructingSelectionContent : BaseSelectionContent, IBuildingSelectionContent, ISelectionContent
 {

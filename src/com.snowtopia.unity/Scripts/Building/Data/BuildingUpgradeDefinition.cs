@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Sirenix.OdinInspector;
-using SpiritLand.Localization;
 using DORBEDEX.Unity;
 
 namespace SpiritLand.BuildingSystem

@@ -53,14 +53,14 @@ public abstract class ASimpleBuildingScript : BaseBuildingScript
             Position = BuildingController.BuildingComponent.transform.position,
             Rotation = BuildingController.BuildingComponent.transform.rotation.eulerAngles,
         };
-        output.BuildingParameters = parameters.AsDataBlock();
+        output.BuildingParameters = SaveUtility.AsDataBlock(parameters);
 
         var state = new SimpleBuildingSaveData.V1
         {
             Name = BuildingController.Name,
             ChildrenData = SaveChildrenSaveData()
         };
-        output.BuildingState = state.AsDataBlock();
+        output.BuildingState = SaveUtility.AsDataBlock(state);
 
         return output;        
     }

@@ -1,8 +1,8 @@
-using Game;
 using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SpiritLand.BuildingSystem;
 
 public class LiftBuildingToolbar : BuildingToolbarWidget<LiftBuildingWidget>
 {
@@ -21,7 +21,7 @@ public class LiftBuildingToolbar : BuildingToolbarWidget<LiftBuildingWidget>
 	{
 		base.Inflate();
 		//Get all unlocked building for this panel
-		foreach (BuildingDescriptor building in GameplaySession.Buildings.Unlocked.Where(x => x.BuildingScript is LiftScript))
+		foreach (BuildingDescriptor building in Game.GameplaySession.Buildings.Unlocked.Where(x => x.BuildingScript is LiftScript))
 		{
 			if (m_Elements.Find(x => x.BuidlingDescriptor == building) == null)
 			{

@@ -2,7 +2,6 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 
 public class LiftBuildingToolbarTooltipWidget : BuildingToolbarTooltipWidget<LiftBuildingWidget>
 {

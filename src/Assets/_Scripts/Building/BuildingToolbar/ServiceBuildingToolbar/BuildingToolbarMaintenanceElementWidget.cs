@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
+using SpiritLand.BuildingSystem;
 
 public class BuildingToolbarMaintenanceElementWidget : BuildingToolbarWidget<BuildingToolbarMaintenanceWidget>
 {
@@ -19,7 +19,7 @@ public class BuildingToolbarMaintenanceElementWidget : BuildingToolbarWidget<Bui
 	{
 		base.Inflate();
 		//Get all unlocked building for this panel
-		foreach (BuildingDescriptor building in GameplaySession.Buildings.Unlocked.Where(x => x.BuildingScript is AWorkAgentBuildingScript))
+		foreach (BuildingDescriptor building in Game.GameplaySession.Buildings.Unlocked.Where(x => x.BuildingScript is AWorkAgentBuildingScript))
 		{
 			if (m_Elements.Find(x => x.BuidlingDescriptor == building) == null)
 			{

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 
 public class BuildingToolbarMaintenanceTooltipWidget : BuildingToolbarTooltipWidget<BuildingToolbarMaintenanceWidget>
 {

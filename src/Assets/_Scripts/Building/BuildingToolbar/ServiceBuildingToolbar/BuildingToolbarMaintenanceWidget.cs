@@ -1,8 +1,8 @@
-using Game;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SpiritLand.BuildingSystem;
 
 public class BuildingToolbarMaintenanceWidget : BuildingToolbarElementWidget
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 public class SnowgroomerWharehouseRuntimeData
 {

@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Gameplay/Snowgroomer Wharehouse/Template", fileName = "Snowgroomer Wharehouse - Data")]
 public class SnowgroomerWharehouseTemplateAsset : BuildingTemplateAsset

@@ -6,6 +6,7 @@ using DORBEDEX.Unity.Geometry.Curves;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 [Serializable]
 public class LiftBuildingTool : BaseInterfaceTool

@@ -1,3 +1,4 @@
+using DORBEDEX.Unity;
 public class BuildingDestroyable : IDestroyable
 {
 	public BuildingController Building { get; private set; }

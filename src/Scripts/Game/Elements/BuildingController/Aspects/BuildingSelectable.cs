@@ -1,4 +1,5 @@
 using System;
+using DORBEDEX.Unity;
 
 public class BuildingSelectable : ISelectable
 {

@@ -1,3 +1,4 @@
+using DORBEDEX.Unity;
 public class BuildingTargetable : ITargetable
 {
     public BuildingController Building { get; private set; }

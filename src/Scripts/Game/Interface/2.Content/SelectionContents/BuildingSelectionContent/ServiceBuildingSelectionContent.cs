@@ -83,7 +83,7 @@ public class ServiceBuildingSelectionContent : BuildingSelectionContent
         for (int i = m_NeedsRoot.childCount - 1; i >= 0; i--)
             DestroyImmediate(m_NeedsRoot.GetChild(i).gameObject);
 
-        var need = Building.VisitorNeeds.OrderBy(x => x.Need.GetNeedCategoryOrder()).ToArray();
+        var need = Building.VisitorNeeds.OrderBy(x => VisitorNeedsUtils.GetNeedCategoryOrder(x.Need)).ToArray();
         Dictionary<EVisitorNeed, float> needValues = new Dictionary<EVisitorNeed, float>();
         foreach (var needData in need)
         {
@@ -102,7 +102,7 @@ public class ServiceBuildingSelectionContent : BuildingSelectionContent
         foreach (var needValue in needValues.Keys)
         {
             var model = Instantiate(m_NeedModel, m_NeedsRoot);
-            string label = LocalizationUtils.GetTranslation(needValue.GetNeedNameKey());
+            string label = LocalizationUtils.GetTranslation(VisitorNeedsUtils.GetNeedNameKey(needValue));
             model.Inflate(ValueFormater.FormatWithColor(needValues[needValue], "{0:0.####}"), label);
         }
         m_UpgradesPassivesWidget.Inflate(Building.Modifiers);

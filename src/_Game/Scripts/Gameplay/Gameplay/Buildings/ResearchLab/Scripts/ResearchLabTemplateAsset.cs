@@ -1,5 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 
 [CreateAssetMenu(menuName = "Snowtopia/Gameplay/Research Lab/Template", fileName = "Research Lab - Data")]

@@ -1,6 +1,7 @@
 using System.Linq;
 
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 public class BuildingToolbarServiceElementWidget : BuildingToolbarWidget<BuildingToolbarServiceWidget>
 {

@@ -4,6 +4,7 @@ using TMPro;
 
 using UnityEngine;
 using UnityEngine.UI;
+using SpiritLand.BuildingSystem;
 
 public class BuildingToolbarServiceWidget : BuildingToolbarElementWidget
 {

@@ -8,8 +8,6 @@ using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Unity.Geometry.Shape;
 using DORBEDEX.Unity.Geometry.Shape.Tests;
 using UnityEngine;
-using static Game.Data.Layers;
-using Layers = Game.Data.Layers;
 
 public class LiftBuilder
 {
@@ -120,7 +118,7 @@ public class LiftBuilder
         selectionMesh.UploadMeshData(false);
 
         //Create lift selection collider
-        float layerNumber = (uint)Mathf.Log((uint)Layers.Selection.value, 2); //0b10000 -> 4
+        float layerNumber = (uint)Mathf.Log((uint)Game.Data.Layers.Selection.value, 2); //0b10000 -> 4
         GameObjectBuilder colliderBuilder = new GameObjectBuilder("SelectionCollider", this.m_liftComponent.gameObject);
         colliderBuilder.GameObject.layer = (int)layerNumber;
         colliderBuilder.GameObject.transform.position = Vector3.zero;
@@ -228,14 +226,14 @@ public class LiftBuilder
         
         if (m_template.IsGroundLift)
         {
-            this.m_liftComponent.LiftPathCollision.Layer = (LayerMask)ConstructionAerial | NavigationBlocked;
+            this.m_liftComponent.LiftPathCollision.Layer = (LayerMask)Game.Data.Layers.ConstructionAerial | Game.Data.Layers.NavigationBlocked;
             this.m_liftComponent.LiftPathCollision.ConstructionFlags = CollisionConstructionFlags.BlockedByNavigation |
                                                                        CollisionConstructionFlags.BlockedByGroundConstructions |
                                                                        CollisionConstructionFlags.BlockedByAerialConstructions;
         }
         else
         {
-            this.m_liftComponent.LiftPathCollision.Layer = ConstructionAerial;
+            this.m_liftComponent.LiftPathCollision.Layer = Game.Data.Layers.ConstructionAerial;
             this.m_liftComponent.LiftPathCollision.ConstructionFlags = CollisionConstructionFlags.BlockedByGroundConstructions |
                                                                        CollisionConstructionFlags.BlockedByAerialConstructions | 
                                                                        CollisionConstructionFlags.CanBuildOnRocks |

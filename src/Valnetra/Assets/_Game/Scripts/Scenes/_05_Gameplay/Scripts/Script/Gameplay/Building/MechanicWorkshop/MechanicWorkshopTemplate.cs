@@ -1,5 +1,6 @@
 using UnityEngine;
 using Sirenix.OdinInspector;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Gameplay/Mechanic Workshop/Template",
      fileName = "Mechanic Workshop - Data")]
