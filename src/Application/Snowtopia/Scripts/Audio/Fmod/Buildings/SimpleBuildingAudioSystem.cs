@@ -1,4 +1,6 @@
 using DORBEDEX.Unity;
+using FMOD.Studio;
+using FMODUnity;
 
 /// <summary>
 /// Audio of a building: a sound on selection, a loop while it is built and its own loop once created
@@ -16,8 +18,9 @@ public class SimpleBuildingAudioSystem : IBuildingAudioSystem
     /// </summary>
     public bool EnableLoopAudio = true;
 
-    private AudioGameObjectController m_construction;
-    private AudioGameObjectController m_loop;
+    private EventInstance m_construction;
+    private EventInstance m_loop;
+    private bool m_created;
     private bool m_loopPlaying;
 
     public void OnStart()
@@ -32,21 +35,17 @@ public class SimpleBuildingAudioSystem : IBuildingAudioSystem
 
     public void OnEndConstruction()
     {
-        Stop(m_construction);
-        m_construction = null;
+        Stop(ref m_construction);
     }
 
     public void OnCreate()
     {
-        if (!string.IsNullOrEmpty(LoopEvent))
-        {
-            m_loop = new AudioGameObjectController { Event = LoopEvent, GameObject = BuildingController.GameObject };
-        }
+        m_created = true;
     }
 
     public void OnUpdate()
     {
-        if (m_loop == null || m_loopPlaying == EnableLoopAudio)
+        if (!m_created || string.IsNullOrEmpty(LoopEvent) || m_loopPlaying == EnableLoopAudio)
         {
             return;
         }
@@ -54,12 +53,11 @@ public class SimpleBuildingAudioSystem : IBuildingAudioSystem
         m_loopPlaying = EnableLoopAudio;
         if (m_loopPlaying)
         {
-            m_loop.PrepareInstance();
-            m_loop.StartInstance();
+            m_loop = Play(LoopEvent);
         }
         else
         {
-            m_loop.StopInstance();
+            Stop(ref m_loop);
         }
     }
 
@@ -67,8 +65,8 @@ public class SimpleBuildingAudioSystem : IBuildingAudioSystem
     {
         BuildingController.Selectable.OnSelect -= OnSelect;
 
-        Stop(m_construction);
-        Stop(m_loop);
+        Stop(ref m_construction);
+        Stop(ref m_loop);
     }
 
     private void OnSelect(ISelectable a_selectable)
@@ -79,25 +77,26 @@ public class SimpleBuildingAudioSystem : IBuildingAudioSystem
         }
     }
 
-    private AudioGameObjectController Play(string a_event)
+    private EventInstance Play(string a_event)
     {
         if (string.IsNullOrEmpty(a_event))
         {
-            return null;
+            return default(EventInstance);
         }
 
-        AudioGameObjectController controller = new AudioGameObjectController { Event = a_event, GameObject = BuildingController.GameObject };
-        controller.PrepareInstance();
-        controller.StartInstance();
-        return controller;
+        EventInstance instance = RuntimeManager.CreateInstance(a_event);
+        RuntimeManager.AttachInstanceToGameObject(instance, BuildingController.GameObject.transform);
+        instance.start();
+        return instance;
     }
 
-    private static void Stop(AudioGameObjectController a_controller)
+    private static void Stop(ref EventInstance a_instance)
     {
-        if (a_controller != null)
+        if (a_instance.isValid())
         {
-            a_controller.StopInstance();
-            a_controller.ReleaseInstance();
+            a_instance.stop(STOP_MODE.ALLOWFADEOUT);
+            a_instance.release();
         }
+        a_instance = default(EventInstance);
     }
 }
