@@ -53,14 +53,14 @@ public abstract class ASimpleBuildingScript : BaseBuildingScript
             Position = BuildingController.BuildingComponent.transform.position,
             Rotation = BuildingController.BuildingComponent.transform.rotation.eulerAngles,
         };
-        output.BuildingParameters = SaveUtility.AsDataBlock(parameters);
+        output.BuildingParameters = parameters.AsDataBlock();
 
         var state = new SimpleBuildingSaveData.V1
         {
             Name = BuildingController.Name,
             ChildrenData = SaveChildrenSaveData()
         };
-        output.BuildingState = SaveUtility.AsDataBlock(state);
+        output.BuildingState = state.AsDataBlock();
 
         return output;        
     }
