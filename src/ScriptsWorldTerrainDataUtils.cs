@@ -11,7 +11,7 @@ public static class TerrainDataUtils {
         return (i / data.heightmapResolution, i % data.heightmapResolution);
     }
 
-    public static Vector2 WorldPositionAtCoordinates(TerrainData data, int x, int y) {
+    public static Vector2 WorldPositionAtCoordinates(this TerrainData data, int x, int y) {
         return new Vector2(
             Unit.Map(0, data.heightmapResolution - 1, -0.5f * data.size.x, 0.5f * data.size.x, x),
             Unit.Map(0, data.heightmapResolution - 1, -0.5f * data.size.z, 0.5f * data.size.z, y));

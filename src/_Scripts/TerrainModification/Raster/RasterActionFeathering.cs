@@ -7,6 +7,7 @@ using Unity.Collections;
 using Unity.Jobs;
 using UnityEngine;
 using static Unity.Mathematics.math;
+using Polygon = DORBEDEX.Unity.Geometry.Polygon;
 
 namespace TerrainModification
 {
