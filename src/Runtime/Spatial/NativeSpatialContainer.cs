@@ -51,7 +51,7 @@ public class NativeSpatialContainer : ISpatialPolygonContainer
         };
         while (colors.Count < 50)
         {
-            colors.Add(RandomHelper.NextColor(Core.Random));
+            colors.Add(DORBEDEX.Unity.RandomHelper.NextColor(Core.Random));
         }
 
         HashSet<SpatialContainerPolygon> addedPolygons = new HashSet<SpatialContainerPolygon>();
@@ -81,7 +81,7 @@ public class NativeSpatialContainer : ISpatialPolygonContainer
         List<Color> colors = new List<Color>();
         while (colors.Count < 51)
         {
-            colors.Add(RandomHelper.NextColor(rand) * 0.5f);
+            colors.Add(DORBEDEX.Unity.RandomHelper.NextColor(rand) * 0.5f);
         }
 
         HashSet<SpatialContainerPolygon> addedPolygons = new HashSet<SpatialContainerPolygon>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using DORBEDEX.Structures;
 using DORBEDEX.Unity;
 using Priority_Queue;
 using UnityEngine;

@@ -253,7 +253,7 @@ public class DemoVisitorProfileController
         VisitorToSpawn += Mathf.FloorToInt(tmp);
         tmp %= 1;
 
-        if (RandomHelper.NextFloat(Core.Random) < tmp)
+        if (DORBEDEX.RandomHelper.NextFloat(Core.Random) < tmp)
             VisitorToSpawn++;
 
         VisitorToSpawn = Mathf.Min(VisitorToSpawn, experiencingMaxVisitors - count);

@@ -40,7 +40,7 @@ public class SkiingLocomotionControler : IAgentLocomotionControler
 		m_state.CurrentSlopeTime = closestPoint.Time;
 		m_state.Offset = offset;
 
-		m_state.RandomOffset = RandomHelper.NextFloat(Core.Random, 0, 100);
+		m_state.RandomOffset = DORBEDEX.RandomHelper.NextFloat(Core.Random, 0, 100);
 	}
 
 	public static float GetMaxDesiredSpeed(float a_visitorSkillLevel)

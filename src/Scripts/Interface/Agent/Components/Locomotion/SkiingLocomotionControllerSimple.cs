@@ -131,8 +131,8 @@ public class SkiingLocomotionControlerSimple : IAgentLocomotionControler
 	void PlanNextWavePoint(float width, float currentOffset)
 	{
 		// Plan the next wave points
-		float nextProgression = RandomHelper.NextFloat(Core.Random, 2, 3) * GetMaxDesiredSpeed(m_agent.Visitor.Profile.Skill.Value);
-		float nextOffset = RandomHelper.NextSign(Core.Random) * (RandomHelper.NextFloat(Core.Random) * (width - 1) * 0.5f);
+		float nextProgression = DORBEDEX.RandomHelper.NextFloat(Core.Random, 2, 3) * GetMaxDesiredSpeed(m_agent.Visitor.Profile.Skill.Value);
+		float nextOffset = DORBEDEX.RandomHelper.NextSign(Core.Random) * (DORBEDEX.RandomHelper.NextFloat(Core.Random) * (width - 1) * 0.5f);
 		const float spaceFromCurveStartEnd = 2;
 
 		float fromCurveOffset = spaceFromCurveStartEnd / Slope.ControlCurve.Length;

@@ -265,7 +265,7 @@ public class VisitorBrain : IAgentBrain
         if(m_delayBeforeNextPlan > 0)
             return null;
 
-        m_delayBeforeNextPlan = RandomHelper.NextFloat(Core.Random, 0.8f, 1.5f);
+        m_delayBeforeNextPlan = DORBEDEX.RandomHelper.NextFloat(Core.Random, 0.8f, 1.5f);
 
         // NOTE: We interrup the current plan otherwise we'll continue the past plan while trying to solve the next plan
         m_visitorPlan.Interrupt();
@@ -337,7 +337,7 @@ public class VisitorBrain : IAgentBrain
 
         if(totalWeight > 0f)
         {
-            float weight = RandomHelper.NextFloat(Core.Random, 0f, totalWeight - 0.0001f);
+            float weight = DORBEDEX.RandomHelper.NextFloat(Core.Random, 0f, totalWeight - 0.0001f);
 
             for(int i = 0; i < m_pathFinder.Runs.Count; ++i)
             {

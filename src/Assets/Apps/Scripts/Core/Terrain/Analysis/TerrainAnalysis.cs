@@ -1,3 +1,4 @@
+using DORBEDEX;
 using DORBEDEX.Structures;
 using DORBEDEX.Services.Spatial;
 using System.Collections.Generic;
