@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ModelShark;
 using TMPro;
+using SpiritLand.BuildingSystem;
 
 public class ResearchesResearchableResearchWidget : SerializedMonoBehaviour
 {
@@ -316,7 +317,7 @@ public class ResearchesResearchableResearchWidget : SerializedMonoBehaviour
 
         SetNameDisplayed(ResearchItem.Status != ResearchItem.EResearchStatus.Locked);
 
-        if (Research.Speciality == ESpecialityType.NONE)
+        if (Research.Speciality == ESpecialityType.None)
         {
             if (ResearchItem.Status == ResearchItem.EResearchStatus.Locked)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using UnityEngine;
+using SpiritLand.BuildingSystem;
 
 public class TestBuildingComponent : MonoBehaviour
 {
@@ -31,7 +32,7 @@ public class TestBuildingComponent : MonoBehaviour
         var navAreaComponents = transform.GetComponentsInSelfAndChildren<NavigationAreaComponent>();
         foreach (var areaComponent in navAreaComponents)
         {
-            var area = Game.NavigationGeometryService.CreateArea(areaComponent.GetPolygon(), transform.position.y);
+            var area = Game.NavigationGeometryService.CreateArea(areaComponent.Polygon, transform.position.y);
             m_navAreas.Add(area);
         }
 
