@@ -1,4 +1,3 @@
-using DORBEDEX.Unity.SceneManagement;
 using Sirenix.OdinInspector;
 using System;
 using UnityEngine;

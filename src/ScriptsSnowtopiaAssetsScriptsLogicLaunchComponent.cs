@@ -1,6 +1,5 @@
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Framework;
-using DORBEDEX.Unity.SceneManagement;
 using UnityEngine;
 
 public class LaunchComponent : MonoBehaviour {

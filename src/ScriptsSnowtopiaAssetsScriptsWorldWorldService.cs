@@ -3,7 +3,6 @@ using UnityEngine;
 using Unity.Mathematics;
 using System.Collections.Generic;
 using DORBEDEX;
-using DORBEDEX.SignalProcessing;
 using DORBEDEX.Unity.Framework;
 using DORBEDEX.Unity.Geometry;
 using System;

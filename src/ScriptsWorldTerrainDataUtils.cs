@@ -1,7 +1,6 @@
 using DORBEDEX;
 using DORBEDEX.Unity;
 using UnityEngine;
-using DORBEDEX.SignalProcessing;
 public static class TerrainDataUtils {
     public static int ToLinearIndex(TerrainData data, int x, int y) {
         return x * data.heightmapResolution + y;

@@ -1,5 +1,4 @@
 using DORBEDEX;
-using DORBEDEX.Structures.IntegerBitmask;
 using DORBEDEX.Unity;
 using System;
 using System.Collections.Generic;

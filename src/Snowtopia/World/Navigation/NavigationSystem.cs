@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORBEDEX.Unity;
-using DORBEDEX.Unity.Field;
 using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Structures;
 using Sirenix.OdinInspector;

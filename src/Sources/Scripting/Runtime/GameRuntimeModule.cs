@@ -7,9 +7,7 @@ using DORBEDEX.Unity;
 using DORBEDEX.Unity.Framework;
 using DORBEDEX.Unity.Geometry.Polygon;
 using Sirenix.OdinInspector;
-using DORBEDEX.Graph.AStar;
 using DORBEDEX.Time;
-using DORBEDEX.Unity.Spatial.Container;
 using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Modules/GameRuntime")]

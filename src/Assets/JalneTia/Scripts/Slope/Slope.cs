@@ -7,7 +7,6 @@ using I2.Loc;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Curves;
-using DORBEDEX.Unity.Services;
 using Vector3 = UnityEngine.Vector3;
 using Color = UnityEngine.Color;
 

@@ -1,6 +1,5 @@
 using System;
 
-using DORBEDEX.Unity.Input;
 using DORBEDEX.Unity.Geometry.Lines;
 using DORBEDEX.Unity.Geometry.Curves;
 

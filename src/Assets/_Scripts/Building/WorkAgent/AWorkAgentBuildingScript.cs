@@ -1,4 +1,3 @@
-using DORBEDEX.Unity.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Logic;
 using DORBEDEX.Unity;
-using DORBEDEX.Common.Lidgren;
-using DORBEDEX.Common.Lidgren.GameLogicService.Buildings;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

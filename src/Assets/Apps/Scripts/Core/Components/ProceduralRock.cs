@@ -1,8 +1,6 @@
 using DORBEDEX.Maths;
-using DORBEDEX.Services.Spatial;
 using DORBEDEX.Structures;
 using DORBEDEX.Unity;
-using DORBEDEX.Unity.AI;
 using Sirenix.OdinInspector;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry;
 using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Unity.Geometry.Shape;
-using DORBEDEX.Unity.Models;
 using Sirenix.OdinInspector;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using DORBEDEX;
 using DORBEDEX.Structures;
-using DORBEDEX.Services.Spatial;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

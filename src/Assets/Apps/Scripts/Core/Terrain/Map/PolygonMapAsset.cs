@@ -1,4 +1,3 @@
-using DORBEDEX.Structures.Maps;
 using DORBEDEX.Unity;
 using Sirenix.OdinInspector;
 using System;

@@ -1,6 +1,4 @@
-using DORBEDEX.Services.Spatial;
 using DORBEDEX.Structures;
-using DORBEDEX.Structures.Maps;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry;
 using DORBEDEX.Unity.Geometry.Polygon;

@@ -1,4 +1,3 @@
-using DORBEDEX.Unity.World;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
