@@ -1,7 +1,6 @@
 using DORBEDEX;
 using DORBEDEX.Unity;
 using UnityEngine;
-using DORBEDEX.SignalProcessing;
 public static class TerrainDataUtils {
     public static int ToLinearIndex(TerrainData data, int x, int y) {
         return x * data.heightmapResolution + y;
@@ -11,7 +10,7 @@ public static class TerrainDataUtils {
         return (i / data.heightmapResolution, i % data.heightmapResolution);
     }
 
-    public static Vector2 WorldPositionAtCoordinates(TerrainData data, int x, int y) {
+    public static Vector2 WorldPositionAtCoordinates(this TerrainData data, int x, int y) {
         return new Vector2(
             Unit.Map(0, data.heightmapResolution - 1, -0.5f * data.size.x, 0.5f * data.size.x, x),
             Unit.Map(0, data.heightmapResolution - 1, -0.5f * data.size.z, 0.5f * data.size.z, y));

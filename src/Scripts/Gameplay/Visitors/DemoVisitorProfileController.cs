@@ -1,5 +1,4 @@
 using DORBEDEX;
-using DORBEDEX.Structures.IntegerBitmask;
 using DORBEDEX.Unity;
 using System;
 using System.Collections.Generic;
@@ -253,7 +252,7 @@ public class DemoVisitorProfileController
         VisitorToSpawn += Mathf.FloorToInt(tmp);
         tmp %= 1;
 
-        if (RandomHelper.NextFloat(Core.Random) < tmp)
+        if (DORBEDEX.RandomHelper.NextFloat(Core.Random) < tmp)
             VisitorToSpawn++;
 
         VisitorToSpawn = Mathf.Min(VisitorToSpawn, experiencingMaxVisitors - count);

@@ -1,5 +1,3 @@
-using AI.Tasks;
-using Interface.FocusHandling;
 using DORBEDEX;
 using DORBEDEX.Unity;
 using Sirenix.OdinInspector;

@@ -2,6 +2,7 @@ using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SpiritLand.BuildingSystem;
 
 public class BuildingToolbarMaintenanceWidget : BuildingToolbarElementWidget
 {
