@@ -18,6 +18,7 @@ namespace UnityEngine
     public sealed class ComputeBuffer : IDisposable
     {
         Array m_data;
+        uint m_counter;
 
         public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default) { }
 
@@ -46,6 +47,20 @@ namespace UnityEngine
             if (m_data != null)
             {
                 Array.Copy(m_data, data, Math.Min(m_data.Length, data.Length));
+            }
+        }
+
+        public void SetCounterValue(uint counterValue) => m_counter = counterValue;
+
+        public static void CopyCount(ComputeBuffer src, ComputeBuffer dst, int dstOffsetBytes)
+        {
+            if (dst.m_data is Array a && a.Length > 0)
+            {
+                int index = dstOffsetBytes / Math.Max(1, dst.stride);
+                if (index < a.Length && a.GetType().GetElementType() == typeof(uint))
+                {
+                    a.SetValue(src.m_counter, index);
+                }
             }
         }
 

@@ -37,6 +37,8 @@ namespace UnityEngine
             }
         }
 
+        public int heightmapWidth => heightmapResolution;
+        public int heightmapHeight => heightmapResolution;
         public Vector3 size { get => m_size; set => m_size = value; }
         public Bounds bounds => new Bounds(m_size * 0.5f, m_size);
         public Vector3 heightmapScale => new Vector3(m_size.x / (heightmapResolution - 1), m_size.y, m_size.z / (heightmapResolution - 1));
@@ -108,6 +110,31 @@ namespace UnityEngine
 
     public sealed class Terrain : Behaviour
     {
+        public enum MaterialType
+        {
+            BuiltInStandard,
+            BuiltInLegacyDiffuse,
+            BuiltInLegacySpecular,
+            Custom
+        }
+
+        MaterialPropertyBlock m_splatBlock;
+
+        public MaterialType materialType { get; set; }
+        public void SetSplatMaterialPropertyBlock(MaterialPropertyBlock properties) => m_splatBlock = properties;
+
+        public void GetSplatMaterialPropertyBlock(MaterialPropertyBlock dest)
+        {
+            dest.Clear();
+            if (m_splatBlock != null)
+            {
+                foreach (KeyValuePair<int, object> pair in m_splatBlock.m_values)
+                {
+                    dest.m_values[pair.Key] = pair.Value;
+                }
+            }
+        }
+
         public TerrainData terrainData { get; set; }
         public Material materialTemplate { get; set; }
         public bool drawHeightmap { get; set; } = true;

@@ -33,8 +33,8 @@ public class PointerFollowComponent : MonoBehaviour
     {
         Vector2 pos = RectTransform.anchoredPosition;
 
-        pos.x = Input.mousePosition.x - Screen.width * RectTransform.anchorMin.x;
-        pos.y = Input.mousePosition.y - Screen.height * RectTransform.anchorMin.y;
+        pos.x = Input.mousePosition.x - UnityEngine.Screen.width * RectTransform.anchorMin.x;
+        pos.y = Input.mousePosition.y - UnityEngine.Screen.height * RectTransform.anchorMin.y;
 
         RectTransform.anchoredPosition = pos;
     }
