@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Color, Color32 and ColorUtility (Unity engine): colour values and conversions.
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Color : IEquatable<Color>
     {

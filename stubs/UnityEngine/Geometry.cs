@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Rect, Bounds, Ray and Plane (Unity engine): geometric value types.
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Rect : IEquatable<Rect>
     {
@@ -48,6 +50,7 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Bounds : IEquatable<Bounds>
     {
@@ -135,6 +138,7 @@ namespace UnityEngine
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
     }
 
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Ray
     {
@@ -149,6 +153,7 @@ namespace UnityEngine
         public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
     }
 
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Plane
     {

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine.LayerMask (Unity engine): layer bit masks and the project's layer names.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct LayerMask
     {

@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Matrix4x4 (Unity engine): 4x4 matrix maths (column vectors, mRowColumn fields).
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Matrix4x4 : IEquatable<Matrix4x4>
     {

@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Quaternion (Unity engine): rotations (Unity's Z-X-Y Euler order, left-handed axes).
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Quaternion : IEquatable<Quaternion>
     {

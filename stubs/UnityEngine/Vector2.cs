@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine): 2D vector maths.
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Vector2 : IEquatable<Vector2>, IFormattable
     {

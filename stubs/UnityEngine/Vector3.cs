@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Vector3 (Unity engine): 3D vector maths.
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Vector3 : IEquatable<Vector3>, IFormattable
     {

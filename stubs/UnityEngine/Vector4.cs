@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Vector4 (Unity engine): 4D vector maths.
 using System;
+using Newtonsoft.Json;
 using System.Globalization;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Vector4 : IEquatable<Vector4>
     {

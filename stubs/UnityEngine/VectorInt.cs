@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine.Vector2Int and Vector3Int (Unity engine): integer vectors.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Vector2Int : IEquatable<Vector2Int>
     {
@@ -42,6 +44,7 @@ namespace UnityEngine
         public override string ToString() => "(" + x + ", " + y + ")";
     }
 
+    [JsonObject(MemberSerialization.Fields)]
     [Serializable]
     public struct Vector3Int : IEquatable<Vector3Int>
     {
