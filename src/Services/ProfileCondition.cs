@@ -1,5 +1,6 @@
 using System;
 using DORBEDEX;
+using DORBEDEX.Unity;
 
 public interface IProfileCondition
 {

@@ -55,7 +55,7 @@ public static class SlopePlacementHelper
             if (zone.Polygon.Bounds.Distance(cursorPosition) > MaxDistance)
                 continue;
 
-            PolygonHelper.ClosestOnPolygon(zone.Polygon, cursorPosition, ref pointProjectedOnBorder, ref forward);
+            PolygonHelper.ClosestOnPolygon(zone.Polygon, cursorPosition, out pointProjectedOnBorder, out forward);
 
             if (UnityEngine.Vector2.Distance(pointProjectedOnBorder, cursorPosition) < snappingDistance)
             {

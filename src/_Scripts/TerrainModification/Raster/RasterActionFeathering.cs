@@ -96,11 +96,11 @@ namespace TerrainModification
         {
             for (int i = 0; i < ChunkWorldPositions.Length; i++)
             {
-                bool isInside = Polygon.NativePolygonHelper.Contains(PolygonData.Polygon, ChunkWorldPositions[i]);
+                bool isInside = DORBEDEX.Unity.Geometry.Polygon.NativePolygonHelper.Contains(PolygonData.Polygon, ChunkWorldPositions[i]);
                 float borderDistance = 0;
                 if (!isInside)
                 {
-                    borderDistance = Polygon.NativePolygonHelper.DistanceToBorder(PolygonData.Polygon, ChunkWorldPositions[i]);
+                    borderDistance = DORBEDEX.Unity.Geometry.Polygon.NativePolygonHelper.DistanceToBorder(PolygonData.Polygon, ChunkWorldPositions[i]);
                 }
                 float blend = 1 - Unit.SmoothStep(0, PolygonData.FadeDistance, borderDistance);
 

@@ -5,6 +5,7 @@ using Unity.Jobs;
 using UnityEngine;
 using DORBEDEX.Structures;
 using DORBEDEX;
+using DORBEDEX.Unity;
 
 [BurstCompile]
 public struct CheckCollisionFromCellJob : IJob
