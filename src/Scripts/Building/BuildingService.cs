@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using DORBEDEX;
 using Object = UnityEngine.Object;
+using DORBEDEX.Unity;
 
 namespace SpiritLand.BuildingSystem
 {
