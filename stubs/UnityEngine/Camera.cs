@@ -43,9 +43,8 @@ namespace UnityEngine
             get
             {
                 Camera first = null;
-                foreach (Object o in Engine.FindAll(typeof(Camera), false))
+                foreach (Camera c in Engine.Live(Engine.s_cameras, false))
                 {
-                    Camera c = (Camera)o;
                     if (!c.isActiveAndEnabled)
                     {
                         continue;
@@ -67,11 +66,11 @@ namespace UnityEngine
             get
             {
                 List<Camera> list = new List<Camera>();
-                foreach (Object o in Engine.FindAll(typeof(Camera), false))
+                foreach (Camera c in Engine.Live(Engine.s_cameras, false))
                 {
-                    if (((Camera)o).isActiveAndEnabled)
+                    if (c.isActiveAndEnabled)
                     {
-                        list.Add((Camera)o);
+                        list.Add(c);
                     }
                 }
                 return list.ToArray();

@@ -64,8 +64,29 @@ namespace UnityEngine
             }
         }
 
+        internal static readonly List<Camera> s_cameras = new List<Camera>();
+        internal static readonly List<Collider> s_colliders = new List<Collider>();
+
+        internal static List<T> Live<T>(List<T> list, bool includeInactive) where T : Component
+        {
+            list.RemoveAll(c => c.m_destroyed);
+            return list.FindAll(c => includeInactive || c.m_gameObject.activeInHierarchy);
+        }
+
         internal static void OnComponentAdded(Component c)
         {
+            if (c.m_gameObject.m_isAsset)
+            {
+                return;
+            }
+            if (c is Camera cam)
+            {
+                s_cameras.Add(cam);
+            }
+            else if (c is Collider col)
+            {
+                s_colliders.Add(col);
+            }
             if (c is MonoBehaviour mb && !c.m_gameObject.m_isAsset)
             {
                 s_behaviours.Add(mb);
@@ -390,6 +411,8 @@ namespace UnityEngine
             s_scriptables.Clear();
             s_destroyQueue.Clear();
             s_coroutines.Clear();
+            s_cameras.Clear();
+            s_colliders.Clear();
             s_suspend = 0;
         }
     }

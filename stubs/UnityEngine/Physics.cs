@@ -312,9 +312,8 @@ namespace UnityEngine
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             bool hitTriggers = triggers == QueryTriggerInteraction.Collide || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-            foreach (Object o in Engine.FindAll(typeof(Collider), false))
+            foreach (Collider c in Engine.Live(Engine.s_colliders, false))
             {
-                Collider c = (Collider)o;
                 if (!c.m_enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !hitTriggers))
                 {
                     continue;
