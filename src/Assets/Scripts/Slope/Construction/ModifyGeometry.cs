@@ -1,6 +1,5 @@
 using System;
 
-using DORBEDEX.Unity.Geometry.Lines;
 using DORBEDEX.Unity.Geometry.Curves;
 
 using Object = UnityEngine.Object;
@@ -8,7 +7,6 @@ using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 using Quaternion = UnityEngine.Quaternion;
 using DORBEDEX.Unity;
-using DORBEDEX.Shapes;
 using Random = UnityEngine.Random;
 
 

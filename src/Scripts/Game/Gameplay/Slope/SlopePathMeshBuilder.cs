@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DORBEDEX.Unity.Geometry.Curves;
-using DORBEDEX.Unity.Geometry.Scanners;
 using UnityEngine;
 
 public class SlopePathMeshBuilder

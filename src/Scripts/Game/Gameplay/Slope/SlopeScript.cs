@@ -1,6 +1,5 @@
 using System;
 using DORBEDEX.Unity.Geometry.Curves;
-using DORBEDEX.Unity.Geometry.Scanners;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Random = System.Random;

@@ -1,4 +1,3 @@
-using DORBEDEX.Maths;
 using DORBEDEX.Structures;
 using DORBEDEX.Unity;
 using Sirenix.OdinInspector;

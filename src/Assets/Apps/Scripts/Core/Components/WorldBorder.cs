@@ -1,4 +1,3 @@
-using DORBEDEX.Structures.Shapes;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry;
 using DORBEDEX.Unity.Geometry.Polygon;

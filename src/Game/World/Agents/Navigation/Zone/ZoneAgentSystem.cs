@@ -5,7 +5,6 @@ using DORBEDEX;
 using DORBEDEX.Structures;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Polygon;
-using DORBEDEX.Unity.Geometry.Primitives;
 using Shapes;
 using UnityEngine;
 

@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 using DORBEDEX.Unity;
 using UnityEngine;
 using DORBEDEX;
-using DORBEDEX.Geometry.Raycast;
-using DORBEDEX.Unity.Geometry.Raycast;
 using Shapes;
 
 public static class LiftBuildingUtils

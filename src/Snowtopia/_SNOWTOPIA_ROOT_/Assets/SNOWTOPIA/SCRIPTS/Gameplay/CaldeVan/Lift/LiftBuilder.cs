@@ -3,10 +3,8 @@ using System.Linq;
 using FMODUnity;
 using DORBEDEX;
 using DORBEDEX.Unity;
-using DORBEDEX.Unity.Geometry.Physic.CollisionChecker;
 using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Unity.Geometry.Shape;
-using DORBEDEX.Unity.Geometry.Shape.Tests;
 using UnityEngine;
 
 public class LiftBuilder
