@@ -1,0 +1,106 @@
+// Stand-in for Unity.Collections.NativeList<T> (Unity Collections package): a growable list over a managed array.
+// Copies share the same list, as in Unity.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Unity.Collections
+{
+    public struct NativeList<T> : IDisposable, IEnumerable<T> where T : struct
+    {
+        private sealed class Data
+        {
+            public T[] Items;
+            public int Length;
+        }
+
+        private Data m_Data;
+
+        public NativeList(Allocator allocator) : this(1, allocator)
+        {
+        }
+
+        public NativeList(int initialCapacity, Allocator allocator)
+        {
+            m_Data = new Data { Items = NativeArray<T>.Allocate(Math.Max(initialCapacity, 1), NativeArrayOptions.ClearMemory) };
+        }
+
+        public bool IsCreated => m_Data != null;
+
+        public int Length
+        {
+            get => m_Data.Length;
+            set
+            {
+                Capacity = Math.Max(Capacity, value);
+                if (value < m_Data.Length)
+                    Array.Clear(m_Data.Items, value, m_Data.Length - value);
+                m_Data.Length = value;
+            }
+        }
+
+        public int Capacity
+        {
+            get => m_Data.Items.Length;
+            set
+            {
+                if (value == m_Data.Items.Length)
+                    return;
+                var items = NativeArray<T>.Allocate(Math.Max(value, 1), NativeArrayOptions.ClearMemory);
+                Array.Copy(m_Data.Items, items, m_Data.Length);
+                m_Data.Items = items;
+            }
+        }
+
+        public T this[int index]
+        {
+            get
+            {
+                if ((uint)index >= (uint)m_Data.Length)
+                    throw new IndexOutOfRangeException($"Index {index} is out of range of '{m_Data.Length}' Length.");
+                return m_Data.Items[index];
+            }
+            set
+            {
+                if ((uint)index >= (uint)m_Data.Length)
+                    throw new IndexOutOfRangeException($"Index {index} is out of range of '{m_Data.Length}' Length.");
+                m_Data.Items[index] = value;
+            }
+        }
+
+        public void Add(T value)
+        {
+            if (m_Data.Length == m_Data.Items.Length)
+                Capacity = m_Data.Items.Length * 2;
+            m_Data.Items[m_Data.Length++] = value;
+        }
+
+        public void Clear()
+        {
+            Array.Clear(m_Data.Items, 0, m_Data.Length);
+            m_Data.Length = 0;
+        }
+
+        public void RemoveAtSwapBack(int index)
+        {
+            int last = --m_Data.Length;
+            m_Data.Items[index] = m_Data.Items[last];
+            m_Data.Items[last] = default;
+        }
+
+        public NativeArray<T> AsArray() => new NativeArray<T> { m_Array = m_Data.Items, m_Offset = 0, m_Length = m_Data.Length };
+
+        public T[] ToArray() => AsArray().ToArray();
+
+        public void Dispose()
+        {
+            m_Data = null;
+        }
+
+        public IEnumerator<T> GetEnumerator() => AsArray().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        public static implicit operator NativeArray<T>(NativeList<T> list) => list.AsArray();
+    }
+}
