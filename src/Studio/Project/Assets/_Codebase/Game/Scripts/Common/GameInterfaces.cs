@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-
-public interface IActionPopup : IPopup
-{
-    event Action OnValidate;
-}
+using DORBEDEX.Unity;
+using SpiritLand.BuildingSystem;
 
 public interface IAgentAttachementTarget
 {
