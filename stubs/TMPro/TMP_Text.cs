@@ -18,19 +18,12 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] private string m_text = "";
-        [SerializeField] private float m_fontSize = 36f;
         [SerializeField] private FontStyles m_fontStyle;
 
         public virtual string text
         {
             get => m_text;
             set => m_text = value ?? "";
-        }
-
-        public float fontSize
-        {
-            get => m_fontSize;
-            set => m_fontSize = value;
         }
 
         public FontStyles fontStyle

@@ -27,30 +27,7 @@ namespace Unity.Collections
 
         public bool IsCreated => m_Data != null;
 
-        public int Length
-        {
-            get => m_Data.Length;
-            set
-            {
-                Capacity = Math.Max(Capacity, value);
-                if (value < m_Data.Length)
-                    Array.Clear(m_Data.Items, value, m_Data.Length - value);
-                m_Data.Length = value;
-            }
-        }
-
-        public int Capacity
-        {
-            get => m_Data.Items.Length;
-            set
-            {
-                if (value == m_Data.Items.Length)
-                    return;
-                var items = NativeArray<T>.Allocate(Math.Max(value, 1), NativeArrayOptions.ClearMemory);
-                Array.Copy(m_Data.Items, items, m_Data.Length);
-                m_Data.Items = items;
-            }
-        }
+        public int Length => m_Data.Length;
 
         public T this[int index]
         {
@@ -71,7 +48,11 @@ namespace Unity.Collections
         public void Add(T value)
         {
             if (m_Data.Length == m_Data.Items.Length)
-                Capacity = m_Data.Items.Length * 2;
+            {
+                var items = NativeArray<T>.Allocate(m_Data.Items.Length * 2, NativeArrayOptions.ClearMemory);
+                Array.Copy(m_Data.Items, items, m_Data.Length);
+                m_Data.Items = items;
+            }
             m_Data.Items[m_Data.Length++] = value;
         }
 
@@ -81,26 +62,13 @@ namespace Unity.Collections
             m_Data.Length = 0;
         }
 
-        public void RemoveAtSwapBack(int index)
-        {
-            int last = --m_Data.Length;
-            m_Data.Items[index] = m_Data.Items[last];
-            m_Data.Items[last] = default;
-        }
-
-        public NativeArray<T> AsArray() => new NativeArray<T> { m_Array = m_Data.Items, m_Offset = 0, m_Length = m_Data.Length };
-
-        public T[] ToArray() => AsArray().ToArray();
-
         public void Dispose()
         {
             m_Data = null;
         }
 
-        public IEnumerator<T> GetEnumerator() => AsArray().GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)new ArraySegment<T>(m_Data.Items, 0, m_Data.Length)).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public static implicit operator NativeArray<T>(NativeList<T> list) => list.AsArray();
     }
 }

@@ -28,9 +28,6 @@ namespace Unity.Jobs
 
         public static JobHandle CombineDependencies(JobHandle job0, JobHandle job1) => default;
 
-        public static JobHandle CombineDependencies(JobHandle job0, JobHandle job1, JobHandle job2) => default;
-
-        public static JobHandle CombineDependencies(NativeArray<JobHandle> jobs) => default;
     }
 
     public static class IJobExtensions
@@ -53,15 +50,10 @@ namespace Unity.Jobs
         public static JobHandle Schedule<T>(this T jobData, int arrayLength, int innerloopBatchCount, JobHandle dependsOn = default)
             where T : struct, IJobParallelFor
         {
-            jobData.Run(arrayLength);
-            return default;
-        }
-
-        public static void Run<T>(this T jobData, int arrayLength) where T : struct, IJobParallelFor
-        {
             for (int i = 0; i < arrayLength; i++)
                 jobData.Execute(i);
             JobFields<T>.Deallocate(jobData);
+            return default;
         }
     }
 

@@ -14,8 +14,6 @@ namespace UnityEngine.Jobs
             m_Transforms = new List<Transform>(capacity);
         }
 
-        public bool isCreated => m_Transforms != null;
-
         public int length => m_Transforms.Count;
 
         public int capacity
@@ -24,20 +22,9 @@ namespace UnityEngine.Jobs
             set => m_Transforms.Capacity = Math.Max(value, m_Transforms.Count);
         }
 
-        public Transform this[int index]
-        {
-            get => m_Transforms[index];
-            set => m_Transforms[index] = value;
-        }
+        public Transform this[int index] => m_Transforms[index];
 
         public void Add(Transform transform) => m_Transforms.Add(transform);
-
-        public void RemoveAtSwapBack(int index)
-        {
-            int last = m_Transforms.Count - 1;
-            m_Transforms[index] = m_Transforms[last];
-            m_Transforms.RemoveAt(last);
-        }
 
         public void Dispose() => m_Transforms = null;
     }

@@ -36,26 +36,12 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
         [SerializeField] private Vector2 m_NormalizedPosition = Vector2.one;
 
         public RectTransform content
         {
             get => m_Content;
             set => m_Content = value;
-        }
-
-        public bool horizontal
-        {
-            get => m_Horizontal;
-            set => m_Horizontal = value;
-        }
-
-        public bool vertical
-        {
-            get => m_Vertical;
-            set => m_Vertical = value;
         }
 
         public Vector2 normalizedPosition

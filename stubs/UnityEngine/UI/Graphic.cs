@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Material m_Material;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public virtual Color color
         {
@@ -20,12 +19,6 @@ namespace UnityEngine.UI
         {
             get => m_Material;
             set => m_Material = value;
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
         }
     }
 

@@ -9,7 +9,7 @@ namespace Unity.Collections.LowLevel.Unsafe
     {
         public static void* GetUnsafePtr<T>(NativeArray<T> nativeArray) where T : struct
         {
-            return System.Runtime.CompilerServices.Unsafe.AsPointer(ref System.Runtime.CompilerServices.Unsafe.Add(ref MemoryMarshal.GetArrayDataReference(nativeArray.m_Array), nativeArray.m_Offset));
+            return System.Runtime.CompilerServices.Unsafe.AsPointer(ref MemoryMarshal.GetArrayDataReference(nativeArray.m_Array));
         }
     }
 
