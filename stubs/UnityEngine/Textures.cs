@@ -44,6 +44,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] m_pixels;
+        Array m_raw;
 
         public Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
@@ -80,6 +81,7 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) => m_pixels[y * width + x] = color;
         public Color[] GetPixels() => (Color[])m_pixels.Clone();
         public void SetPixels(Color[] colors) => Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length));
+        public void LoadRawTextureData<T>(Unity.Collections.NativeArray<T> data) where T : struct => m_raw = data.ToArray();
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
