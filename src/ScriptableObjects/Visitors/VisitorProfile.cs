@@ -1,6 +1,5 @@
 using DORBEDEX;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,11 +7,8 @@ using DORBEDEX.Unity;
 using DORBEDEX.Unity.Framework;
 using DORBEDEX.Unity.Geometry.Polygon;
 using Sirenix.OdinInspector;
-using DG.Tweening;
-using DORBEDEX.Graph.AStar;
 using DORBEDEX.Time;
-using DORBEDEX.Unity.Spatial.Container;
-using Snowtopia.Graphics.Camera;
+using SpiritLand.BuildingSystem;
 
 [CreateAssetMenu(menuName = "Snowtopia/Modules/GameRuntime")]
 public class GameRuntimeModule : SerializedScriptableObject, IModule
