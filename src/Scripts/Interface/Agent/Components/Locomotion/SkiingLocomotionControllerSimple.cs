@@ -1,7 +1,6 @@
 using UnityEngine;
 using DORBEDEX;
 using DORBEDEX.Unity;
-using LBE.Utils;
 
 public class SkiingLocomotionControlerSimple : IAgentLocomotionControler
 {
