@@ -117,22 +117,21 @@ namespace UnityEngine
         internal static Object Load(string path, Type type)
         {
             path = Normalise(path);
+            if (type == typeof(TextAsset))
+            {
+                string key = path + "|text";
+                if (!s_cache.TryGetValue(key, out Object text))
+                {
+                    string file = FindFile(path);
+                    text = file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+                    s_cache[key] = text;
+                }
+                return text;
+            }
             if (!s_cache.TryGetValue(path, out Object obj) || obj == null)
             {
                 string file = Path.Combine(PlayerHost.ResourcesRoot, path + ".json");
-                if (File.Exists(file))
-                {
-                    obj = LoadFile(path, file);
-                }
-                else if (type == typeof(TextAsset) || FindFile(path) != null)
-                {
-                    string other = FindFile(path);
-                    if (other == null)
-                    {
-                        return null;
-                    }
-                    obj = new TextAsset(File.ReadAllText(other)) { name = Path.GetFileName(path) };
-                }
+                obj = File.Exists(file) ? LoadFile(path, file) : null;
                 if (obj != null)
                 {
                     s_cache[path] = obj;

@@ -77,6 +77,10 @@ namespace UnityEngine
             get
             {
                 Vector2 size = Vector2.Scale(ParentRect.size, m_anchorMax - m_anchorMin) + m_sizeDelta;
+                if (m_parent == null && m_gameObject.GetComponent<Canvas>() is Canvas canvas && canvas.renderMode != RenderMode.WorldSpace)
+                {
+                    size = new Vector2(Screen.width, Screen.height) / canvas.scaleFactor;
+                }
                 return new Rect(-m_pivot.x * size.x, -m_pivot.y * size.y, size.x, size.y);
             }
         }
