@@ -1,5 +1,6 @@
 using DORBEDEX;
 using DORBEDEX.Structures;
+using DORBEDEX.Unity;
 using Unity.Collections;
 using Unity.Mathematics;
 using UnityEngine;

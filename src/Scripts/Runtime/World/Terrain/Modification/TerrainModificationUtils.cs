@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DORBEDEX;
 using DORBEDEX.Unity;
+using DORBEDEX.Unity.Geometry;
 using UnityEngine;
 
 public static class TerrainModificationUitls
