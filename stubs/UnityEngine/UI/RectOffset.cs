@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.RectOffset (Unity engine): the padding of UI layout groups.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class RectOffset
+    {
+        public int left;
+        public int right;
+        public int top;
+        public int bottom;
+    }
+}
