@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly s_engine = typeof(Object).Assembly;
+        static bool s_deep;
 
         internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
@@ -60,6 +61,8 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, bool asset, Dictionary<object, object> map)
         {
             GameObject root;
+            bool wasDeep = s_deep;
+            s_deep = source.m_isAsset;
             Engine.s_suspend++;
             try
             {
@@ -75,6 +78,7 @@ namespace UnityEngine
             finally
             {
                 Engine.s_suspend--;
+                s_deep = wasDeep;
             }
             foreach (object o in map.Values)
             {
@@ -125,9 +129,12 @@ namespace UnityEngine
         {
             if (original is ScriptableObject so)
             {
+                bool wasDeep = s_deep;
+                s_deep = true;
                 ScriptableObject copy = (ScriptableObject)CreateInstance(original.GetType());
                 map[original] = copy;
                 CopyFields(original, copy, map);
+                s_deep = wasDeep;
                 if (copy is ISerializationCallbackReceiver r)
                 {
                     r.OnAfterDeserialize();
@@ -272,7 +279,7 @@ namespace UnityEngine
                 return copy;
             }
             string ns = t.Namespace ?? "";
-            if (ns.StartsWith("System") || ns.StartsWith("Microsoft") || ns.StartsWith("Newtonsoft"))
+            if (ns.StartsWith("System") || ns.StartsWith("Microsoft") || ns.StartsWith("Newtonsoft") || (!s_deep && !t.IsDefined(typeof(SerializableAttribute), false)))
             {
                 return v;
             }

@@ -167,7 +167,14 @@ namespace UnityEngine.SceneManagement
                     s_pending.Add((name, mode, op));
                     continue;
                 }
-                Load(name, mode);
+                try
+                {
+                    Load(name, mode);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
                 op?.Complete();
             }
         }
