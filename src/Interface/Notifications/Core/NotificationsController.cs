@@ -184,11 +184,11 @@ public class NotificationsController : UiMonoBehaviour
 
     private void UpdateQueueStatus()
 	{
-		if (m_notificationsInQueue.Count == 1 && m_NotificationMore.State != InflateState.In)
+		if (m_notificationsInQueue.Count == 1 && m_NotificationMore.State != (int)InflateState.In)
 		{
 			m_NotificationMore.Show();
 		}
-		else if (m_notificationsInQueue.Count == 0 && m_NotificationMore.State != InflateState.Out)
+		else if (m_notificationsInQueue.Count == 0 && m_NotificationMore.State != (int)InflateState.Out)
 		{
 			m_NotificationMore.Hide();
 		}
