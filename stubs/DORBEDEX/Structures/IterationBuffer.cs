@@ -1,5 +1,6 @@
-// Stand-in for DORBEDEX's IterationBuffer<T> (studio framework): a growable array reused between frames. Callers
-// import no DORBEDEX namespace, so it lives in the global namespace. Items of a class type exist before use.
+// Stand-in for DORBEDEX's IterationBuffer<T> (studio framework): a growable array reused between frames; Append adds a
+// fresh item. Callers import no DORBEDEX namespace, so it lives in the global namespace. Items of a class type exist
+// before use and are kept for reuse.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +30,10 @@ public class IterationBuffer<T> : IEnumerable<T>
             int old = Items.Length;
             Array.Resize(ref Items, Math.Max(4, old * 2));
             CreateItems(old);
+        }
+        if (!s_createItems)
+        {
+            Items[Count] = default;
         }
         return Count++;
     }
