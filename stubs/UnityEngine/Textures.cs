@@ -44,6 +44,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] m_pixels;
+        Array m_raw;
 
         public Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
@@ -57,7 +58,14 @@ namespace UnityEngine
             m_pixels = new Color[width * height];
         }
 
+        public Texture2D(int width, int height, UnityEngine.Experimental.Rendering.GraphicsFormat format, UnityEngine.Experimental.Rendering.TextureCreationFlags flags)
+            : this(width, height, TextureFormat.RGBAFloat, false)
+        {
+            graphicsFormat = format;
+        }
+
         public TextureFormat format { get; }
+        public UnityEngine.Experimental.Rendering.GraphicsFormat graphicsFormat { get; }
 
         public static Texture2D whiteTexture
         {
@@ -73,6 +81,7 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) => m_pixels[y * width + x] = color;
         public Color[] GetPixels() => (Color[])m_pixels.Clone();
         public void SetPixels(Color[] colors) => Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length));
+        public void LoadRawTextureData<T>(Unity.Collections.NativeArray<T> data) where T : struct => m_raw = data.ToArray();
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
