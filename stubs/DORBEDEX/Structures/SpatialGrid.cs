@@ -78,6 +78,11 @@ namespace DORBEDEX.Structures
             return index.x >= 0 && index.x < CountX && index.y >= 0 && index.y < CountY;
         }
 
+        public Point GetCellIndex(int linearIndex)
+        {
+            return new Point(linearIndex % CountX, linearIndex / CountX);
+        }
+
         public Point GetCellIndex(Vector2 position)
         {
             return new Point((int)Math.Floor((position.x - Min.x) / CellSize.x), (int)Math.Floor((position.y - Min.y) / CellSize.y));
