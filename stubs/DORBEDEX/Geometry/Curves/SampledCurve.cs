@@ -1,5 +1,6 @@
 // Stand-in for DORBEDEX.Unity.Geometry.Curves.SampledCurve (DORBEDEX studio framework): polyline curve through samples,
-// queried by the samples' time (0..1), by arc length, or by closest point.
+// queried by the samples' time (0..1), by distance along it, or by closest point. Distances are the samples' Distance
+// values when they are set (increasing), otherwise the running length of the polyline.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -20,9 +21,18 @@ namespace DORBEDEX.Unity.Geometry.Curves
         {
             m_samples = samples.ToArray();
             m_arc = new float[m_samples.Length];
+            bool given = m_samples.Length > 1 && m_samples[m_samples.Length - 1].Distance > 0f;
+            for (int i = 1; i < m_samples.Length && given; i++)
+            {
+                given = m_samples[i].Distance >= m_samples[i - 1].Distance;
+            }
+            if (given)
+            {
+                m_arc[0] = m_samples[0].Distance;
+            }
             for (int i = 1; i < m_samples.Length; i++)
             {
-                m_arc[i] = m_arc[i - 1] + Vector2.Distance(m_samples[i - 1].Position, m_samples[i].Position);
+                m_arc[i] = given ? m_samples[i].Distance : m_arc[i - 1] + Vector2.Distance(m_samples[i - 1].Position, m_samples[i].Position);
             }
             if (m_samples.Length > 0)
             {
@@ -36,7 +46,6 @@ namespace DORBEDEX.Unity.Geometry.Curves
 
         public CurveSamplePoint[] Samples => m_samples;
 
-        // Arc length of the polyline.
         public float Length => m_arc.Length > 0 ? m_arc[m_arc.Length - 1] : 0f;
 
         public Bounds2D Bounds => m_bounds;
@@ -144,7 +153,7 @@ namespace DORBEDEX.Unity.Geometry.Curves
             return result;
         }
 
-        // Sample at arc length `arc`, its Distance being that arc length.
+        // Sample at distance `arc` along the curve, its Distance being that distance.
         internal CurveSamplePoint AtArc(float arc)
         {
             CurveSamplePoint point = GetPointAtDistance(arc);

@@ -265,26 +265,35 @@ namespace DORBEDEX.Unity.Geometry.Polygon
             public D2[] P;
             public double MinX, MinY, MaxX, MaxY;
 
-            public bool BoundsContain(D2 p) => p.X >= MinX && p.X <= MaxX && p.Y >= MinY && p.Y <= MaxY;
+            public bool BoundsContain(D2 p) => p.X >= MinX - Tolerance && p.X <= MaxX + Tolerance && p.Y >= MinY - Tolerance && p.Y <= MaxY + Tolerance;
 
             public bool BoundsOverlap(Ring o) => MinX <= o.MaxX && MaxX >= o.MinX && MinY <= o.MaxY && MaxY >= o.MinY;
 
-            public bool Contains(D2 q)
+            // 1 inside, 0 outside, 2 on an edge running the same way as (ux, uy), 3 on an edge running the other way.
+            public int Classify(D2 q, double ux, double uy)
             {
                 bool inside = false;
                 for (int i = 0, j = P.Length - 1; i < P.Length; j = i++)
                 {
+                    double ex = P[i].X - P[j].X, ey = P[i].Y - P[j].Y;
+                    double length = Math.Sqrt(ex * ex + ey * ey);
+                    double t = Math.Clamp(((q.X - P[j].X) * ex + (q.Y - P[j].Y) * ey) / (length * length), 0, 1);
+                    double dx = P[j].X + t * ex - q.X, dy = P[j].Y + t * ey - q.Y;
+                    if (dx * dx + dy * dy < Tolerance * Tolerance && Math.Abs(Cross(ux, uy, ex / length, ey / length)) < 1e-2)
+                    {
+                        return ux * ex + uy * ey > 0 ? 2 : 3;
+                    }
                     if ((P[i].Y > q.Y) != (P[j].Y > q.Y) && q.X < (P[j].X - P[i].X) * (q.Y - P[i].Y) / (P[j].Y - P[i].Y) + P[i].X)
                     {
                         inside = !inside;
                     }
                 }
-                return inside;
+                return inside ? 1 : 0;
             }
         }
 
-        const double ParamEpsilon = 1e-7;
-        const double SideOffset = 1e-4;
+        // Distance (metres) under which points are taken as equal.
+        const double Tolerance = 1e-3;
 
         static double Area(D2[] p)
         {
@@ -298,9 +307,11 @@ namespace DORBEDEX.Unity.Geometry.Polygon
 
         static Polygon ToPolygon(D2[] loop) => new Polygon { Points = loop.Select(d => new Vector2((float)d.X, (float)d.Y)).ToArray() };
 
-        // Counter-clockwise rings without repeated points; degenerate polygons are dropped.
+        // Counter-clockwise rings without repeated points; degenerate polygons are dropped. Points closer than
+        // Tolerance (from any polygon) are merged first, so touching polygons share exact coordinates.
         static List<Ring> Rings(IEnumerable<Polygon> polygons)
         {
+            Dictionary<(long, long), List<D2>> grid = new Dictionary<(long, long), List<D2>>();
             List<Ring> rings = new List<Ring>();
             foreach (Polygon polygon in polygons)
             {
@@ -311,7 +322,7 @@ namespace DORBEDEX.Unity.Geometry.Polygon
                 List<D2> points = new List<D2>();
                 foreach (Vector2 v in polygon.Points)
                 {
-                    D2 d = new D2(v.x, v.y);
+                    D2 d = Snap(grid, new D2(v.x, v.y));
                     if (points.Count == 0 || !points[points.Count - 1].Equals(d))
                     {
                         points.Add(d);
@@ -327,7 +338,7 @@ namespace DORBEDEX.Unity.Geometry.Polygon
                 }
                 D2[] p = points.ToArray();
                 double area = Area(p);
-                if (Math.Abs(area) < 1e-12)
+                if (Math.Abs(area) < Tolerance * Tolerance)
                 {
                     continue;
                 }
@@ -343,6 +354,33 @@ namespace DORBEDEX.Unity.Geometry.Polygon
                 });
             }
             return rings;
+        }
+
+        static D2 Snap(Dictionary<(long, long), List<D2>> grid, D2 point)
+        {
+            long cx = (long)Math.Floor(point.X / Tolerance), cy = (long)Math.Floor(point.Y / Tolerance);
+            for (long x = cx - 1; x <= cx + 1; x++)
+            {
+                for (long y = cy - 1; y <= cy + 1; y++)
+                {
+                    if (grid.TryGetValue((x, y), out List<D2> cell))
+                    {
+                        foreach (D2 other in cell)
+                        {
+                            if (Math.Abs(other.X - point.X) <= Tolerance && Math.Abs(other.Y - point.Y) <= Tolerance)
+                            {
+                                return other;
+                            }
+                        }
+                    }
+                }
+            }
+            if (!grid.TryGetValue((cx, cy), out List<D2> list))
+            {
+                grid[(cx, cy)] = list = new List<D2>();
+            }
+            list.Add(point);
+            return point;
         }
 
         static double Cross(double ax, double ay, double bx, double by) => ax * by - ay * bx;
@@ -362,9 +400,10 @@ namespace DORBEDEX.Unity.Geometry.Polygon
             double denom = Cross(rx, ry, sx, sy);
             double rr = rx * rx + ry * ry;
             double ss = sx * sx + sy * sy;
+            double epsA = Tolerance / Math.Sqrt(rr), epsB = Tolerance / Math.Sqrt(ss);
             if (Math.Abs(denom) <= 1e-12 * Math.Sqrt(rr * ss))
             {
-                if (Math.Abs(Cross(qx, qy, rx, ry)) > 1e-9 * Math.Sqrt(rr))
+                if (Math.Abs(Cross(qx, qy, rx, ry)) > Tolerance * Math.Sqrt(rr))
                 {
                     return;
                 }
@@ -373,32 +412,32 @@ namespace DORBEDEX.Unity.Geometry.Polygon
                 double tb1 = ((b1.X - a0.X) * rx + (b1.Y - a0.Y) * ry) / rr;
                 double ta0 = ((a0.X - b0.X) * sx + (a0.Y - b0.Y) * sy) / ss;
                 double ta1 = ((a1.X - b0.X) * sx + (a1.Y - b0.Y) * sy) / ss;
-                if (tb0 > ParamEpsilon && tb0 < 1 - ParamEpsilon) AddSplit(splitsA, ea, tb0, b0);
-                if (tb1 > ParamEpsilon && tb1 < 1 - ParamEpsilon) AddSplit(splitsA, ea, tb1, b1);
-                if (ta0 > ParamEpsilon && ta0 < 1 - ParamEpsilon) AddSplit(splitsB, eb, ta0, a0);
-                if (ta1 > ParamEpsilon && ta1 < 1 - ParamEpsilon) AddSplit(splitsB, eb, ta1, a1);
+                if (tb0 > epsA && tb0 < 1 - epsA) AddSplit(splitsA, ea, tb0, b0);
+                if (tb1 > epsA && tb1 < 1 - epsA) AddSplit(splitsA, ea, tb1, b1);
+                if (ta0 > epsB && ta0 < 1 - epsB) AddSplit(splitsB, eb, ta0, a0);
+                if (ta1 > epsB && ta1 < 1 - epsB) AddSplit(splitsB, eb, ta1, a1);
                 return;
             }
             double t = Cross(qx, qy, sx, sy) / denom;
             double u = Cross(qx, qy, rx, ry) / denom;
-            if (t < -ParamEpsilon || t > 1 + ParamEpsilon || u < -ParamEpsilon || u > 1 + ParamEpsilon)
+            if (t < -epsA || t > 1 + epsA || u < -epsB || u > 1 + epsB)
             {
                 return;
             }
-            bool tInside = t > ParamEpsilon && t < 1 - ParamEpsilon;
-            bool uInside = u > ParamEpsilon && u < 1 - ParamEpsilon;
+            bool tInside = t > epsA && t < 1 - epsA;
+            bool uInside = u > epsB && u < 1 - epsB;
             D2 p;
-            if (t <= ParamEpsilon) p = a0;
-            else if (t >= 1 - ParamEpsilon) p = a1;
-            else if (u <= ParamEpsilon) p = b0;
-            else if (u >= 1 - ParamEpsilon) p = b1;
+            if (t <= epsA) p = a0;
+            else if (t >= 1 - epsA) p = a1;
+            else if (u <= epsB) p = b0;
+            else if (u >= 1 - epsB) p = b1;
             else p = new D2(a0.X + t * rx, a0.Y + t * ry);
             if (tInside) AddSplit(splitsA, ea, t, p);
             if (uInside) AddSplit(splitsB, eb, u, p);
         }
 
         // Border rings of the union of counter-clockwise rings: every edge is cut where it crosses another ring, the
-        // pieces whose outer side lies inside another ring are dropped, and the rest are chained into closed rings.
+        // pieces lying inside another ring are dropped, and the rest are chained into closed rings.
         static List<D2[]> UnionLoops(List<Ring> rings)
         {
             List<(double t, D2 p)>[][] splits = rings.Select(r => new List<(double, D2)>[r.P.Length]).ToArray();
@@ -456,11 +495,17 @@ namespace DORBEDEX.Unity.Geometry.Polygon
                         {
                             continue;
                         }
-                        D2 outside = new D2((s0.X + s1.X) * 0.5 + dy / length * SideOffset, (s0.Y + s1.Y) * 0.5 - dx / length * SideOffset);
+                        // A piece stays when its middle is outside every other ring; on a shared edge, one copy stays
+                        // when both rings run the same way, none when they run opposite ways (an inner seam).
+                        D2 middle = new D2((s0.X + s1.X) * 0.5, (s0.Y + s1.Y) * 0.5);
                         bool covered = false;
                         for (int o = 0; o < rings.Count && !covered; o++)
                         {
-                            covered = o != r && rings[o].BoundsContain(outside) && rings[o].Contains(outside);
+                            if (o != r && rings[o].BoundsContain(middle))
+                            {
+                                int side = rings[o].Classify(middle, dx / length, dy / length);
+                                covered = side == 1 || side == 3 || (side == 2 && o < r);
+                            }
                         }
                         if (!covered && seen.Add((s0, s1)))
                         {
