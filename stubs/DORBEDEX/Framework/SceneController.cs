@@ -1,0 +1,114 @@
+// Stand-in for the DORBEDEX framework's scene controller (studio code, absent): changes the main scene, loads the
+// scenes its modules need, and starts, updates and ends the modules that FrameworkSettings configures for it.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace DORBEDEX.Unity.Framework
+{
+    public class SceneController
+    {
+        private FrameworkSettings m_settings;
+        private readonly List<IModule> m_modules = new List<IModule>();
+        private readonly List<string> m_moduleScenes = new List<string>();
+        private bool m_hooked;
+
+        public IReadOnlyList<IModule> Modules => m_modules;
+
+        public AsyncOperation ChangeScene(string sceneName)
+        {
+            Hook();
+            List<IModule> wanted = ModulesOf(sceneName);
+            for (int i = m_modules.Count - 1; i >= 0; i--)
+            {
+                if (!wanted.Contains(m_modules[i]))
+                {
+                    m_modules[i].End();
+                    m_modules.RemoveAt(i);
+                }
+            }
+
+            Scene left = SceneManager.GetActiveScene();
+            HashSet<string> scenes = new HashSet<string>(wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()));
+            AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
+            if (left.IsValid() && left.name != sceneName)
+            {
+                SceneManager.UnloadSceneAsync(left);
+            }
+            foreach (string scene in m_moduleScenes.Where(s => !scenes.Contains(s)).ToList())
+            {
+                SceneManager.UnloadSceneAsync(scene);
+                m_moduleScenes.Remove(scene);
+            }
+            foreach (string scene in scenes.Where(s => !m_moduleScenes.Contains(s)))
+            {
+                SceneManager.LoadScene(scene, LoadSceneMode.Additive);
+                m_moduleScenes.Add(scene);
+            }
+
+            foreach (IModule module in wanted)
+            {
+                if (!m_modules.Contains(module))
+                {
+                    Framework.Log.Write("Start module " + module.GetType().Name);
+                    m_modules.Add(module);
+                    module.Start();
+                }
+            }
+            m_modules.Sort((a, b) => wanted.IndexOf(a).CompareTo(wanted.IndexOf(b)));
+            return operation;
+        }
+
+        // Loads a scene beside the current one; false when no such scene exists.
+        public bool LoadSceneAdditive(string sceneName)
+        {
+            if (!File.Exists(Path.Combine(PlayerHost.ResourcesRoot, "Scenes", sceneName + ".json")))
+            {
+                return false;
+            }
+            SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
+            return true;
+        }
+
+        // Ends every running module (the application quits).
+        public void EndAll()
+        {
+            for (int i = m_modules.Count - 1; i >= 0; i--)
+            {
+                m_modules[i].End();
+            }
+            m_modules.Clear();
+            m_moduleScenes.Clear();
+        }
+
+        private List<IModule> ModulesOf(string sceneName)
+        {
+            if (m_settings == null)
+            {
+                m_settings = Resources.Load<FrameworkSettings>("Framework/FrameworkSettings");
+            }
+            FrameworkSettings.SceneModules entry = m_settings?.Scenes.FirstOrDefault(s => s.Name == sceneName);
+            return entry == null ? new List<IModule>() : entry.Modules.OfType<IModule>().ToList();
+        }
+
+        private void Hook()
+        {
+            if (m_hooked)
+            {
+                return;
+            }
+            m_hooked = true;
+            PlayerHost.FrameUpdate += () =>
+            {
+                foreach (IModule module in m_modules.ToList())
+                {
+                    module.Update();
+                }
+            };
+            Application.quitting += EndAll;
+        }
+    }
+}
