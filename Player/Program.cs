@@ -125,7 +125,7 @@ namespace Snowtopia.Player
 
         public void Quit()
         {
-            PlayerHost.Quit();
+            Application.Quit();
             Quitted = true;
         }
 

@@ -13,10 +13,11 @@ namespace DORBEDEX.Unity.Framework
         private FrameworkSettings m_settings;
         private readonly List<IModule> m_modules = new List<IModule>();
         private readonly List<string> m_moduleScenes = new List<string>();
-        private bool m_hooked;
 
         public IReadOnlyList<IModule> Modules => m_modules;
 
+        // Ends the modules the new scene doesn't list, loads it (with the scenes its modules need) beside the scenes
+        // loaded additively by the game, unloads the scene left, then starts the new modules in their order.
         public AsyncOperation ChangeScene(string sceneName)
         {
             Hook();
@@ -31,34 +32,37 @@ namespace DORBEDEX.Unity.Framework
             }
 
             Scene left = SceneManager.GetActiveScene();
-            HashSet<string> scenes = new HashSet<string>(wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()));
-            AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
-            if (left.IsValid() && left.name != sceneName)
-            {
-                SceneManager.UnloadSceneAsync(left);
-            }
+            List<string> scenes = wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null).Distinct().ToList();
             foreach (string scene in m_moduleScenes.Where(s => !scenes.Contains(s)).ToList())
             {
                 SceneManager.UnloadSceneAsync(scene);
                 m_moduleScenes.Remove(scene);
             }
+            AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+            AsyncOperation last = operation;
             foreach (string scene in scenes.Where(s => !m_moduleScenes.Contains(s)))
             {
-                SceneManager.LoadScene(scene, LoadSceneMode.Additive);
+                last = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
                 m_moduleScenes.Add(scene);
             }
-
-            foreach (IModule module in wanted)
+            last.completed += _ =>
             {
-                if (!m_modules.Contains(module))
+                SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
+                if (left.IsValid() && left.isLoaded && left.name != sceneName)
                 {
-                    Framework.Log.Write("Start module " + module.GetType().Name);
-                    m_modules.Add(module);
-                    module.Start();
+                    SceneManager.UnloadSceneAsync(left);
                 }
-            }
-            m_modules.Sort((a, b) => wanted.IndexOf(a).CompareTo(wanted.IndexOf(b)));
+                foreach (IModule module in wanted)
+                {
+                    if (!m_modules.Contains(module))
+                    {
+                        Framework.Log.Write("Start module " + module.GetType().Name);
+                        m_modules.Add(module);
+                        module.Start();
+                    }
+                }
+                m_modules.Sort((a, b) => wanted.IndexOf(a).CompareTo(wanted.IndexOf(b)));
+            };
             return operation;
         }
 
@@ -94,21 +98,21 @@ namespace DORBEDEX.Unity.Framework
             return entry == null ? new List<IModule>() : entry.Modules.OfType<IModule>().ToList();
         }
 
+        // Hooks the module updates on the frame loop, and the end of the modules on quitting (once).
         private void Hook()
         {
-            if (m_hooked)
-            {
-                return;
-            }
-            m_hooked = true;
-            PlayerHost.FrameUpdate += () =>
-            {
-                foreach (IModule module in m_modules.ToList())
-                {
-                    module.Update();
-                }
-            };
+            PlayerHost.FrameUpdate -= UpdateModules;
+            PlayerHost.FrameUpdate += UpdateModules;
+            Application.quitting -= EndAll;
             Application.quitting += EndAll;
+        }
+
+        private void UpdateModules()
+        {
+            foreach (IModule module in m_modules.ToList())
+            {
+                module.Update();
+            }
         }
     }
 }
