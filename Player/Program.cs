@@ -20,7 +20,6 @@ namespace Snowtopia.Player
         public const float FrameTime = 1f / 30f;
 
         private readonly TextWriter m_output;
-        private int m_pressedButton = -1;
 
         public Host(TextWriter output)
         {
