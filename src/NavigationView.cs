@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DORBEDEX.Unity;
 using UnityEngine;
 
@@ -41,11 +40,7 @@ public class NavigationView : BaseSystemView
             _renderer.Parameters.LineColor = ColorPalette.Orange;
             foreach (NavigationPath _path in _geometry.Paths)
             {
-                List<Vector3> _points = World.Terrain.Project(_path.Geometry.Curve, PathStep);
-                for (int i = 1; i < _points.Count; ++i)
-                {
-                    _renderer.Line(_points[i - 1], _points[i]);
-                }
+                _renderer.Line(World.Terrain.Project(_path.Geometry.Curve, PathStep));
             }
         }
         if (DrawNodes)

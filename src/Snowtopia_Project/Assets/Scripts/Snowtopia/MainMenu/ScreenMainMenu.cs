@@ -19,9 +19,9 @@ public class ScreenMainMenu : Screen
 
     [Header("Screens")]
     [SerializeField]
-    private ScreenLoadController m_LoadScreen;
+    private Screen m_LoadScreen;
     [SerializeField]
-    private ScreenSettingsController m_SettingsScreen;
+    private Screen m_SettingsScreen;
 
     [Header("News")]
     [SerializeField]
