@@ -7,7 +7,6 @@ using Unity.Collections;
 using Unity.Jobs;
 using UnityEngine;
 using static Unity.Mathematics.math;
-using Polygon = DORBEDEX.Unity.Geometry.Polygon;
 
 namespace TerrainModification
 {
