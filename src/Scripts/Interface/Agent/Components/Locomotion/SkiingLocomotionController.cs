@@ -1,6 +1,7 @@
 using UnityEngine;
 using DORBEDEX;
 using DORBEDEX.Unity;
+using LBE.Utils;
 
 public class SkiingLocomotionControler : IAgentLocomotionControler
 {
