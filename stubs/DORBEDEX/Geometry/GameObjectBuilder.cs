@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.GameObjectBuilder (DORBEDEX studio framework): creates a child GameObject and adds
-// components to it.
+// Stand-in for DORBEDEX.Unity.GameObjectBuilder (DORBEDEX framework): creates a child GameObject and adds components to it.
 using System;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
-// Stand-in for DORBEDEX.Unity.MeshBuilder, IMeshImplementation and BufferMeshImplementation (DORBEDEX studio framework):
-// immediate-mode shape builder. Surfaces become coloured triangles in the implementation (a buffer the game turns into
-// a Mesh); lines, spheres and arrows are debug drawing and draw nothing.
+// Stand-in for DORBEDEX.Unity.MeshBuilder and its mesh implementations (DORBEDEX framework): surfaces to triangles, lines draw nothing.
 using System.Collections.Generic;
 using UnityEngine;
 

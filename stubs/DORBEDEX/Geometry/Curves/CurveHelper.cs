@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Curves.CurveHelper (DORBEDEX studio framework): spreading samples along curves by
-// arc length.
+// Stand-in for DORBEDEX.Unity.Geometry.Curves.CurveHelper (DORBEDEX framework): spreading samples along curves by distance.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Curves.CurveSamplePoint (DORBEDEX studio framework): one sample of a 2D curve
-// (time 0..1, distance from the start, position, unit direction) and the spreading of samples along a curve.
+// Stand-in for DORBEDEX.Unity.Geometry.Curves.CurveSamplePoint and the control points (DORBEDEX framework): curve samples and their spreading.
 using System.Collections.Generic;
 using UnityEngine;
 

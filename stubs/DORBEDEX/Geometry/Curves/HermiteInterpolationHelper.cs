@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Curves.HermiteInterpolationHelper (DORBEDEX studio framework): cubic Hermite curve
-// between two control points (position + direction), sampled into curve samples.
+// Stand-in for DORBEDEX.Unity.Geometry.Curves.HermiteInterpolationHelper (DORBEDEX framework): cubic Hermite curves sampled into curve samples.
 using UnityEngine;
 
 namespace DORBEDEX.Unity.Geometry.Curves

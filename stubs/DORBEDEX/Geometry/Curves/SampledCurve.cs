@@ -1,6 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Curves.SampledCurve (DORBEDEX studio framework): polyline curve through samples,
-// queried by the samples' time (0..1), by distance along it, or by closest point. Distances are the samples' Distance
-// values when they are set (increasing), otherwise the running length of the polyline.
+// Stand-in for DORBEDEX.Unity.Geometry.Curves.SampledCurve (DORBEDEX framework): polyline curve queried by time, distance or closest point.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

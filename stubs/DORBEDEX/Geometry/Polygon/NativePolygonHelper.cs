@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Polygon.NativePolygonHelper (DORBEDEX studio framework): polygon tests on native
-// point arrays, usable inside jobs.
+// Stand-in for DORBEDEX.Unity.Geometry.Polygon.NativePolygonHelper (DORBEDEX framework): polygon tests on native arrays, for jobs.
 using Unity.Collections;
 using UnityEngine;
 

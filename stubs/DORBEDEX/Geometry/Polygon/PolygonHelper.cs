@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Polygon.PolygonHelper (DORBEDEX studio framework): polygon construction, queries
-// (containment, distances, closest point, centroid), intersection and boolean union.
+// Stand-in for DORBEDEX.Unity.Geometry.Polygon.PolygonHelper (DORBEDEX framework): polygon queries, intersection and boolean union.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
-// Stand-in for DORBEDEX.Unity.Geometry.Shape (DORBEDEX studio framework): authoring shapes giving the local 2D outline
-// of an obstacle, influence or footprint.
+// Stand-in for DORBEDEX.Unity.Geometry.Shape (DORBEDEX framework): IShape, CircleShape, PolygonShape, local 2D outlines of authoring shapes.
 using System;
 using UnityEngine;
 
