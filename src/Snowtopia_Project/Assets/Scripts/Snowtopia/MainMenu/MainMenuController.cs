@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class MainMenuController : MonoBehaviour
 {
@@ -7,7 +8,9 @@ public class MainMenuController : MonoBehaviour
 
     public void StartGame()
     {
-     
+        Core.CurrentLevel = Core.Levels[0];
+        SceneLoaderComponent.SceneToLoad = Core.CurrentLevel.sceneName;
+        SceneManager.LoadSceneAsync("LoadingScreen", LoadSceneMode.Additive);
     }
 
     private void OnEnable()
