@@ -38,7 +38,7 @@ public class TutoBoxChapterData : SerializedScriptableObject
 }
 
 [Serializable]
-public class TutoBoxEntry
+public class TutoBoxEntryData
 {
     [TitleGroup("Id")]
     public Guid Id;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using static BuildingService;
-using static SnowGroomerShopController;
+using DORBEDEX.Unity;
+using static SpiritLand.BuildingSystem.BuildingService;
 
 #pragma warning disable 0067
 #pragma warning disable 0649
