@@ -1,5 +1,6 @@
 // Stand-in for Odin's Unity serialisation policy (Odin Serializer), handed on to Newtonsoft.Json: public fields and
-// [SerializeField]/[OdinSerialize] private fields, [OdinSerialize] properties, type names on polymorphic members.
+// [SerializeField]/[OdinSerialize] private fields, [OdinSerialize] properties (public ones for a type without
+// such members), type names on polymorphic members.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -50,6 +51,17 @@ namespace Sirenix.Serialization
                 foreach (PropertyInfo property in t.GetProperties(flags))
                 {
                     if (property.IsDefined(typeof(OdinSerializeAttribute), true) && property.GetIndexParameters().Length == 0)
+                    {
+                        members.Add(property);
+                    }
+                }
+            }
+            if (members.Count == 0 && !typeof(UnityEngine.Object).IsAssignableFrom(objectType))
+            {
+                // A type that keeps its data in public properties only (e.g. DORBEDEX's Polygon.Points).
+                foreach (PropertyInfo property in objectType.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
                     {
                         members.Add(property);
                     }
