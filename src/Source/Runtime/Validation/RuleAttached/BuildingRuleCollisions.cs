@@ -48,7 +48,7 @@ public class BuildingRuleCollisions : IValidationRule<BuildingController>
                 BuildingComponent component = spatialContainerPolygon != null ? spatialContainerPolygon.GameObject?.GetComponent<BuildingComponent>() : null;
                 if (component != null)
                 {
-                    text = component.LocalizedName;
+                    text = component.Controller.Descriptor.NameLocalized;
                 }
                 else if (spatialContainerPolygon.Owner != null)
                 {

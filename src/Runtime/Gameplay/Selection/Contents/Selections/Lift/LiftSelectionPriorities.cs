@@ -20,7 +20,7 @@ public class SelectionLiftPriorityWidget : MonoBehaviour
         m_ValueImage.sprite = Priority.Data.Icon;
         
         m_Toggle.Inflate (a_state);
-        m_Toggle.OnStateChangedCallback = (SelectionToggleWidget value) => 
+        m_Toggle.OnStateChangedCallback = (bool value) => 
                                 {
                                     if (value)
                                     {
