@@ -1,4 +1,4 @@
-using Logic;
+using SpiritLand.BuildingSystem;
 using DORBEDEX.Unity;
 using System.Linq;
 using UnityEngine;
@@ -104,7 +104,7 @@ public class ScreenCheatController : Screen
 		{
             foreach (var researchLine in category.Researchables)
             {
-                if (researchLine.Research.Speciality == ResearchableSpeciality.Common)
+                if (researchLine.Research.Speciality == ESpecialityType.None)
                 {
                     Game.ResearchService.FinishInstantResearch(researchLine.Research, true);
                 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using System;
+using DORBEDEX.Unity;
 
 public class ScreenServicesWindow : StatsWindow
 {

@@ -102,7 +102,7 @@ public class InterfaceToolSystem
             {
                 context = RaycastTerrain(ray);
             }
-            else if (Target == TargetType.Ground)
+            else if (Target == TargetType.HorizontalPlane)
             {
                 context = RaycastGround(ray);
             }
