@@ -18,6 +18,8 @@ public class BuildingComponent : SerializedMonoBehaviour
 
     public BuildingController Controller { get; set; }
 
+    public string LocalizedName => LocalizationUtils.GetTranslation(Name);
+
     public Guid Guid
     {
         get

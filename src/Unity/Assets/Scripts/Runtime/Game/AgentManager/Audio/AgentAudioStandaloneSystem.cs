@@ -45,7 +45,7 @@ public class AgentAudioStandaloneSystem
 
     public void ProcessAudio()
     {
-        AudioQueriesService.AudioSphere hitbox = Game.AudioQueriesService.AudioSpheres[(int)AudioSphereType.Hitbox];
+        AudioQueriesService.AudioSphere hitbox = Game.AudioQueriesService.AudioSpheres[(int)AudioQueriesService.AudioSphereID.CloseDist];
         Vector3 hitboxPos = Camera.main.transform.position + hitbox.CameraOffsetForward * Camera.main.transform.forward;
 
         for (int iAgent = 0; iAgent < m_agentManager.SharedData.Count; iAgent++)
@@ -65,12 +65,12 @@ public class AgentAudioStandaloneSystem
                 agent.AudioComponent.gameObject.transform.position = agentPos;
                 agent.AudioComponent.gameObject.transform.rotation = m_agentManager.SharedData.Rotation[iAgent];
                 StudioEventEmitterExtended emitter = agent.AudioComponent.SkiierEmitter;
-                DORBEDEX.Core.Log["Audio"].Assert(emitter != null);
+                Core.Log["Audio"].Assert(emitter != null);
                 if(agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Attached)
                 {
                     emitter.Stop();
                 }
-                else if(agent.LocomotionSystem.LocomotionState ==  AgentLocomotionState.None ||
+                else if(agent.LocomotionSystem.LocomotionState ==  AgentLocomotionState.Idle ||
                     agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Walking ||
                     agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Skiing)
                 {
