@@ -36,6 +36,7 @@ namespace UnityEngine
 
         public void SetData(Array data) => m_data = (Array)data.Clone();
         public void SetData<T>(List<T> data) => m_data = data.ToArray();
+        public void SetData<T>(Unity.Collections.NativeArray<T> data) where T : struct => m_data = data.ToArray();
         public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
         {
             m_data ??= Array.CreateInstance(data.GetType().GetElementType(), this.count);

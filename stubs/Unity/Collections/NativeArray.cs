@@ -48,6 +48,8 @@ namespace Unity.Collections
 
         public void CopyFrom(T[] array) => Array.Copy(array, m_Array, m_Array.Length);
 
+        public static void Copy(NativeArray<T> src, T[] dst) => Array.Copy(src.m_Array, dst, src.Length);
+
         public T[] ToArray() => (T[])m_Array.Clone();
 
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)m_Array).GetEnumerator();

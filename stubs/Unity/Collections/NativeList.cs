@@ -25,6 +25,9 @@ namespace Unity.Collections
             m_Data = new Data { Items = NativeArray<T>.Allocate(Math.Max(initialCapacity, 1), NativeArrayOptions.ClearMemory) };
         }
 
+        // The list's elements as an array (a copy of the first Length items: the callers only read it).
+        public static implicit operator NativeArray<T>(NativeList<T> list) => new NativeArray<T> { m_Array = list.m_Data.Items[..list.m_Data.Length] };
+
         public bool IsCreated => m_Data != null;
 
         public int Length => m_Data.Length;
