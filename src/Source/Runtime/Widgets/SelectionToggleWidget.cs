@@ -2,13 +2,13 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-// An on/off choice of the selection panel (priorities): each click of the player is reported with the widget
-// through OnStateChangedCallback (the owner then sets the states of its choices); states set from code are not.
+// An on/off choice of the selection panel (priorities): the player's clicks are reported with the new state
+// through OnStateChangedCallback, states set from code are not.
 public class SelectionToggleWidget : MonoBehaviour
 {
     [SerializeField] private Toggle m_Toggle;
 
-    public Action<SelectionToggleWidget> OnStateChangedCallback;
+    public Action<bool> OnStateChangedCallback;
 
     private void Awake()
     {
@@ -27,6 +27,6 @@ public class SelectionToggleWidget : MonoBehaviour
 
     private void OnValueChanged(bool a_state)
     {
-        OnStateChangedCallback?.Invoke(this);
+        OnStateChangedCallback?.Invoke(a_state);
     }
 }
