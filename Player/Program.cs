@@ -26,7 +26,9 @@ namespace Snowtopia.Player
             m_output = output;
         }
 
-        public bool Quitted { get; private set; }
+        public bool Quitted => m_quitted || PlayerHost.QuitRequested;
+
+        private bool m_quitted;
 
         public static int Main(string[] args)
         {
@@ -125,7 +127,7 @@ namespace Snowtopia.Player
         public void Quit()
         {
             Application.Quit();
-            Quitted = true;
+            m_quitted = true;
         }
 
         private static KeyCode Key(string name)

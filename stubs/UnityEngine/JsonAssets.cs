@@ -408,7 +408,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (value == "." || value.StartsWith("./"))
+            if (value == "." || value.StartsWith("./") || value.StartsWith(".:"))
             {
                 string typeName = null;
                 int colon = value.LastIndexOf(':');
