@@ -67,6 +67,8 @@ namespace Unity.Collections
             m_Data = null;
         }
 
+        public static implicit operator NativeArray<T>(NativeList<T> list) => new NativeArray<T>(list.m_Data.Items, list.m_Data.Length);
+
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)new ArraySegment<T>(m_Data.Items, 0, m_Data.Length)).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
