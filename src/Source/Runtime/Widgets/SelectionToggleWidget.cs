@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-// An on/off choice of the selection panel (priorities): the player's clicks are reported through
-// OnStateChangedCallback, states set from code are not.
+// An on/off choice of the selection panel (priorities): the player's clicks are reported with the new state
+// through OnStateChangedCallback, states set from code are not.
 public class SelectionToggleWidget : MonoBehaviour
 {
     [SerializeField] private Toggle m_Toggle;
