@@ -71,9 +71,10 @@ namespace UnityEngine
             }
             if (best == null)
             {
+                // A short name: the game's type, else the stand-ins' (never a type of the host, e.g. a test runner's)
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    if (a.IsDynamic || a.FullName.StartsWith("System") || a.FullName.StartsWith("Microsoft"))
+                    if (a.IsDynamic || (a != typeof(Object).Assembly && a.GetName().Name != "Snowtopia"))
                     {
                         continue;
                     }
