@@ -189,6 +189,17 @@ namespace Snowtopia.Player
                 field.text = text;
                 field.onEndEdit.Invoke(text);
             }
+            else if (selected != null && selected.GetComponent<Dropdown>() is Dropdown dropdown)
+            {
+                // Picks the option with this text (or index) from the open list
+                int index = dropdown.options.FindIndex(o => o.text == text);
+                dropdown.value = index >= 0 ? index : int.Parse(text, CultureInfo.InvariantCulture);
+            }
+            else if (selected != null && selected.GetComponent<Slider>() is Slider slider)
+            {
+                // Drags the handle to this value
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            }
             else
             {
                 m_output.WriteLine("No input field has the focus");
