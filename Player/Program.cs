@@ -193,7 +193,12 @@ namespace Snowtopia.Player
             {
                 // Picks the option with this text (or index) from the open list
                 int index = dropdown.options.FindIndex(o => o.text == text);
-                dropdown.value = index >= 0 ? index : int.Parse(text, CultureInfo.InvariantCulture);
+                if (index < 0 && !int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out index))
+                {
+                    m_output.WriteLine("No option " + text);
+                    return;
+                }
+                dropdown.value = index;
             }
             else if (selected != null && selected.GetComponent<Slider>() is Slider slider)
             {
@@ -231,11 +236,32 @@ namespace Snowtopia.Player
                 Transform current = root.transform;
                 for (int i = 1; i < names.Length && current != null; i++)
                 {
-                    current = current.Find(names[i]);
+                    current = Child(current, names[i]);
                 }
                 if (current != null && current.gameObject.activeInHierarchy)
                 {
                     return current.gameObject;
+                }
+            }
+            return null;
+        }
+
+        // A child by name; "Name[N]" is the Nth (from 0) of the children with that name, as lists of clones have.
+        private static Transform Child(Transform parent, string name)
+        {
+            int bracket = name.LastIndexOf('[');
+            if (bracket < 0 || !name.EndsWith("]"))
+            {
+                return parent.Find(name);
+            }
+            int index = int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2), CultureInfo.InvariantCulture);
+            name = name.Substring(0, bracket);
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                Transform child = parent.GetChild(i);
+                if (child.name == name && index-- == 0)
+                {
+                    return child;
                 }
             }
             return null;
@@ -300,7 +326,16 @@ namespace Snowtopia.Player
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);
-                Describe(child, path + "/" + child.name, text);
+                int same = 0, index = 0;
+                for (int j = 0; j < transform.childCount; j++)
+                {
+                    if (transform.GetChild(j).name == child.name)
+                    {
+                        index += j < i ? 1 : 0;
+                        same++;
+                    }
+                }
+                Describe(child, path + "/" + child.name + (same > 1 ? "[" + index + "]" : ""), text);
             }
         }
     }

@@ -203,7 +203,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || IsSkippedType(f.FieldType))
+                    if ((f.IsDefined(typeof(NonSerializedAttribute), false) && !HasAttribute(f, "OdinSerializeAttribute")) || IsSkippedType(f.FieldType))
                     {
                         continue;
                     }

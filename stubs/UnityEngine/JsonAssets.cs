@@ -527,7 +527,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         bool serialized = f.IsPublic || Cloner.HasAttribute(f, "SerializeField") || Cloner.HasAttribute(f, "OdinSerializeAttribute") || Cloner.HasAttribute(f, "SerializeReference");
-                        if (!serialized || f.IsDefined(typeof(NonSerializedAttribute), false) || Cloner.IsSkippedType(f.FieldType) || !names.Add(f.Name))
+                        if (!serialized || (f.IsDefined(typeof(NonSerializedAttribute), false) && !Cloner.HasAttribute(f, "OdinSerializeAttribute")) || Cloner.IsSkippedType(f.FieldType) || !names.Add(f.Name))
                         {
                             continue;
                         }

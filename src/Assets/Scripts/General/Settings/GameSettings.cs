@@ -96,8 +96,8 @@ public class GameSettings : IInitializable
         {
             return;
         }
-        Game.AudioQueriesService.SetUserMusicVolume(Audio.CurrentSettings.Music.Volume);
-        Game.AudioQueriesService.SetUserSfxVolume(Audio.CurrentSettings.Sfx.Volume);
+        Game.AudioQueriesService.SetUserMusicVolume(Audio.CurrentSettings.Music.IsMuted ? 0f : Audio.CurrentSettings.Music.Volume);
+        Game.AudioQueriesService.SetUserSfxVolume(Audio.CurrentSettings.Sfx.IsMuted ? 0f : Audio.CurrentSettings.Sfx.Volume);
     }
 
     public void ApplyVideoSettings()

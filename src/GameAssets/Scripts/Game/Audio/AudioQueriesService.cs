@@ -226,8 +226,8 @@ public class AudioQueriesService
         m_userMixSnapshot = RuntimeManager.CreateInstance("snapshot:/UserMix");
         m_userMixSnapshot.start();
 
-        SetUserMusicVolume(Core.GameSettings.Audio.CurrentSettings.Music.Volume);
-        SetUserSfxVolume(Core.GameSettings.Audio.CurrentSettings.Sfx.Volume);
+        SetUserMusicVolume(Core.GameSettings.Audio.CurrentSettings.Music.IsMuted ? 0f : Core.GameSettings.Audio.CurrentSettings.Music.Volume);
+        SetUserSfxVolume(Core.GameSettings.Audio.CurrentSettings.Sfx.IsMuted ? 0f : Core.GameSettings.Audio.CurrentSettings.Sfx.Volume);
         MuteUserMasterVolume(Core.GameSettings.Audio.CurrentSettings.Master.IsMuted);
 
         m_audioSpheres = new AudioSphere[System.Enum.GetNames(typeof(AudioSphereID)).Length];
