@@ -33,7 +33,7 @@ namespace UnityEngine
             MetadataPropertyHandling = MetadataPropertyHandling.ReadAhead,
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
-            Converters = { new UnityObjectConverter(), new UnityValueConverter() },
+            Converters = { new UnityObjectConverter(), new UnityValueConverter(), new AssetKeyDictionaryConverter() },
             Error = (sender, e) =>
             {
                 Debug.LogError("JSON: " + e.ErrorContext.Error.Message);
@@ -88,7 +88,7 @@ namespace UnityEngine
                     }
                     foreach (Type t in types)
                     {
-                        if (t.Name == name && (best == null || best.Assembly == typeof(Object).Assembly))
+                        if (t.Name == name && (best == null || Rank(t) < Rank(best)))
                         {
                             best = t;
                         }
@@ -101,6 +101,9 @@ namespace UnityEngine
             }
             return best;
         }
+
+        // A short name is the game's type first, then a stand-in's, then any other assembly's.
+        static int Rank(Type t) => t.Assembly.GetName().Name == "Snowtopia" ? 0 : t.Assembly == typeof(Object).Assembly ? 1 : 2;
 
         static string Normalise(string path)
         {
@@ -527,7 +530,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         bool serialized = f.IsPublic || Cloner.HasAttribute(f, "SerializeField") || Cloner.HasAttribute(f, "OdinSerializeAttribute") || Cloner.HasAttribute(f, "SerializeReference");
-                        if (!serialized || f.IsDefined(typeof(NonSerializedAttribute), false) || Cloner.IsSkippedType(f.FieldType) || !names.Add(f.Name))
+                        if (!serialized || (f.IsDefined(typeof(NonSerializedAttribute), false) && !Cloner.HasAttribute(f, "OdinSerializeAttribute")) || Cloner.IsSkippedType(f.FieldType) || !names.Add(f.Name))
                         {
                             continue;
                         }
@@ -588,6 +591,38 @@ namespace UnityEngine
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteValue(((Object)value)?.name);
+        }
+
+        // A dictionary keyed by assets (Odin serialises those): a JSON object whose property names are asset paths.
+        sealed class AssetKeyDictionaryConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type t)
+            {
+                return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>) && typeof(Object).IsAssignableFrom(t.GetGenericArguments()[0]);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null)
+                {
+                    return null;
+                }
+                Type[] args = objectType.GetGenericArguments();
+                System.Collections.IDictionary result = (System.Collections.IDictionary)Activator.CreateInstance(objectType);
+                foreach (JProperty entry in JObject.Load(reader).Properties())
+                {
+                    Object key = ResolveReference(entry.Name, args[0]);
+                    if (key != null)
+                    {
+                        result[key] = entry.Value.ToObject(args[1], serializer);
+                    }
+                }
+                return result;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         }
 
         sealed class UnityValueConverter : JsonConverter
