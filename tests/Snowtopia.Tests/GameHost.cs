@@ -14,11 +14,18 @@ namespace Snowtopia.Tests
         public readonly Host Host;
         public readonly StringWriter Output = new StringWriter();
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "snowtopia-tests-" + Guid.NewGuid().ToString("N"));
+        public string ConfigPath => Path.Combine(DataPath, "Config", "user_config.json");
 
-        public GameHost()
+        // userConfig: the user_config.json a previous run saved, for a start that reads it back
+        public GameHost(string userConfig = null)
         {
             PlayerHost.Reset();
             PlayerHost.PersistentDataPath = DataPath;
+            if (userConfig != null)
+            {
+                Directory.CreateDirectory(Path.Combine(DataPath, "Config"));
+                File.WriteAllText(ConfigPath, userConfig);
+            }
             Console.SetOut(Output);
             Host = new Host(Output);
             Host.Boot();

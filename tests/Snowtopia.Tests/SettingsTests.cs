@@ -1,0 +1,111 @@
+using System.IO;
+using I2.Loc;
+using Xunit;
+
+namespace Snowtopia.Tests
+{
+    public class SettingsTests
+    {
+        [Fact]
+        public void LanguageChosenInTheGeneralTabIsAppliedSavedAndReadBackOnTheNextStart()
+        {
+            string config;
+            using (GameHost game = new GameHost())
+            {
+                game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/General/Language", "type Français",
+                    "press Canvas/Settings/General/Save");
+
+                Assert.Equal("fr", LocalizationManager.CurrentLanguageCode);
+                Assert.Contains("Canvas/Settings/Tabs/General/Text: \"Général\"", game.Host.Screen());
+                Assert.DoesNotContain("Canvas/Settings/General/Unsaved", game.Host.Screen());
+                config = File.ReadAllText(game.ConfigPath);
+            }
+            using (GameHost next = new GameHost(config))
+            {
+                next.Run("frames 5");
+
+                Assert.Contains("Canvas/MainMenu/Play/Text: \"Jouer\"", next.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void GraphicsAppliedResizeTheScreenAndAreSaved()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/Tabs/Graphics",
+                "press Canvas/Settings/Graphics/Resolution", "type 1280 x 720", "press Canvas/Settings/Graphics/ScreenMode", "type Windowed",
+                "press Canvas/Settings/Graphics/VSync", "press Canvas/Settings/Graphics/Apply", "press Canvas/Settings/Graphics/Save");
+
+            Assert.Equal(1280, UnityEngine.Screen.width);
+            Assert.Equal(720, UnityEngine.Screen.height);
+            Assert.False(UnityEngine.Screen.fullScreen);
+            Assert.Equal(0, UnityEngine.QualitySettings.vSyncCount);
+            Assert.Equal(GraphicSettingsData.ScreenModes.Windowed, Core.GameSettings.Graphics.CurrentSettings.ScreenMode);
+            Assert.Contains("\"x\": 1280", File.ReadAllText(game.ConfigPath));
+        }
+
+        [Fact]
+        public void AudioVolumesAndMuteReachTheUserMixSnapshot()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/Tabs/Audio",
+                "press Canvas/Settings/Audio/Music", "type 0.25", "press Canvas/Settings/Audio/EffectsMute");
+
+            Game.AudioQueriesService.UserMixSnapshot.getParameterValue("UserMusicVolume", out float music);
+            Game.AudioQueriesService.UserMixSnapshot.getParameterValue("UserSfxVolume", out float sfx);
+            Assert.Equal(0.25f, music);
+            Assert.Equal(0f, sfx);
+            Assert.Contains("Canvas/Settings/Audio/Unsaved", game.Host.Screen());
+
+            game.Run("press Canvas/Settings/Audio/Cancel");
+
+            Game.AudioQueriesService.UserMixSnapshot.getParameterValue("UserMusicVolume", out music);
+            Assert.Equal(0.8f, music);
+            Assert.Contains("Canvas/Settings/Audio/EffectsMute: toggle off", game.Host.Screen());
+        }
+
+        [Fact]
+        public void KeyRebindIsSavedAndTheNextStartReadsIt()
+        {
+            string config;
+            using (GameHost game = new GameHost())
+            {
+                game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/Tabs/Controls",
+                    "press Canvas/Settings/Controls/Bindings/BindingKeyKeyboard(Clone)[0]", "key H", "press Canvas/Settings/Controls/Apply");
+
+                Assert.Contains("BindingKeyKeyboard(Clone)[0]/Key: \"H\"", game.Host.Screen());
+                Assert.Contains("Canvas/Settings/Controls/Apply: button disabled", game.Host.Screen());
+                config = File.ReadAllText(game.ConfigPath);
+            }
+            using (GameHost next = new GameHost(config))
+            {
+                next.Run("frames 5");
+
+                Assert.Equal(UnityEngine.KeyCode.H, Core.InputManager.GetKeyControls<InputSourceKeyKeyboard>(EInputType.ToggleHUD)[0].m_keyCode);
+            }
+        }
+
+        [Fact]
+        public void AKeyAlreadyUsedIsTakenFromTheOtherBindingOnlyWhenReplaced()
+        {
+            using GameHost game = new GameHost();
+            string widgets = "Canvas/Settings/Controls/Bindings/BindingKeyKeyboard(Clone)";
+            game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/Tabs/Controls",
+                "press " + widgets + "[1]", "key F1");
+
+            Assert.Contains("Canvas/BindKeyAlreadyUsedPopIn(Clone)/Binding: \"ToggleHUD\"", game.Host.Screen());
+            game.Run("press Canvas/BindKeyAlreadyUsedPopIn(Clone)/Keep");
+            Assert.Contains(widgets + "[1]/Key: \"Space\"", game.Host.Screen());
+
+            game.Run("press " + widgets + "[1]", "key F1", "press Canvas/BindKeyAlreadyUsedPopIn(Clone)/Replace");
+
+            string screen = game.Host.Screen();
+            Assert.Contains(widgets + "[0]/Key: \"-\"", screen);
+            Assert.Contains(widgets + "[1]/Key: \"F1\"", screen);
+            Assert.DoesNotContain("BindKeyAlreadyUsedPopIn", screen);
+
+            game.Run("press Canvas/Settings/Controls/Default");
+            Assert.Contains(widgets + "[0]/Key: \"F1\"", game.Host.Screen());
+        }
+    }
+}
