@@ -43,11 +43,11 @@ public class SelectionUpgradePassiveWidget : MonoBehaviour
 		{
             if(Modifier.Slot.IsInverted == false)
 			{
-                m_ValueText.text = ValueFormater.FormatWithColor(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + LocalizationUtils.GetTranslation(Modifier.Slot.UnitKey));
+                m_ValueText.text = ValueFormater.FormatWithColor(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + Modifier.Slot.UnitKey.GetTranslation());
             }
             else
 			{
-                m_ValueText.text = ValueFormater.FormatWithColorInversed(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + LocalizationUtils.GetTranslation(Modifier.Slot.UnitKey));
+                m_ValueText.text = ValueFormater.FormatWithColorInversed(Target.GetModifier(Modifier.Slot).BindedModifier.Value, "{0:0.####} " + Modifier.Slot.UnitKey.GetTranslation());
             }
         }
         else

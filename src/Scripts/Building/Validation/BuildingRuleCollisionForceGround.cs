@@ -31,13 +31,13 @@ namespace SpiritLand.BuildingSystem
                     if (bSpatialComponent != null)
                         name = bSpatialComponent.Controller.Descriptor.NameLocalized;
                     else if (item.Owner != null)
-                        name = LocalizationUtils.GetTranslation(item.Owner.GetType().Name);
+                        name = (item.Owner.GetType().Name).GetTranslation();
                     else if (item.GameObject.GetComponent<ProceduralRock>() != null)
-                        name = LocalizationUtils.GetTranslation("COMMON_CLIFF_ROCK");
+                        name = ("COMMON_CLIFF_ROCK").GetTranslation();
                     else if (item.GameObject != null)
-                        name = LocalizationUtils.GetTranslation(item.GameObject.name);
+                        name = (item.GameObject.name).GetTranslation();
 
-                    var localizedString = string.Format(LocalizationUtils.GetTranslation("BUILDING_CONSTRUCTION_RULE_BLOQUED_{0}"), name);
+                    var localizedString = string.Format(("BUILDING_CONSTRUCTION_RULE_BLOQUED_{0}").GetTranslation(), name);
                     result.ErrorWithPosition(localizedString, World.Terrain.GetExactPositionAt(item.Polygon.Centroid()));
                 }
             }

@@ -44,18 +44,18 @@ public class LiftRuleCollisions : IValidationRule<Lift>
                 }
                 else if (componentsInPolygon.Owner != null)
                 {
-                    invalidObjName = LocalizationUtils.GetTranslation(componentsInPolygon.Owner.GetType().Name);
+                    invalidObjName = componentsInPolygon.Owner.GetType().Name.GetTranslation();
                 }
                 else if (componentsInPolygon.GameObject != null && componentsInPolygon.GameObject.GetComponent<ProceduralRock>() != null)
                 {
-                    invalidObjName = LocalizationUtils.GetTranslation("COMMON_CLIFF_ROCK");
+                    invalidObjName = "COMMON_CLIFF_ROCK".GetTranslation();
                 }
                 else if(componentsInPolygon.GameObject != null)
                 {
-                    invalidObjName = LocalizationUtils.GetTranslation(componentsInPolygon.GameObject.name);
+                    invalidObjName = componentsInPolygon.GameObject.name.GetTranslation();
                 }
 
-                var message = string.Format(LocalizationUtils.GetTranslation("LIFT_CONSTRUCTION_RULE_BLOQUED_{0}"), invalidObjName);
+                var message = string.Format("LIFT_CONSTRUCTION_RULE_BLOQUED_{0}".GetTranslation(), invalidObjName);
                 result.ErrorWithPosition(message, World.Terrain.GetExactPositionAt(PolygonHelper.Centroid(componentsInPolygon.Polygon)));
             }
         }
@@ -77,12 +77,12 @@ public class LiftRuleGradient : IValidationRule<Lift>
 
             if (angle > target.RuntimeData.MaxSlopeAngle)
             {
-                result.ErrorWithPosition(LocalizationUtils.GetTranslation("LIFT_CONSTRUCTION_RULE_TOO_STEEP"), .5f * (posA + posB));
+                result.ErrorWithPosition("LIFT_CONSTRUCTION_RULE_TOO_STEEP".GetTranslation(), .5f * (posA + posB));
             }
 
             if (angle < -target.Template.MaxNegativeSlopeAngle)
             {
-                result.ErrorWithPosition(LocalizationUtils.GetTranslation("LIFT_CONSTRUCTION_RULE_DOWNHILL"), .5f * (posA + posB));
+                result.ErrorWithPosition("LIFT_CONSTRUCTION_RULE_DOWNHILL".GetTranslation(), .5f * (posA + posB));
             }
         }
     }
@@ -103,11 +103,11 @@ public class LiftRuleLength : IValidationRule<Lift>
 
         if (len < target.Template.MinLength)
         {
-            result.ErrorWithPosition(LocalizationUtils.GetTranslation("LIFT_CONSTRUCTION_RULE_TOO_SHORT"), station.position);
+            result.ErrorWithPosition("LIFT_CONSTRUCTION_RULE_TOO_SHORT".GetTranslation(), station.position);
         }
         else if (len > target.RuntimeData.MaxLength)
         {
-            result.ErrorWithPosition(LocalizationUtils.GetTranslation("LIFT_CONSTRUCTION_RULE_TOO_LONG"), station.position);
+            result.ErrorWithPosition("LIFT_CONSTRUCTION_RULE_TOO_LONG".GetTranslation(), station.position);
         }
     }
 }
@@ -126,7 +126,7 @@ public class LiftRuleUphill : IValidationRule<Lift>
 
         if (station0.position.y > station1.position.y)
         {
-            result.ErrorWithPosition(LocalizationUtils.GetTranslation("The lift exit is lower than its entry"), station1.position);
+            result.ErrorWithPosition("The lift exit is lower than its entry".GetTranslation(), station1.position);
         }
     }
 }

@@ -82,7 +82,7 @@ public class StatsLiftsLiftWidget : UiMonoBehaviour
         m_DamageWidget.SetDamage(Target.GameplayData.CurrentDamage);
         m_QualityGaugeComponent.UpdateValue(Target.Durability.DurabilityPercent);
         m_AttendanceGaugeComponent.UpdateValue(Target.GameplayData.CurrentAttendance);
-        m_StatusText.text = Target.GameplayData.IsOpen ? LocalizationUtils.GetTranslation("COMMON_OPEN") : LocalizationUtils.GetTranslation("COMMON_CLOSE");
+        m_StatusText.text = Target.GameplayData.IsOpen ? "COMMON_OPEN".GetTranslation() : "COMMON_CLOSE".GetTranslation();
     }
 
     public void OnClicked()
