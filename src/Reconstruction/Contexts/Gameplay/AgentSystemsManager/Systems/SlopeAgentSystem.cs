@@ -57,9 +57,9 @@ public class SlopeAgentSystem : IAgentSystem
                     AgentHandles[i].NotifySuccess();
                 }
 
-                float frameLength = (m_visitorsState.Items[i].Time - m_visitorsState.Items[i].OldTime) * m_slopeCurve.Length;
                 var closestPoint = m_slopeCurve.GetClosestPoint(m_visitors[i].Agent.SimulationPosition2D);
                 m_visitorsState.Items[i].Time = closestPoint.Time;
+                float frameLength = (m_visitorsState.Items[i].Time - m_visitorsState.Items[i].OldTime) * m_slopeCurve.Length;
                 m_visitorsState.Items[i].SatisfactionDistance += frameLength;
                 m_visitorPositions.Items[i] = m_visitors[i].Agent.SimulationPosition2D;
             }
