@@ -275,6 +275,7 @@ namespace Snowtopia.Player
             {
                 Describe(root.transform, root.name, text);
             }
+            text.Append(FMOD.Studio.StudioHost.Describe());
             return text.ToString();
         }
 

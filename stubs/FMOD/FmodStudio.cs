@@ -38,6 +38,7 @@ namespace FMOD.Studio
         public readonly List<string> ParameterNames = new List<string>();
         public readonly List<float> ParameterValues = new List<float>();
         public PLAYBACK_STATE State = PLAYBACK_STATE.STOPPED;
+        public int Starts;
         public ATTRIBUTES_3D Attributes;
         public bool Released;
         public UnityEngine.Transform AttachedTo;
@@ -48,22 +49,65 @@ namespace FMOD.Studio
             Path = path;
         }
 
+        // The instances that ended (released and stopped) after being started: event path -> starts
+        static readonly SortedDictionary<string, int> s_ended = new SortedDictionary<string, int>();
+
+        // FMOD Studio calls are thread-safe: the game's finaliser stops its instances from the GC thread
         public static EventState Create(string path)
         {
-            EventState state = new EventState(++s_lastHandle, path);
-            s_instances[state.Handle] = state;
-            return state;
+            lock (s_instances)
+            {
+                EventState state = new EventState(++s_lastHandle, path);
+                s_instances[state.Handle] = state;
+                return state;
+            }
         }
 
         public static EventState Get(int handle)
         {
-            s_instances.TryGetValue(handle, out EventState state);
-            return state;
+            lock (s_instances)
+            {
+                s_instances.TryGetValue(handle, out EventState state);
+                return state;
+            }
         }
 
         public static void Remove(int handle)
         {
-            s_instances.Remove(handle);
+            lock (s_instances)
+            {
+                if (s_instances.Remove(handle, out EventState state) && state.Starts > 0)
+                {
+                    s_ended.TryGetValue(state.Path, out int starts);
+                    s_ended[state.Path] = starts + state.Starts;
+                }
+            }
+        }
+
+        public static List<EventState> All()
+        {
+            lock (s_instances)
+            {
+                return new List<EventState>(s_instances.Values);
+            }
+        }
+
+        public static List<KeyValuePair<string, int>> AllEnded()
+        {
+            lock (s_instances)
+            {
+                return new List<KeyValuePair<string, int>>(s_ended);
+            }
+        }
+
+        // Handles are not reused, so a stale instance of a previous run stays invalid
+        public static void Reset()
+        {
+            lock (s_instances)
+            {
+                s_instances.Clear();
+                s_ended.Clear();
+            }
         }
 
         public int IndexOf(string name)
@@ -154,6 +198,7 @@ namespace FMOD.Studio
             if (state != null)
             {
                 state.State = PLAYBACK_STATE.PLAYING;
+                state.Starts++;
             }
             return result;
         }

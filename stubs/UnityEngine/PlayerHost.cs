@@ -69,6 +69,7 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Playables.PlayableGraph.Reset();
+            FMOD.Studio.StudioHost.Reset();
             Application.s_quitRequested = false;
             FrameUpdate = null;
         }

@@ -20,6 +20,8 @@ namespace Snowtopia.Tests
         public GameHost(string userConfig = null)
         {
             PlayerHost.Reset();
+            // The audio service of a previous game held instances of the FMOD state that Reset cleared
+            Game.AudioQueriesService = null;
             PlayerHost.PersistentDataPath = DataPath;
             if (userConfig != null)
             {

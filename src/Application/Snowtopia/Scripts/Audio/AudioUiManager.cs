@@ -258,7 +258,8 @@ public class AudioUiManager
     {
         if( m_enableSoundPlay )
         {
-            m_Controllers[fmodEvent].Play();
+            if( m_Controllers.TryGetValue(fmodEvent, out AudioGeneric2DController controller) ) controller.Play();
+            else Debug.LogWarning("AudioUiManager: no UI sound " + fmodEvent);
         }        
     }
 

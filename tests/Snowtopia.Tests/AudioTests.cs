@@ -1,0 +1,81 @@
+using System.Linq;
+using Xunit;
+
+namespace Snowtopia.Tests
+{
+    // The audio jobs on the FMOD stand-in, read back from the `audio` lines of Player's screen
+    public class AudioTests
+    {
+        // The audio line of the event instance with this path (the last one created), or null
+        static string Audio(GameHost game, string path)
+        {
+            return game.Host.Screen().Split('\n').Where(l => l.StartsWith("audio " + path + ":")).LastOrDefault();
+        }
+
+        static void NewGame(GameHost game)
+        {
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 3");
+        }
+
+        [Fact]
+        public void TheAudioServiceStartsOnceAndUpdatesTheListenerEachFrame()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10");
+            AudioQueriesService service = Game.AudioQueriesService;
+            NewGame(game);
+
+            Assert.Same(service, Game.AudioQueriesService);
+            Assert.Single(game.Host.Screen().Split('\n'), l => l.StartsWith("audio snapshot:/Init:"));
+            Assert.Equal("audio snapshot:/UserMix: playing, UserMusicVolume 0.8, UserSfxVolume 1, UserMasterVolume 1", Audio(game, "snapshot:/UserMix"));
+            UnityEngine.Transform listener = UnityEngine.Camera.main.GetComponentInChildren<FMODUnity.StudioListener>().transform;
+            UnityEngine.Vector3 before = listener.position;
+            game.Run("hold W", "seconds 1", "release W");
+            Assert.True(listener.position.z > before.z + 100f);
+        }
+
+        [Fact]
+        public void MenuMusicPlaysInTheMenuAndStopsWhenTheGameStarts()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10");
+            Assert.Equal("audio event:/Music/Music: playing, Track 1, Progress 0", Audio(game, "event:/Music/Music"));
+
+            NewGame(game);
+            Assert.Equal("audio event:/Music/Music: stopped, Track 1, Progress -1", Audio(game, "event:/Music/Music"));
+            Assert.Contains("audio ended: event:/JGL_PlayGame x1", game.Host.Screen());
+        }
+
+        [Fact]
+        public void InGameMusicPlaysTheTutorialTrackUntilTheFirstVisitorThenTheAgeTrack()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            Assert.Equal("audio event:/Music/InGameMusic: playing, Track 1", Audio(game, "event:/Music/InGameMusic"));
+
+            NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
+            Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
+            game.Run("frames 2");
+            // The track of the research age: MusicTrack_Enum.Age1 = 3, Age3 = 4
+            Assert.Equal("audio event:/Music/InGameMusic: playing, Track 3", Audio(game, "event:/Music/InGameMusic"));
+            Assert.Equal("audio event:/Music/Music: playing, started 2, Track 1, Progress -1, FirstVisitor 1", Audio(game, "event:/Music/Music"));
+            Game.GameplaySession.UnlockAge(3);
+            game.Run("frames 1");
+            Assert.Equal("audio event:/Music/InGameMusic: playing, Track 4", Audio(game, "event:/Music/InGameMusic"));
+        }
+
+        [Fact]
+        public void AmbienceFollowsTheNatureUnderTheCameraAndItsMoves()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            Assert.Equal("audio event:/Ambience/Nature: playing, Birds 0, Trees 0, CameraHeight 0.6, CameraSpeed 0, WindQuiet 1", Audio(game, "event:/Ambience/Nature"));
+
+            // Over the forest north-east of the ski centre
+            game.Run("hold W", "frames 38", "release W", "hold D", "frames 18");
+            Assert.Matches("CameraSpeed [1-9][0-9]+", Audio(game, "event:/Ambience/Nature"));
+            game.Run("release D", "seconds 2");
+            Assert.Contains("Trees 1,", Audio(game, "event:/Ambience/Nature"));
+        }
+    }
+}
