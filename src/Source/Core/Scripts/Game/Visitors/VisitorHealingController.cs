@@ -141,7 +141,7 @@ public class VisitorHealingController
         {
             if (need.IsValid)
             {
-                Visitor.NeedController.ModifyNeed(need.Type, need.Value * percent);
+                Visitor.NeedController.ModifyNeed(need.Type, need.Value * percent - need.Value);
             }
         }
         Visitor.Finished = true;
