@@ -55,7 +55,8 @@ namespace Snowtopia.Slope.Construction
 
         public void Click(InterfaceToolContext context)
         {
-            if (m_snap == null)
+            // A point that makes the slope break a validation rule is refused
+            if (m_snap == null || !this.SlopeCreationTool.IsValid)
             {
                 return;
             }
