@@ -22,22 +22,30 @@ namespace DORBEDEX.Unity.Framework
         {
             Hook();
             List<IModule> wanted = ModulesOf(sceneName);
+            Scene left = SceneManager.GetActiveScene();
+            // Changing to the scene already shown reloads it: its modules start again, but for those every scene runs
+            bool reload = left.IsValid() && left.name == sceneName;
+            List<IModule> kept = reload ? m_settings.Scenes.Select(s => ModulesOf(s.Name)).Aggregate((a, b) => a.Intersect(b).ToList()) : wanted;
             for (int i = m_modules.Count - 1; i >= 0; i--)
             {
-                if (!wanted.Contains(m_modules[i]))
+                if (!kept.Contains(m_modules[i]))
                 {
                     m_modules[i].End();
                     m_modules.RemoveAt(i);
                 }
             }
 
-            Scene left = SceneManager.GetActiveScene();
-            List<string> scenes = wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null).Distinct().ToList();
+            List<string> scenes = kept.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null).Distinct().ToList();
             foreach (string scene in m_moduleScenes.Where(s => !scenes.Contains(s)).ToList())
             {
                 SceneManager.UnloadSceneAsync(scene);
                 m_moduleScenes.Remove(scene);
             }
+            if (reload)
+            {
+                SceneManager.UnloadSceneAsync(left);
+            }
+            scenes = wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null).Distinct().ToList();
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
             AsyncOperation last = operation;
             foreach (string scene in scenes.Where(s => !m_moduleScenes.Contains(s)))

@@ -287,6 +287,19 @@ public class GameRuntimeModule : SerializedScriptableObject, IModule
         {
             Interface.InterfaceService.SetTool(new NavAreaTool());
         }
+        string quickSavePath = System.IO.Path.Combine(SaveFileIo.FolderPath, "QuickSave" + SaveFileIo.SaveExtension);
+        if (m_quickSave.GetKeyDown())
+        {
+            Core.SaveManager.SaveToFile(quickSavePath);
+        }
+        else if (m_quickLoad.GetKeyDown())
+        {
+            SaveFileHandle quickSave = SaveFileIo.GetAllSaveFiles().FirstOrDefault(s => s.Path == quickSavePath);
+            if (quickSave != null)
+            {
+                Core.SaveManager.Load(quickSave);
+            }
+        }
     }
 
     void OnPreRenderCallback(Camera cam)

@@ -106,7 +106,15 @@ public static class SaveFileIo
         foreach (var file in files)
         {
             string path = Path.Combine(FolderPath, file.Name);
-            var saveFile = ReadMetaData(path).As<MetaData.V1>();
+            MetaData.V1 saveFile = null;
+            try
+            {
+                saveFile = ReadMetaData(path).As<MetaData.V1>();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Can't read the save " + path + ": " + e.Message);
+            }
             if (saveFile == null)
             {
                 continue;

@@ -49,6 +49,8 @@ public class SaveManager
 
     public void SaveToFile(string path)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        Save(path, GetMetaData(Path.GetFileNameWithoutExtension(path)), GetSaveData());
     }
 
     public void Autosave()
@@ -92,9 +94,11 @@ public class SaveManager
             SceneManager.LoadSceneAsync("LoadingScreen", LoadSceneMode.Additive);
 
             FlagLoadPending = true;
+            return true;
         }
-        catch
+        catch (Exception e)
         {
+            UnityEngine.Debug.LogError("Can't load the save " + saveFileHandle.Path + ": " + e.Message);
         }
 
         return false;
