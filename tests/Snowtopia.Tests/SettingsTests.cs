@@ -65,7 +65,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void KeyRebindIsSavedAndTheNextStartReadsIt()
+        public void KeyRebindIsSavedAndTheNextGameTogglesTheHudWithIt()
         {
             string config;
             using (GameHost game = new GameHost())
@@ -79,9 +79,13 @@ namespace Snowtopia.Tests
             }
             using (GameHost next = new GameHost(config))
             {
-                next.Run("frames 5");
+                next.Run("frames 5", "press Canvas/MainMenu/Play", "seconds 3", "key F1");
+                Assert.Contains("UI/HUD/Toolbar", next.Host.Screen());
 
-                Assert.Equal(UnityEngine.KeyCode.H, Core.InputManager.GetKeyControls<InputSourceKeyKeyboard>(EInputType.ToggleHUD)[0].m_keyCode);
+                next.Run("key H");
+                Assert.DoesNotContain("UI/HUD/", next.Host.Screen());
+                next.Run("key H");
+                Assert.Contains("UI/HUD/Toolbar", next.Host.Screen());
             }
         }
 
