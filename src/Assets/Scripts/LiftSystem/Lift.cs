@@ -151,7 +151,7 @@ public class Lift
         NavigationEntryNode.RegisterService(NodeService);
         m_liftAudio.Initialiaze();
 
-        Durability = new DurabilityAspect(1f, Game.Data.LiftData.DefaultPriority.Data.Value);
+        Durability = new DurabilityAspect(1f, RuntimeData.QualityLostPerHour / 100f);
 
         Durability.Priority = Game.Data.LiftData.DefaultPriority.Data.Value;
         Durability.InterventionNormalized = Game.Data.LiftData.QualityMinmum / 100f;

@@ -16,7 +16,7 @@ public class LiftScript : ASimpleBuildingScript
     private bool m_created = false;
 
     internal override bool m_IsOpen => GameplayData != null && GameplayData.IsOpen;
-    internal override bool m_IsDeadEnd => !this.Lift.IsEntryConnected || !this.Lift.IsEntryConnected;
+    internal override bool m_IsDeadEnd => !this.Lift.IsEntryConnected || !this.Lift.IsExitConnected;
 
     public override Type ModifiableCategory =>
         Template.Type switch

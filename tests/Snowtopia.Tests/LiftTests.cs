@@ -1,0 +1,68 @@
+using System.Linq;
+using DORBEDEX.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Snowtopia.Tests
+{
+    public class LiftTests
+    {
+        private const string ChairLiftItem = "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[1]";
+
+        private static BuildingController LiftBuilding()
+        {
+            return Game.BuildingService.Buildings.SingleOrDefault(b => b.Script is LiftScript);
+        }
+
+        [Fact]
+        public void ABuiltChairLiftRunsOnceConnectedAndStaffed()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts", ChairLiftItem,
+                "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
+
+            BuildingController building = LiftBuilding();
+            Lift lift = ((LiftScript)building.Script).Lift;
+            Assert.Equal(BuildingState.Constructing, building.State);
+            Assert.Equal(6f, lift.EntryPosition.y, 1);
+            Assert.True(lift.LiftComponent.UphillCablePoint.Count > 3);
+            Assert.All(lift.LiftComponent.UphillCablePoint, p => Assert.True(p.position.y > World.Terrain.Project(p.position.ToHorizontal()).y + 3f));
+            Assert.NotNull(lift.LiftComponent.SelectionCollider);
+
+            SlopeTests.DrawSlope(game, "3 -32", "-20 -150", "-15 -344");
+            foreach (BuildingController b in Game.BuildingService.Buildings)
+            {
+                b.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
+            }
+            game.Run("frames 2");
+
+            Assert.Equal(BuildingState.Complete, building.State);
+            Assert.Contains(lift, Game.ResortService.Lifts);
+            Assert.Contains(lift.NavigationEntryNode.Services, s => s is LiftVisitorNodeService);
+            Assert.True(lift.IsEntryConnected && lift.IsExitConnected);
+            Vector3 chair = lift.ChairSystem.Chairs[0].Component.transform.position;
+            game.Run("seconds 2");
+            Assert.Equal(chair, lift.ChairSystem.Chairs[0].Component.transform.position);
+
+            WorkSlotOwner slots = building.GameElement.GetAspectOfType<WorkSlotOwner>();
+            slots.Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
+            game.Run("seconds 2");
+            Assert.NotEqual(chair, lift.ChairSystem.Chairs[0].Component.transform.position);
+            Assert.Same(lift.AgentSystem, building.GameElement.GetAspectOfType<LiftAgentSystem>());
+        }
+
+        [Fact]
+        public void ALiftTooShortIsRefused()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts", ChairLiftItem,
+                "mouse-world 10 -343", "click", "mouse-world 10 -320", "click");
+
+            Assert.Contains("UI/HUD/ConstructionTooltip/Panel/Text: \"Too short\"", game.Host.Screen());
+            Assert.Equal(BuildingState.Ghost, LiftBuilding().State);
+
+            game.Run("click right", "click right", "frames 2");
+            Assert.Null(LiftBuilding());
+        }
+    }
+}

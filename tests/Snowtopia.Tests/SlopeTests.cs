@@ -1,0 +1,75 @@
+using System.Linq;
+using DORBEDEX.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Snowtopia.Tests
+{
+    public class SlopeTests
+    {
+        private const string SlopeItem = "press UI/Panels/SlopesPanel/Lines/Line widget/BuildingToolbarSlopeItem(Clone)";
+
+        private static BuildingController SlopeBuilding()
+        {
+            return Game.BuildingService.Buildings.SingleOrDefault(b => b.Script is SlopeScript);
+        }
+
+        // Draws a slope from a free point high on the mountain down to the ski centre's zone, confirms it, and has it built
+        internal static void DrawSlope(GameHost game, params string[] points)
+        {
+            game.Run("press UI/HUD/Toolbar/Slopes", SlopeItem);
+            foreach (string point in points)
+            {
+                game.Run("mouse-world " + point, "click");
+            }
+            game.Run("frames 2", "click", "frames 2");
+        }
+
+        [Fact]
+        public void ADrawnSlopeIsShapedRatedAndJoinsTheNavigationGraph()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5");
+            DrawSlope(game, "0 -20", "-20 -150", "-15 -344");
+
+            BuildingController building = SlopeBuilding();
+            global::Slope slope = ((SlopeScript)building.Script).Slope;
+            Assert.Equal(BuildingState.Constructing, building.State);
+            SlopeGeometryData geometry = slope.GeometryData;
+            Assert.Equal(slope.ControlCurve.Samples.Length, geometry.Path.Count);
+            Assert.Equal(4f, Vector2.Distance(geometry.Path.Items[10].Center, geometry.Path.Items[10].LeftBorder), 2);
+            Assert.True(geometry.AdjustedElevation.Items[0].Position.y > geometry.AdjustedElevation.Items[geometry.AdjustedElevation.Count - 1].Position.y + 30f);
+            Assert.Equal(3 * geometry.Path.Count, geometry.PathMesh.vertexCount);
+            Assert.NotNull(slope.TerrainPath);
+            Assert.True(building.BuildingRuntimeParameters.Construction.ConstructionCost > 0f);
+
+            building.GameElement.GetAspectOfType<ConstructionSiteAspect>().Advance(1000f);
+            game.Run("frames 2");
+
+            Assert.Equal(BuildingState.Complete, building.State);
+            Assert.Contains(slope, Game.ResortService.Slopes);
+            Assert.Equal(SlopeRating.Medium, slope.GameplayData.DefaultRating);
+            Assert.Equal(slope.ControlCurve.Length, slope.GameplayData.Length);
+            Assert.NotEmpty(slope.SlopeNavigationSections);
+            Assert.Contains(slope.NavigationEntryNode.Services, s => s is SlopeVisitorNodeService);
+            Assert.True(slope.IsExitConnected);
+            Assert.False(slope.IsEntryConnected);
+            Assert.False(slope.GameplayData.IsOpen);
+        }
+
+        [Fact]
+        public void ASlopeGoingUphillIsRefused()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Slopes", SlopeItem,
+                "mouse-world 0 -250", "click", "mouse-world 0 -60", "click");
+
+            Assert.Contains("UI/HUD/ConstructionTooltip/Panel/Text: \"The slope goes uphill\"", game.Host.Screen());
+            game.Run("mouse-world 0 -300");
+            Assert.All(((SlopeScript)SlopeBuilding().Script).Slope.CreationController.Geometry.CenterCurvePoints, p => Assert.True(p.Position.y < -240f));
+
+            game.Run("click right", "click right", "frames 2");
+            Assert.Null(SlopeBuilding());
+        }
+    }
+}
