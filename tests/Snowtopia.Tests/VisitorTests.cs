@@ -85,6 +85,27 @@ namespace Snowtopia.Tests
             return condition();
         }
 
+        // A chair lift up the mountain and a slope down, drawn with the tools, built and staffed
+        void BuildMountain()
+        {
+            m_game.Run("press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[1]",
+                "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2", "press UI/HUD/Toolbar/Slopes",
+                "press UI/Panels/SlopesPanel/Lines/Line widget/BuildingToolbarSlopeItem(Clone)");
+            foreach (string point in new[] { "3 -32", "-20 -150", "-15 -344" })
+            {
+                m_game.Run("mouse-world " + point, "click");
+            }
+            m_game.Run("frames 2", "click", "frames 2");
+            foreach (BuildingController building in Game.BuildingService.Buildings)
+            {
+                building.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
+            }
+            m_game.Run("frames 2");
+            Lift.BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
+        }
+
+        static Lift Lift => Game.ResortService.Lifts.Single();
+
         [Fact]
         public void VisitorsArriveByProfileOnceTheSkiCentreLeadsToARun()
         {
@@ -130,6 +151,31 @@ namespace Snowtopia.Tests
             Assert.Equal(1, visitor.History.GetTimeTaken(m_down));
             Assert.True(visitor.GameplayController.m_currentDistanceInRun > m_down.GameplayData.Length);
             Assert.True(visitor.NeedController[EVisitorNeed.Energy].Value < Game.Data.VisitorsData.NeedsDefautlStartValue);
+        }
+
+        [Fact]
+        public void AVisitorQueuesForTheLiftRidesItUpAndSkisDown()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildMountain();
+            Visitor visitor = Spawn();
+            var states = new HashSet<AgentLocomotionState>();
+
+            Assert.True(RunUntil(() =>
+            {
+                states.Add(visitor.Agent.LocomotionSystem.LocomotionState);
+                return visitor.History.Entries.OfType<VisitorHistoryEntrySlope>().Any();
+            }, 90));
+
+            Assert.Contains(AgentLocomotionState.Attached, states);
+            VisitorHistoryEntryLiftQueue queue = visitor.History.Entries.OfType<VisitorHistoryEntryLiftQueue>().Single();
+            VisitorHistoryEntryLift ride = visitor.History.Entries.OfType<VisitorHistoryEntryLift>().Single();
+            Assert.Same(Lift, queue.Lift);
+            Assert.Same(Lift, ride.Lift);
+            Assert.False(queue.IsOpen || ride.IsOpen);
+            Assert.True(visitor.Agent.SimulationPosition3D.y > 30f);
+            Assert.Contains(visitor.Agent.CurrentNode.Services, s => s is SlopeVisitorNodeService);
         }
 
         [Fact]

@@ -433,7 +433,7 @@ public class VisitorGameplayController
 		m_currentDistanceInRun = 0f;
 
 		// Start entry in history.
-		var entry = m_visitor.History.GetLiftQueueEntry(m_currentLift);
+		var entry = m_visitor.History.GetLiftQueueEntry(lift);
 	}
 
 	internal void TriggerLiftWaitingLine(Lift lift, float a_previousTime, float a_delta)
@@ -446,14 +446,14 @@ public class VisitorGameplayController
 		m_afraidCounter = 0f;
 		m_loveItCounter = 0f;
 
-		var entry = m_visitor.History.GetLiftQueueEntry(m_currentLift);
+		var entry = m_visitor.History.GetLiftQueueEntry(lift);
 	}
 
 	internal void NotifyEndLiftWaitingLine(Lift lift)
 	{
 		// Close entry in history.
 		m_visitor.MoodController.StopMood(VisitorMoodController.EVisitorMood.Impatient);
-		m_visitor.History.CloseEntry(m_visitor.History.GetLiftQueueEntry(m_currentLift));
+		m_visitor.History.CloseEntry(m_visitor.History.GetLiftQueueEntry(lift));
 	}
 
 	internal void NotifyStartLift(Lift a_lift)
