@@ -16,8 +16,9 @@ namespace DORBEDEX.Unity.Framework
 
         public IReadOnlyList<IModule> Modules => m_modules;
 
-        // Ends the modules the new scene doesn't list, loads it (with the scenes its modules need) beside the scenes
-        // loaded additively by the game, unloads the scene left, then starts the new modules in their order.
+        // Ends the modules the new scene doesn't list, loads it beside the scenes loaded additively by the game,
+        // unloads the scene left, then starts the new modules in their order, each once the scenes it needs are loaded
+        // (the interface's scene comes after the game's services exist: its widgets read them on Awake).
         public AsyncOperation ChangeScene(string sceneName)
         {
             Hook();
@@ -39,31 +40,44 @@ namespace DORBEDEX.Unity.Framework
                 m_moduleScenes.Remove(scene);
             }
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
-            AsyncOperation last = operation;
-            foreach (string scene in scenes.Where(s => !m_moduleScenes.Contains(s)))
-            {
-                last = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
-                m_moduleScenes.Add(scene);
-            }
-            last.completed += _ =>
+            operation.completed += _ =>
             {
                 SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
                 if (left.IsValid() && left.isLoaded && left.name != sceneName)
                 {
                     SceneManager.UnloadSceneAsync(left);
                 }
-                foreach (IModule module in wanted)
-                {
-                    if (!m_modules.Contains(module))
-                    {
-                        Framework.Log.Write("Start module " + module.GetType().Name);
-                        m_modules.Add(module);
-                        module.Start();
-                    }
-                }
-                m_modules.Sort((a, b) => wanted.IndexOf(a).CompareTo(wanted.IndexOf(b)));
+                StartModules(wanted, 0);
             };
             return operation;
+        }
+
+        private void StartModules(List<IModule> wanted, int index)
+        {
+            for (; index < wanted.Count; index++)
+            {
+                IModule module = wanted[index];
+                if (m_modules.Contains(module))
+                {
+                    continue;
+                }
+                AsyncOperation loading = null;
+                foreach (string scene in (module.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null && !m_moduleScenes.Contains(s)))
+                {
+                    loading = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
+                    m_moduleScenes.Add(scene);
+                }
+                if (loading != null)
+                {
+                    int next = index;
+                    loading.completed += _ => StartModules(wanted, next);
+                    return;
+                }
+                Framework.Log.Write("Start module " + module.GetType().Name);
+                m_modules.Add(module);
+                module.Start();
+            }
+            m_modules.Sort((a, b) => wanted.IndexOf(a).CompareTo(wanted.IndexOf(b)));
         }
 
         // Loads a scene beside the current one; false when no such scene exists.
