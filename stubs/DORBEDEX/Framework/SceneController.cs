@@ -46,7 +46,6 @@ namespace DORBEDEX.Unity.Framework
             {
                 SceneManager.UnloadSceneAsync(left);
             }
-            scenes = wanted.SelectMany(m => m.Scenes ?? Enumerable.Empty<string>()).Where(s => s != null).Distinct().ToList();
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
             operation.completed += _ =>
             {
