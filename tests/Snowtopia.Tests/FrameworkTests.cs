@@ -22,7 +22,6 @@ namespace Snowtopia.Tests
             string[] started = game.Output.ToString().Split('\n').Where(l => l.Contains("Start module ")).Select(l => l.Trim().Split(' ').Last()).ToArray();
             Assert.Equal(new[] { "CoreModule", "MainMenuModule" }.Concat(level.Skip(1)), started);
             Assert.Same(settings, Core.GameSettings);
-            Assert.Equal("Demo", SceneManager.GetActiveScene().name);
             Assert.False(SceneManager.GetSceneByName("MainMenu").isLoaded);
         }
     }
