@@ -145,7 +145,8 @@ namespace Snowtopia.Player
         private void MouseWorld(float[] xz)
         {
             Vector3 point = new Vector3(xz[0], 0f, xz[1]);
-            if (Physics.Raycast(new Ray(new Vector3(xz[0], 10000f, xz[1]), Vector3.down), out RaycastHit hit, 20000f))
+            int ground = (1 << LayerMask.NameToLayer("Terrain")) | (1 << LayerMask.NameToLayer("Terrain - Obstacle"));
+            if (Physics.Raycast(new Ray(new Vector3(xz[0], 10000f, xz[1]), Vector3.down), out RaycastHit hit, 20000f, ground))
             {
                 point = hit.point;
             }

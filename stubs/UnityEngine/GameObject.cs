@@ -90,6 +90,20 @@ namespace UnityEngine
             {
                 return m_transform;
             }
+            if (!(m_transform is RectTransform) && (componentType.Namespace ?? "").StartsWith("UnityEngine.UI"))
+            {
+                // A UI component turns the Transform of an object made by code into a RectTransform, as in Unity.
+                RectTransform rect = new RectTransform { m_gameObject = this, m_parent = m_transform.m_parent };
+                rect.CopyFrom(m_transform);
+                rect.m_children.AddRange(m_transform.m_children);
+                rect.m_children.ForEach(child => child.m_parent = rect);
+                if (rect.m_parent != null)
+                {
+                    rect.m_parent.m_children[rect.m_parent.m_children.IndexOf(m_transform)] = rect;
+                }
+                m_components[m_components.IndexOf(m_transform)] = rect;
+                m_transform = rect;
+            }
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
