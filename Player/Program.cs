@@ -29,6 +29,7 @@ namespace Snowtopia.Player
         public bool Quitted => m_quitted || PlayerHost.QuitRequested;
 
         private bool m_quitted;
+        private GameObject m_hovered;
 
         public static int Main(string[] args)
         {
@@ -109,6 +110,9 @@ namespace Snowtopia.Player
                 case "press":
                     Press(rest);
                     break;
+                case "hover":
+                    Hover(rest);
+                    break;
                 case "type":
                     Type(rest);
                     break;
@@ -169,6 +173,32 @@ namespace Snowtopia.Player
             foreach (IPointerClickHandler handler in target.GetComponents<Component>().OfType<IPointerClickHandler>().ToList())
             {
                 handler.OnPointerClick(data);
+            }
+            Frames(1);
+        }
+
+        // Moves the pointer onto the UI element at a GameObject path (leaving the one it was over), as the event
+        // system does for a pointer entering and exiting elements.
+        private void Hover(string path)
+        {
+            GameObject target = Find(path);
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            if (m_hovered != null)
+            {
+                foreach (IPointerExitHandler handler in m_hovered.GetComponents<Component>().OfType<IPointerExitHandler>().ToList())
+                {
+                    handler.OnPointerExit(data);
+                }
+            }
+            m_hovered = target;
+            if (target == null)
+            {
+                m_output.WriteLine("No active element at " + path);
+                return;
+            }
+            foreach (IPointerEnterHandler handler in target.GetComponents<Component>().OfType<IPointerEnterHandler>().ToList())
+            {
+                handler.OnPointerEnter(data);
             }
             Frames(1);
         }

@@ -10,7 +10,7 @@ public class SelectionGaugeWidget : MonoBehaviour
     [SerializeField] private TextMeshProUGUI m_ValueText;
 
     private float m_min;
-    private float m_max = 1f;
+    private float m_max = 100f;
     private float m_value;
 
     public bool AutoDisplay { get; set; } = true;

@@ -39,6 +39,12 @@ public class SelectionController : MonoBehaviour, ISelectionService
 
     private void Update()
     {
+        // The selected object may ask for another content (a construction site once built)
+        if (Selection != null && Selection.GetContent(this) != m_content)
+        {
+            HideContent();
+            ShowContent();
+        }
         if (m_content != null)
         {
             m_NameText.text = m_content.Name;
@@ -55,6 +61,11 @@ public class SelectionController : MonoBehaviour, ISelectionService
 
         Selection = selectable;
         Selection.Select();
+        ShowContent();
+    }
+
+    private void ShowContent()
+    {
         m_content = Selection.GetContent(this);
         if (m_content == null)
         {
@@ -63,9 +74,20 @@ public class SelectionController : MonoBehaviour, ISelectionService
         m_Panel.SetActive(true);
         m_content.GameObject.SetActive(true);
         m_NameText.text = m_content.Name;
-        m_TypeText.text = m_content.Type;
+        m_TypeText.text = LocalizationUtils.GetTranslation(m_content.Type);
         m_ThumbnailImage.sprite = m_content.Thubmnail;
         m_content.OnSelection();
+    }
+
+    private void HideContent()
+    {
+        if (m_content != null)
+        {
+            m_content.OnDeselection();
+            m_content.GameObject.SetActive(false);
+            m_content = null;
+        }
+        m_Panel.SetActive(false);
     }
 
     public void Deselect()
@@ -76,13 +98,7 @@ public class SelectionController : MonoBehaviour, ISelectionService
         }
         ISelectable previous = Selection;
         Selection = null;
-        if (m_content != null)
-        {
-            m_content.OnDeselection();
-            m_content.GameObject.SetActive(false);
-            m_content = null;
-        }
-        m_Panel.SetActive(false);
+        HideContent();
         previous.Deselect();
     }
 
