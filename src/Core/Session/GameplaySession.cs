@@ -109,6 +109,7 @@ public class GameplaySession
             modifier.Value = modifierData.Value;
 
             Modifiers.Add(modifier);
+            Game.ModifiableBinder.AddModifier(modifier);
         }
 
         foreach (GameplaySessionSaveData.V1.ResearchData researchData in data.Researches)

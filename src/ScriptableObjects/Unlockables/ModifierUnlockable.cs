@@ -5,5 +5,6 @@ public class ModifierUnlockable : IUnlockable
 	public void Apply()
 	{
 		Game.ModifiableBinder.AddModifier(this.Modifier);
+		Game.GameplaySession.Modifiers.Add(this.Modifier);
 	}
 }
