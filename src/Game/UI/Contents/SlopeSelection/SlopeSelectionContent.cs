@@ -53,7 +53,7 @@ public class SlopeSelectionContent : BuildingSelectionContent
     public override void Build()
     {
         base.Build();
-        m_Width.Inflate(string.Format("{0:0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_METER"), Slope.GameplayData.Length));
+        m_Width.Inflate(string.Format("{0:0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_METER"), Slope.CreationController.Geometry.LeftWidth[0] + Slope.CreationController.Geometry.RightWidth[0]));
         m_Length.Inflate(string.Format("{0:0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_METER"), Slope.GameplayData.Length));
         float steepness = (float)Math.Atan2(Math.Abs( Slope.GeometryData.RawElevation.First().y - Slope.GeometryData.RawElevation.Last().y),Slope.GameplayData.Length) * Mathf.Rad2Deg;
         m_Steepness.Inflate(string.Format("{0:0} " + LocalizationUtils.GetTranslation("COMMON_UNIT_DEGREE"), steepness));

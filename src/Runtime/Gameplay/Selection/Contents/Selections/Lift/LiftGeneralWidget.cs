@@ -104,9 +104,9 @@ public class LiftSelectionContent : BuildingSelectionContent
         m_AttendanceText.Inflate (0.0f, Lift.GameplayData.MaxAttendance, Lift.GameplayData.CurrentAttendance);
         m_QualityText.Inflate (0.0f, 100.0f, m_durabilityAspect.DurabilityPercent);
 
-        m_SteepnessText.Inflate($"{Lift.GameplayData.Length:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_METER")}", "");
+        m_LengthText.Inflate($"{Lift.GameplayData.Length:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_METER")}", "");
         m_QualityDecreaseText.Inflate($"{Lift.RuntimeData.QualityLostPerHour:0.###}", "");
-        m_LengthText.Inflate($"{Lift.GameplayData.Steepness:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_DEGREE")}", "");
+        m_SteepnessText.Inflate($"{Lift.GameplayData.Steepness:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_DEGREE")}", "");
         m_SpeedText.Inflate($"{Lift.RuntimeData.Speed:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_METER_PER_HOUR")}", "");
         m_SeatsText.Inflate($"{Lift.Template.Vehicle.Seats.Length:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_SKIER")}", "");
         m_DeliveryText.Inflate($"{Lift.GameplayData.BaseCapacityPerHour:0} {LocalizationUtils.GetTranslation("COMMON_UNIT_SKIER_PER_HOUR")}", "");
