@@ -276,6 +276,7 @@ namespace Snowtopia.Player
                 Describe(root.transform, root.name, text);
             }
             text.Append(FMOD.Studio.StudioHost.Describe());
+            text.Append(RenderHost.Describe());
             return text.ToString();
         }
 

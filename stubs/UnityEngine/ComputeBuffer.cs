@@ -17,8 +17,10 @@ namespace UnityEngine
 
     public sealed class ComputeBuffer : IDisposable
     {
+        internal static int s_live;
         Array m_data;
         uint m_counter;
+        bool m_released;
 
         public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default) { }
 
@@ -27,6 +29,7 @@ namespace UnityEngine
             this.count = count;
             this.stride = stride;
             this.type = type;
+            s_live++;
         }
 
         public int count { get; }
@@ -65,7 +68,13 @@ namespace UnityEngine
             }
         }
 
-        public void Release() => m_data = null;
+        public void Release()
+        {
+            m_data = null;
+            s_live -= m_released ? 0 : 1;
+            m_released = true;
+        }
+
         public void Dispose() => Release();
     }
 }

@@ -30,6 +30,7 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
+            RenderHost.BeginFrame();
             SceneManager.ProcessPending();
             Engine.RunStart();
             Engine.RunMessage("Update");
@@ -50,6 +51,7 @@ namespace UnityEngine
                 }
             }
             Engine.RunMessage("LateUpdate");
+            RenderHost.Render();
             Engine.RunCoroutines(true);
             Engine.ProcessDestroyQueue();
             Input.EndFrame();
@@ -70,6 +72,7 @@ namespace UnityEngine
             Screen.Reset();
             Playables.PlayableGraph.Reset();
             FMOD.Studio.StudioHost.Reset();
+            RenderHost.Reset();
             Application.s_quitRequested = false;
             FrameUpdate = null;
         }

@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_sharedMaterials = new Material[0];
+        internal Material m_firstMaterial;
         bool m_instanced;
         MaterialPropertyBlock m_block;
 
@@ -19,10 +20,18 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get => m_sharedMaterials.Length > 0 ? m_sharedMaterials[0] : null;
-            set => m_sharedMaterials = new[] { value };
+            set => sharedMaterials = new[] { value };
         }
 
-        public Material[] sharedMaterials { get => (Material[])m_sharedMaterials.Clone(); set => m_sharedMaterials = (Material[])value.Clone(); }
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_sharedMaterials.Clone();
+            set
+            {
+                m_sharedMaterials = (Material[])value.Clone();
+                m_firstMaterial ??= sharedMaterial;
+            }
+        }
 
         public Material material
         {

@@ -1,0 +1,64 @@
+// Stand-in host of Unity's renderer (not a Unity API): renders the frame's cameras (their render callbacks, nothing
+// drawn) and describes what Player and the tests read back from the renderer stand-ins.
+using System;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class RenderHost
+    {
+        internal static void BeginFrame() => Shapes.Draw.s_drawn.Clear();
+
+        // After LateUpdate, each active camera in depth order culls, renders and ends its render (built-in pipeline).
+        internal static void Render()
+        {
+            foreach (Camera camera in Camera.allCameras.OrderBy(c => c.depth))
+            {
+                Raise(Camera.onPreCull, camera);
+                Raise(Camera.onPreRender, camera);
+                Raise(Camera.onPostRender, camera);
+            }
+        }
+
+        static void Raise(Camera.CameraCallback callback, Camera camera)
+        {
+            try
+            {
+                callback?.Invoke(camera);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        internal static void Reset()
+        {
+            Camera.onPreCull = Camera.onPreRender = Camera.onPostRender = null;
+            ComputeBuffer.s_live = 0;
+            BeginFrame();
+        }
+
+        // "shapes drawn: Line x3, ..." (this frame), "renderer PATH: MATERIAL" for each visible renderer whose material
+        // is no longer the one it was given first, "compute buffers: N" (created and not released)
+        public static string Describe()
+        {
+            StringBuilder text = new StringBuilder();
+            if (Shapes.Draw.s_drawn.Count > 0)
+            {
+                text.Append("shapes drawn: ").AppendLine(string.Join(", ", Shapes.Draw.s_drawn.Select(p => p.Key + " x" + p.Value)));
+            }
+            foreach (Renderer renderer in Object.FindObjectsOfType<Renderer>().Where(r => r.isVisible && r.sharedMaterial != r.m_firstMaterial))
+            {
+                string path = renderer.name;
+                for (Transform t = renderer.transform.parent; t != null; t = t.parent)
+                {
+                    path = t.name + "/" + path;
+                }
+                text.Append("renderer ").Append(path).Append(": ").AppendLine(renderer.sharedMaterial?.name);
+            }
+            return text.Append("compute buffers: ").Append(ComputeBuffer.s_live).AppendLine().ToString();
+        }
+    }
+}
