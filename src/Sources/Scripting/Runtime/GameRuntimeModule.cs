@@ -315,5 +315,6 @@ public class GameRuntimeModule : SerializedScriptableObject, IModule
         Game.AgentManager.End();
         Game.NavigationSystem.End();
         Game.TreeSystem.End();
+        Game.BorderSystem.End();
     }
 }

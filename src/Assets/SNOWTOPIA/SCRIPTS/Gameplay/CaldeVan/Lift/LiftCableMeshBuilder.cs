@@ -57,13 +57,13 @@ public class LiftCableMeshBuilder
 
         for (int i = 0; i < CableSides; i++)
         {
-            this.m_indices.Add(vertexCount + i);
-            this.m_indices.Add(vertexCount + ((i + 1) % CableSides));
-            this.m_indices.Add(vertexCount + ((i + 2) % CableSides));
+            this.m_indices.Add(vertexCount + 2 * i);
+            this.m_indices.Add(vertexCount + ((2 * i + 1) % (2 * CableSides)));
+            this.m_indices.Add(vertexCount + ((2 * i + 2) % (2 * CableSides)));
 
-            this.m_indices.Add(vertexCount + ((i + 2) % CableSides));
-            this.m_indices.Add(vertexCount + ((i + 1) % CableSides));
-            this.m_indices.Add(vertexCount + ((i + 3) % CableSides));
+            this.m_indices.Add(vertexCount + ((2 * i + 2) % (2 * CableSides)));
+            this.m_indices.Add(vertexCount + ((2 * i + 1) % (2 * CableSides)));
+            this.m_indices.Add(vertexCount + ((2 * i + 3) % (2 * CableSides)));
         }
     }
 
