@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DORBEDEX.Unity;
 using SpiritLand.BuildingSystem;
@@ -10,14 +11,14 @@ namespace Snowtopia.Tests
     {
         private const string Tree = "UI/Panels/ResearchPanel/Ages/AgeWidget(Clone)";
 
-        // Creates a finished building of this script the way the game creates the world buildings at start, and fills its
-        // work slots from the pool
-        internal static BuildingController Build<T>(float x, float z) where T : IBuildingScript
+        // Creates a finished building of this script the way the game creates the world buildings at start, and (staff)
+        // fills its work slots from the pool
+        internal static BuildingController Build<T>(float x, float z, bool staff = true) where T : IBuildingScript
         {
             BuildingController building = Game.BuildingService.CreateBuilding(Game.Data.BuildingsData.Buildings.First(b => b.BuildingScript is T));
             building.transform.position = new Vector3(x, 0f, z);
             building.ValidateAndSkipConstruction();
-            foreach (IWorkSlot slot in building.GameElement.GetAspectOfType<WorkSlotOwner>().Slots)
+            foreach (IWorkSlot slot in staff ? building.GameElement.GetAspectOfType<WorkSlotOwner>().Slots : new List<IWorkSlot>())
             {
                 slot.SetWorker(Game.WorkerPool.GetFreeWorker() ?? Game.WorkerPool.CreateWorker());
             }
