@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DORBEDEX.Unity.Framework;
-using Snowtopia.Graphics.Instancing;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -309,15 +308,6 @@ namespace Snowtopia.Player
             }
             text.Append(FMOD.Studio.StudioHost.Describe());
             text.Append(RenderHost.Describe());
-            // The instanced trees and border posts: their GPU culling shaders are absent, so the count drawn is the
-            // count the instancing renderers hold enabled
-            foreach ((string name, InstancedPropSystem props) in new[] { ("trees", Game.TreeSystem?.InstancingSystem), ("border posts", Game.BorderSystem) })
-            {
-                if (props?.Renderer.InstanceStates != null)
-                {
-                    text.Append("instanced ").Append(name).Append(": ").Append(props.Renderer.InstanceStates.Count(s => s.Enabled != 0)).AppendLine(" drawn");
-                }
-            }
             return text.ToString();
         }
 
