@@ -15,7 +15,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void ABuiltChairLiftRunsOnceConnectedAndStaffedFromTheLiftsWindow()
+        public void ABuiltChairLiftRunsOnceConnectedAndStaffedFromTheStatistics()
         {
             using GameHost game = new GameHost();
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts", ChairLiftItem,
@@ -44,8 +44,8 @@ namespace Snowtopia.Tests
             game.Run("seconds 2");
             Assert.Equal(chair, lift.ChairSystem.Chairs[0].Component.transform.position);
 
-            game.Run("press UI/HUD/Stats/Lifts", "press UI/Screens/Lifts/Lines/StatsLiftsLine(Clone)/Workers/Slots/WorkSlot(Clone)[0]",
-                "press UI/Screens/Lifts/Close", "seconds 2");
+            game.Run("press UI/HUD/Menu/Stats", "press UI/Screens/Stats/Tabs/Lifts",
+                "press UI/Screens/Stats/Windows/Lifts/Lines/LiftLine(Clone)/Workers/Slots/WorkSlot(Clone)[0]", "press UI/Screens/Stats/Close", "seconds 2");
             Assert.Equal(1, building.GameElement.GetAspectOfType<WorkSlotOwner>().WorkersCount);
             Assert.NotEqual(chair, lift.ChairSystem.Chairs[0].Component.transform.position);
             Assert.Same(lift.AgentSystem, building.GameElement.GetAspectOfType<LiftAgentSystem>());
