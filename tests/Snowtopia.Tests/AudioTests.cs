@@ -12,6 +12,12 @@ namespace Snowtopia.Tests
             return game.Host.Screen().Split('\n').Where(l => l.StartsWith("audio " + path + ":")).LastOrDefault();
         }
 
+        static void SpawnVisitor()
+        {
+            NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
+            Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
+        }
+
         static void NewGame(GameHost game)
         {
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 3");
@@ -53,8 +59,7 @@ namespace Snowtopia.Tests
             NewGame(game);
             Assert.Equal("audio event:/Music/InGameMusic: playing, Track 1", Audio(game, "event:/Music/InGameMusic"));
 
-            NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
-            Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
+            SpawnVisitor();
             game.Run("frames 2");
             // The track of the research age: MusicTrack_Enum.Age1 = 3, Age3 = 4
             Assert.Equal("audio event:/Music/InGameMusic: playing, Track 3", Audio(game, "event:/Music/InGameMusic"));
@@ -76,6 +81,50 @@ namespace Snowtopia.Tests
             Assert.Matches("CameraSpeed [1-9][0-9]+", Audio(game, "event:/Ambience/Nature"));
             game.Run("release D", "seconds 2");
             Assert.Contains("Trees 1,", Audio(game, "event:/Ambience/Nature"));
+        }
+    
+        [Fact]
+        public void ToolbarButtonsClickAndAnUnknownUiSoundIsReported()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts");
+            Assert.Equal("audio event:/GUI_Button_Click_TypeB: playing", Audio(game, "event:/GUI_Button_Click_TypeB"));
+            game.Run("press UI/HUD/Toolbar/Lifts");
+            Assert.Equal("audio event:/GUI_Button_Click_TypeB_Alt: playing", Audio(game, "event:/GUI_Button_Click_TypeB_Alt"));
+
+            AudioUiComponent button = new UnityEngine.GameObject("Button").AddComponent<AudioUiComponent>();
+            button.FmodEvent = "event:/GUI_Unknown";
+            button.Play();
+            Assert.Contains("AudioUiManager: no UI sound event:/GUI_Unknown", game.Output.ToString());
+        }
+
+        [Fact]
+        public void SkiersNearTheCameraPlayTheirLocomotionSound()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            SpawnVisitor();
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Skier"));
+
+            // Zoomed in on the ski centre, the visitor walks within reach of the listener
+            UnityEngine.PlayerHost.SetMouseScroll(new UnityEngine.Vector2(0f, 8f));
+            game.Run("frames 2");
+            Assert.Matches("^audio event:/IGS_Skier: playing, at [-0-9. ]+, SkierFalling 0, SkierGettingUp 0, SkierState 2, Focus 0$", Audio(game, "event:/IGS_Skier"));
+            UnityEngine.PlayerHost.SetMouseScroll(new UnityEngine.Vector2(0f, -20f));
+            game.Run("frames 2");
+            Assert.StartsWith("audio event:/IGS_Skier: stopped", Audio(game, "event:/IGS_Skier"));
+        }
+    
+        [Fact]
+        public void SavedVolumesAndMutesReachTheUserMixWhenTheAudioServiceStarts()
+        {
+            string config = "{ \"AudioSettingsData\": { \"Master\": { \"Volume\": 1.0, \"IsMuted\": true }, "
+                + "\"Music\": { \"Volume\": 0.4, \"IsMuted\": false }, \"Sfx\": { \"Volume\": 0.7, \"IsMuted\": true } } }";
+            using GameHost game = new GameHost(config);
+            game.Run("frames 10");
+            Assert.Equal("audio snapshot:/UserMix: playing, UserMusicVolume 0.4, UserSfxVolume 0, UserMasterVolume 0", Audio(game, "snapshot:/UserMix"));
         }
     }
 }
