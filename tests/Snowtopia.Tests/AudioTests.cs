@@ -1,4 +1,5 @@
 using System.Linq;
+using DORBEDEX.Unity;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -17,6 +18,8 @@ namespace Snowtopia.Tests
             NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
             Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
         }
+
+        const string ChairLiftItem = "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[1]";
 
         static void NewGame(GameHost game)
         {
@@ -125,6 +128,49 @@ namespace Snowtopia.Tests
             using GameHost game = new GameHost(config);
             game.Run("frames 10");
             Assert.Equal("audio snapshot:/UserMix: playing, UserMusicVolume 0.4, UserSfxVolume 0, UserMasterVolume 0", Audio(game, "snapshot:/UserMix"));
+        }
+    
+        [Fact]
+        public void TheMusicIsFilteredWhileABuildToolIsActive()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem);
+            Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: playing", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+
+            game.Run("click right", "frames 2");
+            Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: stopped", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+        }
+
+        [Fact]
+        public void ALiftSoundsItsConstructionThenItsStationsOnceOpenAndTakesTheFocusWhenSelected()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem, "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
+            Assert.Equal("audio event:/IGS_Construction: playing, at 10 6 -340", Audio(game, "event:/IGS_Construction"));
+
+            SlopeTests.DrawSlope(game, "3 -32", "-20 -150", "-15 -344");
+            foreach (BuildingController building in Game.BuildingService.Buildings)
+            {
+                building.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
+            }
+            game.Run("frames 2");
+            Lift lift = Game.ResortService.Lifts.Single();
+            lift.BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Construction"));
+            Assert.Contains("event:/IGS_Construction x1", game.Host.Screen());
+            Assert.Equal("audio event:/IGS_Ski_lift_Station_Entry: playing, at 10 6 -340, Stop 0, Started 0, Focus 0, FocusInstant 0, Speed 0.17, Damaged -1",
+                Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.StartsWith("audio event:/IGS_Ski_lift_Station_Exit: playing", Audio(game, "event:/IGS_Ski_lift_Station_Exit"));
+            Assert.StartsWith("audio event:/IGS_Ski_lift_Mechanic: playing", Audio(game, "event:/IGS_Ski_lift_Mechanic"));
+            Assert.Contains("Focus 2,", Audio(game, "event:/IGS_Ski_lift_Engine"));
+
+            lift.BuildingController.Selectable.Select();
+            Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
+            Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
         }
     }
 }
