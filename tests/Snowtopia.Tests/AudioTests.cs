@@ -1,4 +1,5 @@
 using System.Linq;
+using DORBEDEX.Unity;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -11,6 +12,14 @@ namespace Snowtopia.Tests
         {
             return game.Host.Screen().Split('\n').Where(l => l.StartsWith("audio " + path + ":")).LastOrDefault();
         }
+
+        static void SpawnVisitor()
+        {
+            NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
+            Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
+        }
+
+        const string ChairLiftItem = "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[1]";
 
         static void NewGame(GameHost game)
         {
@@ -53,8 +62,7 @@ namespace Snowtopia.Tests
             NewGame(game);
             Assert.Equal("audio event:/Music/InGameMusic: playing, Track 1", Audio(game, "event:/Music/InGameMusic"));
 
-            NavigationNode skiCentre = Game.NavigationSystem.Nodes.First(n => n.FindServices<SkiCenterNodeService>().Any());
-            Game.DemoGameplayControler.ProfilControllers[0].Spawn(skiCentre);
+            SpawnVisitor();
             game.Run("frames 2");
             // The track of the research age: MusicTrack_Enum.Age1 = 3, Age3 = 4
             Assert.Equal("audio event:/Music/InGameMusic: playing, Track 3", Audio(game, "event:/Music/InGameMusic"));
@@ -76,6 +84,93 @@ namespace Snowtopia.Tests
             Assert.Matches("CameraSpeed [1-9][0-9]+", Audio(game, "event:/Ambience/Nature"));
             game.Run("release D", "seconds 2");
             Assert.Contains("Trees 1,", Audio(game, "event:/Ambience/Nature"));
+        }
+    
+        [Fact]
+        public void ToolbarButtonsClickAndAnUnknownUiSoundIsReported()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts");
+            Assert.Equal("audio event:/GUI_Button_Click_TypeB: playing", Audio(game, "event:/GUI_Button_Click_TypeB"));
+            game.Run("press UI/HUD/Toolbar/Lifts");
+            Assert.Equal("audio event:/GUI_Button_Click_TypeB_Alt: playing", Audio(game, "event:/GUI_Button_Click_TypeB_Alt"));
+
+            AudioUiComponent button = new UnityEngine.GameObject("Button").AddComponent<AudioUiComponent>();
+            button.FmodEvent = "event:/GUI_Unknown";
+            button.Play();
+            Assert.Contains("AudioUiManager: no UI sound event:/GUI_Unknown", game.Output.ToString());
+        }
+
+        [Fact]
+        public void SkiersNearTheCameraPlayTheirLocomotionSound()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            SpawnVisitor();
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Skier"));
+
+            // Zoomed in on the ski centre, the visitor walks within reach of the listener
+            UnityEngine.PlayerHost.SetMouseScroll(new UnityEngine.Vector2(0f, 8f));
+            game.Run("frames 2");
+            Assert.Matches("^audio event:/IGS_Skier: playing, at [-0-9. ]+, SkierFalling 0, SkierGettingUp 0, SkierState 2, Focus 0$", Audio(game, "event:/IGS_Skier"));
+            UnityEngine.PlayerHost.SetMouseScroll(new UnityEngine.Vector2(0f, -20f));
+            game.Run("frames 2");
+            Assert.StartsWith("audio event:/IGS_Skier: stopped", Audio(game, "event:/IGS_Skier"));
+        }
+    
+        [Fact]
+        public void SavedVolumesAndMutesReachTheUserMixWhenTheAudioServiceStarts()
+        {
+            string config = "{ \"AudioSettingsData\": { \"Master\": { \"Volume\": 1.0, \"IsMuted\": true }, "
+                + "\"Music\": { \"Volume\": 0.4, \"IsMuted\": false }, \"Sfx\": { \"Volume\": 0.7, \"IsMuted\": true } } }";
+            using GameHost game = new GameHost(config);
+            game.Run("frames 10");
+            Assert.Equal("audio snapshot:/UserMix: playing, UserMusicVolume 0.4, UserSfxVolume 0, UserMasterVolume 0", Audio(game, "snapshot:/UserMix"));
+        }
+    
+        [Fact]
+        public void TheMusicIsFilteredWhileABuildToolIsActive()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem);
+            Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: playing", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+
+            game.Run("click right", "frames 2");
+            Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: stopped", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+        }
+
+        [Fact]
+        public void ALiftSoundsItsConstructionThenItsStationsOnceOpenAndTakesTheFocusWhenSelected()
+        {
+            using GameHost game = new GameHost();
+            NewGame(game);
+            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem, "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
+            Assert.Equal("audio event:/IGS_Construction: playing, at 10 6 -340", Audio(game, "event:/IGS_Construction"));
+
+            SlopeTests.DrawSlope(game, "3 -32", "-20 -150", "-15 -344");
+            foreach (BuildingController building in Game.BuildingService.Buildings)
+            {
+                building.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
+            }
+            game.Run("frames 2");
+            Lift lift = Game.ResortService.Lifts.Single();
+            lift.BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Construction"));
+            Assert.Contains("event:/IGS_Construction x1", game.Host.Screen());
+            Assert.Equal("audio event:/IGS_Ski_lift_Station_Entry: playing, at 10 6 -340, Stop 0, Started 0, Focus 0, FocusInstant 0, Speed 0.17, Damaged -1",
+                Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.StartsWith("audio event:/IGS_Ski_lift_Station_Exit: playing", Audio(game, "event:/IGS_Ski_lift_Station_Exit"));
+            Assert.StartsWith("audio event:/IGS_Ski_lift_Mechanic: playing", Audio(game, "event:/IGS_Ski_lift_Mechanic"));
+            Assert.Contains("Focus 2,", Audio(game, "event:/IGS_Ski_lift_Engine"));
+
+            lift.BuildingController.Selectable.Select();
+            Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
+            Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
         }
     }
 }
