@@ -32,13 +32,13 @@ namespace Snowtopia.Tests
             InstancingRenderer trees = Game.TreeSystem.InstancingSystem.Renderer;
             Assert.Equal(346, trees.InstanceTransforms.Count);
             Assert.Equal(2u, trees.InstanceStates.Items[0].ModelId);
-            Assert.Contains("instanced trees: 345 drawn", game.Host.Screen());
-            Assert.Contains("instanced border posts: 27 drawn", game.Host.Screen());
+            Assert.Equal(345, trees.InstanceStates.Items.Take(346).Count(s => s.Enabled != 0));
+            Assert.Equal(27, Game.BorderSystem.Renderer.InstanceStates.Items.Take(Game.BorderSystem.Renderer.InstanceStates.Count).Count(s => s.Enabled != 0));
             int buffers = ComputeBuffers(game);
 
             game.Run("press UI/HUD/Toolbar/Services", Restaurant, "mouse-world 27 -356", "frames 2", "click", "click", "frames 2");
             Assert.Equal(0u, trees.InstanceStates.Items[345].Enabled);
-            Assert.Contains("instanced trees: 344 drawn", game.Host.Screen());
+            Assert.Equal(344, trees.InstanceStates.Items.Take(346).Count(s => s.Enabled != 0));
 
             game.Run("key F5", "key F9", "seconds 5");
             Assert.NotSame(trees, Game.TreeSystem.InstancingSystem.Renderer);
