@@ -4,6 +4,7 @@ using UnityEngine;
 
 // The screen stack of the scene's canvas: shows screens (instantiating prefabs once), Back closes the top one.
 // A modal screen opens over the current one; any other screen hides what was shown until it is closed.
+// A screen of the canvas with a shortcut input opens on its key (the screen closes itself on it).
 public class UIService : MonoBehaviour
 {
     public static event Action OnUIServiceReady;
@@ -11,6 +12,9 @@ public class UIService : MonoBehaviour
     private List<Screen> m_stack = new List<Screen>();
     private Dictionary<Screen, Screen> m_instances = new Dictionary<Screen, Screen>();
     private bool m_isChanging;
+    private Dictionary<Screen, InputKeyCombiner> m_shortcuts = new Dictionary<Screen, InputKeyCombiner>();
+    private Screen m_lastHidden;
+    private int m_lastHiddenFrame = -1;
 
     private Screen Current { get { return m_stack.Count > 0 ? m_stack[m_stack.Count - 1] : null; } }
 
@@ -18,6 +22,31 @@ public class UIService : MonoBehaviour
     {
         Interface.UIService = this;
         OnUIServiceReady?.Invoke();
+    }
+
+    private void Start()
+    {
+        foreach (Screen _screen in GetComponentsInChildren<Screen>(true))
+        {
+            if (_screen.shortcut != EInputType.None)
+            {
+                Hook(_screen);
+                m_shortcuts[_screen] = Core.InputManager.GetKeyControls(_screen.shortcut);
+            }
+        }
+    }
+
+    // After the screens' own Update: a screen that closed on its key this frame stays closed
+    private void LateUpdate()
+    {
+        foreach (KeyValuePair<Screen, InputKeyCombiner> _shortcut in m_shortcuts)
+        {
+            bool _justHidden = _shortcut.Key == m_lastHidden && m_lastHiddenFrame == Time.frameCount;
+            if (!_shortcut.Key.IsShown && !_justHidden && _shortcut.Value.GetKeyDown())
+            {
+                Show(_shortcut.Key);
+            }
+        }
     }
 
     private void OnDestroy()
@@ -109,6 +138,8 @@ public class UIService : MonoBehaviour
     // A screen that hides itself (its own close button) leaves the stack
     private void OnScreenHidden(Screen a_screen)
     {
+        m_lastHidden = a_screen;
+        m_lastHiddenFrame = Time.frameCount;
         if (m_isChanging || !m_stack.Contains(a_screen))
         {
             return;
