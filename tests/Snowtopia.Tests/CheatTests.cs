@@ -23,7 +23,8 @@ namespace Snowtopia.Tests
             Assert.Equal(3, Game.DemoGameplayControler.ProfilControllers.Count);
             Assert.Equal(2, Game.DemoGameplayControler.ProfilControllers[1].Visitors.Count);
 
-            game.Run("key F12", "seconds 1");
+            // The game speed is static: back to 1 for the next games
+            game.Run("press UI/Screens/Cheat/GameSpeed", "type 1", "press UI/Screens/Cheat/SetGameSpeed", "key F12", "seconds 1");
             Assert.DoesNotContain("UI/Screens/Cheat", game.Host.Screen());
             Assert.True(Game.GameTimeHours.Time > hours);
         }
