@@ -260,6 +260,34 @@ namespace Snowtopia.Tests
             Assert.InRange(Beginners.VisitorHistory.Single().Satisfaction, 0, satisfaction * kept + 1);
         }
 
+        // Two skiers lie fallen waiting for help; a staffed ski patrol hut sends its one patrol to the one whose waiting
+        // time runs out first, heals it, then goes for the other
+        [Fact]
+        public void TheSkiPatrolOfAStaffedHutHealsTheFallenSkierWhoseFallRunsOutFirst()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildResort();
+            VisitorsData data = Game.Data.VisitorsData;
+            data.FallingTypeWeights = data.FallingTypeWeights.Where(w => !w.Type.IsAutoHealing).ToArray();
+            Visitor urgent = Spawn();
+            urgent.Profile.BaseFallingProbability = 100;
+            Assert.True(RunUntil(() => urgent.Health.IsWaitingHealer, 120));
+            Visitor other = Spawn();
+            Assert.True(RunUntil(() => other.Health.IsWaitingHealer, 60));
+            other.Profile.BaseFallingProbability = 0;
+            Assert.True(urgent.Health.FallingTimeRemaing < other.Health.FallingTimeRemaing);
+
+            var hut = (SkipatrolHutScript)ResearchTests.Build<SkipatrolHutScript>(-30f, -350f).Script;
+            m_game.Run("frames 2");
+            Assert.Same(hut.BuildingAspect.Agents.Single(), urgent.Health.Healer);
+            Assert.True(other.Health.IsWaitingHealer);
+
+            Assert.True(RunUntil(() => !urgent.Health.IsFallen, 60));
+            Assert.Contains(urgent, Game.ResortService.Visitors);
+            Assert.True(RunUntil(() => other.Health.Healer != null, 5));
+        }
+
         [Fact]
         public void AVisitorLeavesAtTheEndOfItsStayAndItsSatisfactionMakesTheReputation()
         {
