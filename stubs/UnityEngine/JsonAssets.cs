@@ -558,9 +558,11 @@ namespace UnityEngine
             }
         }
 
+        // Also an interface field (Odin serialises those): a string names the object or component that implements it.
         sealed class UnityObjectConverter : JsonConverter
         {
-            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType)
+                || (objectType.IsInterface && !typeof(System.Collections.IEnumerable).IsAssignableFrom(objectType));
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
@@ -574,6 +576,10 @@ namespace UnityEngine
                     case JTokenType.Object:
                         JObject j = (JObject)token;
                         Type type = j["$type"] != null ? FindType((string)j["$type"]) : objectType;
+                        if (!typeof(Object).IsAssignableFrom(type))
+                        {
+                            return type.IsInterface ? throw new JsonSerializationException("No $type for " + type.Name) : serializer.Deserialize(j.CreateReader(), type);
+                        }
                         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                         {
                             GameObject go = BuildTree(j, true, null);

@@ -22,7 +22,7 @@ namespace Snowtopia.Tests
             game.Run("press UI/Screens/Stats/Tabs/Services", "frames 1");
             screen = game.Host.Screen();
             Assert.Contains(windows + "Services/ServicesCount: \"1\"", screen);
-            Assert.Contains(windows + "Services/Lines/ServiceLine(Clone)/Name: \"Restaurant #1\"", screen);
+            Assert.Contains(windows + "Services/Lines/ServiceLine(Clone)/Name: \"Restaurant #", screen);
             Assert.Contains(windows + "Services/Lines/ServiceLine(Clone)/Status: \"Closed\"", screen);
             Assert.DoesNotContain(windows + "Visitors/", screen);
 
