@@ -143,7 +143,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void ALiftSoundsItsConstructionThenItsStationsOnceOpenAndTakesTheFocusWhenSelected()
+        public void ALiftSoundsItsConstructionItsStationsOnceOpenTakesTheFocusWhenSelectedAndStopsWhenDestroyed()
         {
             using GameHost game = new GameHost();
             NewGame(game);
@@ -171,6 +171,13 @@ namespace Snowtopia.Tests
             Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
             Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
             Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
+
+            // Destroyed as the selection panel's destroy button does: its sounds stop and the destroy sounds play
+            lift.BuildingController.GameElement.GetAspectOfType<IDestroyable>().Destroy();
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.Contains("event:/IGS_Ski_lift_Destroy x1", game.Host.Screen());
+            Assert.Equal("audio event:/IGS_Generic_Building_Destroy: playing", Audio(game, "event:/IGS_Generic_Building_Destroy"));
         }
     }
 }

@@ -210,6 +210,11 @@ public class Lift
             ChairSystem.Destroy();
         }
 
+        if (IsCreated)
+        {
+            m_liftAudio.Destroy();
+        }
+
         WorkSlotOwner workOwner = BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>();
 
         if (workOwner != null)
