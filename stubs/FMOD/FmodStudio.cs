@@ -40,7 +40,6 @@ namespace FMOD.Studio
         public PLAYBACK_STATE State = PLAYBACK_STATE.STOPPED;
         public int Starts;
         public ATTRIBUTES_3D Attributes;
-        public bool Released;
         public UnityEngine.Transform AttachedTo;
 
         EventState(int handle, string path)
@@ -209,10 +208,6 @@ namespace FMOD.Studio
             if (state != null)
             {
                 state.State = PLAYBACK_STATE.STOPPED;
-                if (state.Released)
-                {
-                    EventState.Remove(m_handle);
-                }
             }
             return result;
         }
@@ -220,13 +215,11 @@ namespace FMOD.Studio
         public RESULT release()
         {
             RESULT result = Check(out EventState state);
+            // Freed once stopped: a playing instance plays to its end, which the silent stand-in reaches at once
             if (state != null)
             {
-                state.Released = true;
-                if (state.State == PLAYBACK_STATE.STOPPED)
-                {
-                    EventState.Remove(m_handle);
-                }
+                state.State = PLAYBACK_STATE.STOPPED;
+                EventState.Remove(m_handle);
             }
             return result;
         }

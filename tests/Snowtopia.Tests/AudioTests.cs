@@ -143,7 +143,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void ALiftSoundsItsConstructionItsStationsOnceOpenTakesTheFocusWhenSelectedAndStopsWhenDestroyed()
+        public void ALiftSoundsItsConstructionItsStationsAndTowersOnceOpenTakesTheFocusWhenSelectedAndStopsWhenDestroyed()
         {
             using GameHost game = new GameHost();
             NewGame(game);
@@ -166,6 +166,9 @@ namespace Snowtopia.Tests
             Assert.StartsWith("audio event:/IGS_Ski_lift_Station_Exit: playing", Audio(game, "event:/IGS_Ski_lift_Station_Exit"));
             Assert.StartsWith("audio event:/IGS_Ski_lift_Mechanic: playing", Audio(game, "event:/IGS_Ski_lift_Mechanic"));
             Assert.Contains("Focus 2,", Audio(game, "event:/IGS_Ski_lift_Engine"));
+            // Chairs passing the tower nearest the camera
+            game.Run("seconds 5");
+            Assert.Matches("event:/IGS_Ski_lift_Tower x[1-9]", game.Host.Screen());
 
             lift.BuildingController.Selectable.Select();
             Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
