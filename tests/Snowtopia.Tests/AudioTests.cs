@@ -1,5 +1,4 @@
 using System.Linq;
-using DORBEDEX.Unity;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -150,15 +149,10 @@ namespace Snowtopia.Tests
             game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem, "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
             Assert.Equal("audio event:/IGS_Construction: playing, at 10 6 -340", Audio(game, "event:/IGS_Construction"));
 
+            // A slope back down, both finished with the cheat key, the lift staffed from the statistics screen
             SlopeTests.DrawSlope(game, "3 -32", "-20 -150", "-15 -344");
-            foreach (BuildingController building in Game.BuildingService.Buildings)
-            {
-                building.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
-            }
-            game.Run("frames 2");
-            Lift lift = Game.ResortService.Lifts.Single();
-            lift.BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
-            game.Run("frames 2");
+            game.Run("hold F11", "frames 2", "release F11", "press UI/HUD/Menu/Stats", "press UI/Screens/Stats/Tabs/Lifts",
+                "press UI/Screens/Stats/Windows/Lifts/Lines/LiftLine(Clone)/Workers/Slots/WorkSlot(Clone)[0]", "press UI/Screens/Stats/Close");
             Assert.Null(Audio(game, "event:/IGS_Construction"));
             Assert.Contains("event:/IGS_Construction x1", game.Host.Screen());
             Assert.Equal("audio event:/IGS_Ski_lift_Station_Entry: playing, at 10 6 -340, Stop 0, Started 0, Focus 0, FocusInstant 0, Speed 0.17, Damaged -1",
@@ -170,14 +164,13 @@ namespace Snowtopia.Tests
             game.Run("seconds 5");
             Assert.Matches("event:/IGS_Ski_lift_Tower x[1-9]", game.Host.Screen());
 
-            lift.BuildingController.Selectable.Select();
+            game.Run("mouse-world 10 -200", "click", "frames 2");
             Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
             Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
             Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
 
-            // Destroyed as the selection panel's destroy button does: its sounds stop and the destroy sounds play
-            lift.BuildingController.GameElement.GetAspectOfType<IDestroyable>().Destroy();
-            game.Run("frames 2");
+            // Destroyed from its panel: its sounds stop and the destroy sounds play
+            game.Run("press UI/HUD/Selection/Panel/Contents/Lift/Destroy", "frames 2");
             Assert.Null(Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
             Assert.Contains("event:/IGS_Ski_lift_Destroy x1", game.Host.Screen());
             Assert.Equal("audio event:/IGS_Generic_Building_Destroy: playing", Audio(game, "event:/IGS_Generic_Building_Destroy"));
