@@ -130,15 +130,23 @@ namespace Snowtopia.Tests
         }
     
         [Fact]
-        public void TheMusicIsFilteredWhileABuildToolIsActive()
+        public void TheMusicIsFilteredWhileABuildingIsPlacedAndItsConstructionSounds()
         {
             using GameHost game = new GameHost();
             NewGame(game);
-            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem);
+            game.Run("press UI/HUD/Toolbar/Maintenance", "press UI/Panels/MaintenancePanel/Lines/Line widget/BuildingToolbarMaintenanceItem(Clone)[2]", "frames 2");
             Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: playing", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
 
-            game.Run("click right", "frames 2");
+            // The research lab: placed, turned, validated
+            game.Run("mouse-world -27 -356", "click");
+            Assert.Equal("audio event:/IGS_Generic_Building_Create_Step: playing", Audio(game, "event:/IGS_Generic_Building_Create_Step"));
+            game.Run("click", "frames 2");
+            Assert.Equal("audio event:/IGS_Generic_Building_Create_Valid: playing", Audio(game, "event:/IGS_Generic_Building_Create_Valid"));
             Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: stopped", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+            Assert.StartsWith("audio event:/IGS_Construction: playing, at -2", Audio(game, "event:/IGS_Construction"));
+
+            game.Run("hold F11", "frames 2", "release F11");
+            Assert.Null(Audio(game, "event:/IGS_Construction"));
         }
 
         [Fact]
