@@ -40,8 +40,9 @@ namespace UnityEngine
             BeginFrame();
         }
 
-        // "shapes drawn: Line x3, ..." (this frame), "renderer PATH: MATERIAL" for each visible renderer whose material
-        // is no longer the one it was given first, "compute buffers: N" (created and not released)
+        // "shapes drawn: Line x3, ..." (this frame), "renderer PATH: MATERIAL" for each visible renderer (and "terrain
+        // PATH: MATERIAL" for each active terrain) whose material is no longer the one it was given first, "compute
+        // buffers: N" (created and not released)
         public static string Describe()
         {
             StringBuilder text = new StringBuilder();
@@ -51,14 +52,23 @@ namespace UnityEngine
             }
             foreach (Renderer renderer in Object.FindObjectsOfType<Renderer>().Where(r => r.isVisible && r.sharedMaterial != r.m_firstMaterial))
             {
-                string path = renderer.name;
-                for (Transform t = renderer.transform.parent; t != null; t = t.parent)
-                {
-                    path = t.name + "/" + path;
-                }
-                text.Append("renderer ").Append(path).Append(": ").AppendLine(renderer.sharedMaterial?.name);
+                text.Append("renderer ").Append(Path(renderer.transform)).Append(": ").AppendLine(renderer.sharedMaterial?.name);
+            }
+            foreach (Terrain terrain in Object.FindObjectsOfType<Terrain>().Where(t => t.isActiveAndEnabled && t.materialTemplate != t.m_firstMaterial))
+            {
+                text.Append("terrain ").Append(Path(terrain.transform)).Append(": ").AppendLine(terrain.materialTemplate?.name);
             }
             return text.Append("compute buffers: ").Append(ComputeBuffer.s_live).AppendLine().ToString();
+        }
+
+        static string Path(Transform transform)
+        {
+            string path = transform.name;
+            for (Transform t = transform.parent; t != null; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+            return path;
         }
     }
 }

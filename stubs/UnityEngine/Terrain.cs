@@ -136,7 +136,18 @@ namespace UnityEngine
         }
 
         public TerrainData terrainData { get; set; }
-        public Material materialTemplate { get; set; }
+        internal Material m_firstMaterial;
+        Material m_materialTemplate;
+
+        public Material materialTemplate
+        {
+            get => m_materialTemplate;
+            set
+            {
+                m_materialTemplate = value;
+                m_firstMaterial ??= value;
+            }
+        }
         public bool drawHeightmap { get; set; } = true;
         public bool drawInstanced { get; set; }
         public float heightmapPixelError { get; set; } = 5f;
