@@ -143,7 +143,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void ALiftSoundsItsConstructionThenItsStationsOnceOpenAndTakesTheFocusWhenSelected()
+        public void ALiftSoundsItsConstructionItsStationsAndTowersOnceOpenTakesTheFocusWhenSelectedAndStopsWhenDestroyed()
         {
             using GameHost game = new GameHost();
             NewGame(game);
@@ -166,11 +166,21 @@ namespace Snowtopia.Tests
             Assert.StartsWith("audio event:/IGS_Ski_lift_Station_Exit: playing", Audio(game, "event:/IGS_Ski_lift_Station_Exit"));
             Assert.StartsWith("audio event:/IGS_Ski_lift_Mechanic: playing", Audio(game, "event:/IGS_Ski_lift_Mechanic"));
             Assert.Contains("Focus 2,", Audio(game, "event:/IGS_Ski_lift_Engine"));
+            // Chairs passing the tower nearest the camera
+            game.Run("seconds 5");
+            Assert.Matches("event:/IGS_Ski_lift_Tower x[1-9]", game.Host.Screen());
 
             lift.BuildingController.Selectable.Select();
             Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
             Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
             Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
+
+            // Destroyed as the selection panel's destroy button does: its sounds stop and the destroy sounds play
+            lift.BuildingController.GameElement.GetAspectOfType<IDestroyable>().Destroy();
+            game.Run("frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.Contains("event:/IGS_Ski_lift_Destroy x1", game.Host.Screen());
+            Assert.Equal("audio event:/IGS_Generic_Building_Destroy: playing", Audio(game, "event:/IGS_Generic_Building_Destroy"));
         }
     }
 }
