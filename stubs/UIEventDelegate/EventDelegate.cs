@@ -1,5 +1,6 @@
 // Stand-in for UIEventDelegate (EventDelegate, ReorderableEventList): a list of callbacks, each a C# delegate or a
-// target object with the name of a parameterless method, invoked in order.
+// target object with the name of a method and its parameters (an object, or a value; optional ones may be left out),
+// invoked in order.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,8 +10,16 @@ namespace UIEventDelegate
     [Serializable]
     public class EventDelegate
     {
+        [Serializable]
+        public class Parameter
+        {
+            public UnityEngine.Object Object;
+            public string Value;
+        }
+
         public UnityEngine.Object Target;
         public string MethodName;
+        public List<Parameter> Parameters = new List<Parameter>();
         [NonSerialized]
         Action m_callback;
 
@@ -30,10 +39,26 @@ namespace UIEventDelegate
                 m_callback();
                 return;
             }
-            if (Target != null && !string.IsNullOrEmpty(MethodName))
+            if (Target == null || string.IsNullOrEmpty(MethodName))
             {
-                MethodInfo method = Target.GetType().GetMethod(MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                method?.Invoke(Target, null);
+                return;
+            }
+            foreach (MethodInfo method in Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                ParameterInfo[] ps = method.GetParameters();
+                if (method.Name != MethodName || ps.Length < Parameters.Count || (ps.Length > Parameters.Count && !ps[Parameters.Count].IsOptional))
+                {
+                    continue;
+                }
+                object[] args = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                {
+                    args[i] = i >= Parameters.Count ? ps[i].DefaultValue
+                        : Parameters[i].Object != null ? Parameters[i].Object
+                        : Convert.ChangeType(Parameters[i].Value, ps[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                method.Invoke(Target, args);
+                return;
             }
         }
 
