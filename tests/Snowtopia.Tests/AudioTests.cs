@@ -1,5 +1,4 @@
 using System.Linq;
-using DORBEDEX.Unity;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -131,34 +130,37 @@ namespace Snowtopia.Tests
         }
     
         [Fact]
-        public void TheMusicIsFilteredWhileABuildToolIsActive()
+        public void TheMusicIsFilteredWhileABuildingIsPlacedAndItsConstructionSounds()
         {
             using GameHost game = new GameHost();
             NewGame(game);
-            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem);
+            game.Run("press UI/HUD/Toolbar/Maintenance", "press UI/Panels/MaintenancePanel/Lines/Line widget/BuildingToolbarMaintenanceItem(Clone)[2]", "frames 2");
             Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: playing", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
 
-            game.Run("click right", "frames 2");
+            // The research lab: placed, turned, validated
+            game.Run("mouse-world -27 -356", "click");
+            Assert.Equal("audio event:/IGS_Generic_Building_Create_Step: playing", Audio(game, "event:/IGS_Generic_Building_Create_Step"));
+            game.Run("click", "frames 2");
+            Assert.Equal("audio event:/IGS_Generic_Building_Create_Valid: playing", Audio(game, "event:/IGS_Generic_Building_Create_Valid"));
             Assert.Equal("audio snapshot:/InGame/IGM_FilterMusic: stopped", Audio(game, "snapshot:/InGame/IGM_FilterMusic"));
+            Assert.StartsWith("audio event:/IGS_Construction: playing, at -2", Audio(game, "event:/IGS_Construction"));
+
+            game.Run("hold F11", "frames 2", "release F11");
+            Assert.Null(Audio(game, "event:/IGS_Construction"));
         }
 
         [Fact]
-        public void ALiftSoundsItsConstructionThenItsStationsOnceOpenAndTakesTheFocusWhenSelected()
+        public void ALiftSoundsItsConstructionItsStationsAndTowersOnceOpenTakesTheFocusWhenSelectedAndStopsWhenDestroyed()
         {
             using GameHost game = new GameHost();
             NewGame(game);
             game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem, "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
             Assert.Equal("audio event:/IGS_Construction: playing, at 10 6 -340", Audio(game, "event:/IGS_Construction"));
 
+            // A slope back down, both finished with the cheat key, the lift staffed from the statistics screen
             SlopeTests.DrawSlope(game, "3 -32", "-20 -150", "-15 -344");
-            foreach (BuildingController building in Game.BuildingService.Buildings)
-            {
-                building.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
-            }
-            game.Run("frames 2");
-            Lift lift = Game.ResortService.Lifts.Single();
-            lift.BuildingController.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
-            game.Run("frames 2");
+            game.Run("hold F11", "frames 2", "release F11", "press UI/HUD/Menu/Stats", "press UI/Screens/Stats/Tabs/Lifts",
+                "press UI/Screens/Stats/Windows/Lifts/Lines/LiftLine(Clone)/Workers/Slots/WorkSlot(Clone)[0]", "press UI/Screens/Stats/Close");
             Assert.Null(Audio(game, "event:/IGS_Construction"));
             Assert.Contains("event:/IGS_Construction x1", game.Host.Screen());
             Assert.Equal("audio event:/IGS_Ski_lift_Station_Entry: playing, at 10 6 -340, Stop 0, Started 0, Focus 0, FocusInstant 0, Speed 0.17, Damaged -1",
@@ -166,11 +168,20 @@ namespace Snowtopia.Tests
             Assert.StartsWith("audio event:/IGS_Ski_lift_Station_Exit: playing", Audio(game, "event:/IGS_Ski_lift_Station_Exit"));
             Assert.StartsWith("audio event:/IGS_Ski_lift_Mechanic: playing", Audio(game, "event:/IGS_Ski_lift_Mechanic"));
             Assert.Contains("Focus 2,", Audio(game, "event:/IGS_Ski_lift_Engine"));
+            // Chairs passing the tower nearest the camera
+            game.Run("seconds 5");
+            Assert.Matches("event:/IGS_Ski_lift_Tower x[1-9]", game.Host.Screen());
 
-            lift.BuildingController.Selectable.Select();
+            game.Run("mouse-world 10 -200", "click", "frames 2");
             Assert.Contains("event:/IGS_Ski_lift_Select x1", game.Host.Screen());
             Assert.Contains("Focus -1, FocusInstant -1", Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
             Assert.Contains("Focus 1, FocusInstant 1", Audio(game, "event:/IGS_Ski_lift_Engine"));
+
+            // Destroyed from its panel: its sounds stop and the destroy sounds play
+            game.Run("press UI/HUD/Selection/Panel/Contents/Lift/Destroy", "frames 2");
+            Assert.Null(Audio(game, "event:/IGS_Ski_lift_Station_Entry"));
+            Assert.Contains("event:/IGS_Ski_lift_Destroy x1", game.Host.Screen());
+            Assert.Equal("audio event:/IGS_Generic_Building_Destroy: playing", Audio(game, "event:/IGS_Generic_Building_Destroy"));
         }
     }
 }
