@@ -100,6 +100,9 @@ namespace Snowtopia.Player
                 case "mouse-world":
                     MouseWorld(Numbers(rest));
                     break;
+                case "mouse-object":
+                    MouseObject(rest);
+                    break;
                 case "click":
                     int button = rest == "right" ? 1 : 0;
                     PlayerHost.SetMouseButton(button, true);
@@ -156,6 +159,20 @@ namespace Snowtopia.Player
             }
             Camera camera = Camera.main;
             Vector3 screen = camera != null ? camera.WorldToScreenPoint(point) : Vector3.zero;
+            PlayerHost.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
+            Frames(1);
+        }
+
+        // Points the mouse at a scene object (by path) as the main camera sees it.
+        private void MouseObject(string path)
+        {
+            GameObject target = Find(path);
+            if (target == null)
+            {
+                m_output.WriteLine("No active object at " + path);
+                return;
+            }
+            Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position + Vector3.up);
             PlayerHost.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
             Frames(1);
         }

@@ -82,7 +82,7 @@ public class SlopeAgentSystem : IAgentSystem
 
             var oldSliceSectorIndex = Mathf.CeilToInt(m_visitorsState.Items[i].OldTime * m_slopeCurve.Length / Game.Data.SlopeData.SliceLength);
             var sliceSectorIndex = Mathf.CeilToInt(m_visitorsState.Items[i].Time * m_slopeCurve.Length / Game.Data.SlopeData.SliceLength);
-            if (sliceSectorIndex > oldSliceSectorIndex)
+            if (sliceSectorIndex > oldSliceSectorIndex && m_visitors[i].Agent.LocomotionSystem.LocomotionState != AgentLocomotionState.Falling)
             {
                 m_visitors[i].GameplayController.TriggerSlopeFallingComputation(m_slope, m_visitorsState.Items[i].Time, sliceSectorIndex);
             }
