@@ -240,6 +240,43 @@ namespace Snowtopia.Tests
             Assert.NotEqual(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
         }
 
+        // The slope system measures slices only while the skier moves: getting up after a fall does not retrigger one
+        [Fact]
+        public void AHealedSkierGetsUpWithoutFallingAgainOnTheSameSlice()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildResort();
+            VisitorsData data = Game.Data.VisitorsData;
+            data.FallingTypeWeights = data.FallingTypeWeights.Where(w => w.Type.IsAutoHealing).ToArray();
+            Visitor visitor = Spawn();
+            visitor.Profile.BaseFallingProbability = 100;
+            Assert.True(RunUntil(() => visitor.Health.IsFallen, 120));
+
+            for (int i = 0; i < 3000 && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Falling; i++)
+            {
+                m_game.Run("frames 1");
+            }
+
+            Assert.NotEqual(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
+            Assert.Single(visitor.History.Entries.OfType<VisitorHistoryEntryFallLight>());
+        }
+
+        [Fact]
+        public void AVisitorClickedShowsItsPanel()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildResort();
+            Visitor visitor = Spawn();
+            m_game.Run("frames 2", "mouse-object Skier(Clone)", "click", "frames 2");
+
+            Assert.Same(visitor.Agent.Selectable, Interface.SelectionService.Selection);
+            string screen = m_game.Host.Screen();
+            Assert.Contains("Selection/Panel/Type: \"Beginners\"", screen);
+            Assert.Contains("Contents/Visitor/Satisfaction/Percent: \"75%\"", screen);
+        }
+
         [Fact]
         public void AVisitorLeftFallenWithoutSkiPatrolLeavesWithItsNeedsCut()
         {
