@@ -45,8 +45,6 @@ namespace Snowtopia.Tests
             // The restaurant's attractiveness source (20, 40 m radius) adds to its site only
             Assert.Equal(before + 20, Game.InfluenceMaps.Attractivness.GetAt(site), 0.5f);
             Assert.Equal(farBefore, Game.InfluenceMaps.Attractivness.GetAt(far));
-            // Restaurants are numbered by a static count that outlives the level: the next games start from #1 again
-            typeof(VisitorNeedBuildingScript).GetField("Count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         }
     }
 }
