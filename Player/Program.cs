@@ -170,10 +170,7 @@ namespace Snowtopia.Player
                 return;
             }
             PointerEventData data = new PointerEventData(EventSystem.current);
-            foreach (IPointerClickHandler handler in target.GetComponents<Component>().OfType<IPointerClickHandler>().ToList())
-            {
-                handler.OnPointerClick(data);
-            }
+            Send<IPointerClickHandler>(target, handler => handler.OnPointerClick(data));
             Frames(1);
         }
 
@@ -185,10 +182,7 @@ namespace Snowtopia.Player
             PointerEventData data = new PointerEventData(EventSystem.current);
             if (m_hovered != null)
             {
-                foreach (IPointerExitHandler handler in m_hovered.GetComponents<Component>().OfType<IPointerExitHandler>().ToList())
-                {
-                    handler.OnPointerExit(data);
-                }
+                Send<IPointerExitHandler>(m_hovered, handler => handler.OnPointerExit(data));
             }
             m_hovered = target;
             if (target == null)
@@ -196,11 +190,25 @@ namespace Snowtopia.Player
                 m_output.WriteLine("No active element at " + path);
                 return;
             }
-            foreach (IPointerEnterHandler handler in target.GetComponents<Component>().OfType<IPointerEnterHandler>().ToList())
-            {
-                handler.OnPointerEnter(data);
-            }
+            Send<IPointerEnterHandler>(target, handler => handler.OnPointerEnter(data));
             Frames(1);
+        }
+
+        // Sends a pointer event to the handlers of an element; an exception in a handler is logged, as the event
+        // system does, and the player goes on.
+        private static void Send<T>(GameObject target, Action<T> send)
+        {
+            foreach (T handler in target.GetComponents<Component>().OfType<T>().ToList())
+            {
+                try
+                {
+                    send(handler);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         // Types into the focused input field and submits it.
