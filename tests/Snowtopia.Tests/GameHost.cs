@@ -19,8 +19,7 @@ namespace Snowtopia.Tests
 
         // The game's static fields as a fresh start of the program has them, taken before any test runs: each game
         // starts from them (the collections empty), not from the services, counters, registries and callbacks that a
-        // previous test left. The notification service stays: the notifiers of a previous game use it in their
-        // finaliser, once a new game replaced it.
+        // previous test left.
         static (FieldInfo Field, object Value, bool Empty)[] s_statics;
 
         [ModuleInitializer]
@@ -33,7 +32,7 @@ namespace Snowtopia.Tests
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
             }
             s_statics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Where(f => !f.IsLiteral && f != typeof(Interface).GetField(nameof(Interface.NotificationSystem)))
+                .Where(f => !f.IsLiteral)
                 .Select(f => (f, f.GetValue(null), f.GetValue(null) is ICollection { Count: 0 })).ToArray();
         }
 
@@ -48,6 +47,17 @@ namespace Snowtopia.Tests
         public GameHost(string userConfig = null)
         {
             PlayerHost.Reset();
+            // The notifiers of a game leave the notification service in their finaliser: those left go now, while
+            // there is one, and those of the last service are let go with it
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            foreach (FieldInfo field in typeof(NotificationService).GetFields().Where(f => f.FieldType == typeof(NotifiersHolder)))
+            {
+                if (Interface.NotificationSystem != null && field.GetValue(Interface.NotificationSystem) is NotifiersHolder notifier)
+                {
+                    GC.SuppressFinalize(notifier);
+                }
+            }
             foreach ((FieldInfo field, object value, bool empty) in s_statics)
             {
                 if (!field.IsInitOnly)

@@ -56,6 +56,11 @@ namespace Snowtopia.Tests
             m_restaurant.GameElement.GetAspectOfType<WorkSlotOwner>().Slots[0].SetWorker(Game.WorkerPool.GetFreeWorker());
             m_down = BuildSlope(new Vector2(-15, -360), new Vector2(-3, -450));
             m_back = BuildSlope(new Vector2(3, -450), new Vector2(15, -360));
+            // Skiers fall at random and a hard fall waits for a ski patrol: no falls but where a test asks for them
+            foreach (VisitorProfile profile in Game.Data.VisitorsData.VisitorProfiles)
+            {
+                profile.BaseFallingProbability = 0;
+            }
         }
 
         void NewGame()
