@@ -227,14 +227,7 @@ namespace Snowtopia.Tests
         public void AVisitorFallsOnASlopeAndGetsUpOnceHealed()
         {
             using GameHost game = m_game;
-            NewGame();
-            BuildResort();
-            VisitorsData data = Game.Data.VisitorsData;
-            data.FallingTypeWeights = data.FallingTypeWeights.Where(w => w.Type.IsAutoHealing).ToArray();
-            Visitor visitor = Spawn();
-            visitor.Profile.BaseFallingProbability = 100;
-
-            Assert.True(RunUntil(() => visitor.Health.IsFallen, 120));
+            Visitor visitor = FallenSkier();
             Assert.Equal(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
             VisitorHistoryEntryFall fall = visitor.History.Entries.OfType<VisitorHistoryEntryFallLight>().Single();
             visitor.Profile.BaseFallingProbability = 0;
@@ -245,11 +238,9 @@ namespace Snowtopia.Tests
             Assert.NotEqual(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
         }
 
-        // The slope system measures slices only while the skier moves: getting up after a fall does not retrigger one
-        [Fact]
-        public void AHealedSkierGetsUpWithoutFallingAgainOnTheSameSlice()
+        // A skier of the resort fallen on a slope, with only falls that heal by themselves
+        private Visitor FallenSkier()
         {
-            using GameHost game = m_game;
             NewGame();
             BuildResort();
             VisitorsData data = Game.Data.VisitorsData;
@@ -257,6 +248,15 @@ namespace Snowtopia.Tests
             Visitor visitor = Spawn();
             visitor.Profile.BaseFallingProbability = 100;
             Assert.True(RunUntil(() => visitor.Health.IsFallen, 120));
+            return visitor;
+        }
+
+        // The slope system measures slices only while the skier moves: getting up after a fall does not retrigger one
+        [Fact]
+        public void AHealedSkierGetsUpWithoutFallingAgainOnTheSameSlice()
+        {
+            using GameHost game = m_game;
+            Visitor visitor = FallenSkier();
 
             for (int i = 0; i < 3000 && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Falling; i++)
             {
