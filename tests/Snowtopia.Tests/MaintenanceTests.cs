@@ -41,7 +41,7 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void AMechanicRepairsTheWornLiftAndGoesBack()
+        public void AMechanicRepairsTheWornLiftAndGoesBackAndTheWorkshopPanelListsIt()
         {
             using GameHost game = new GameHost();
             BuildSlopeAndLift(game);
@@ -54,6 +54,12 @@ namespace Snowtopia.Tests
             game.Run("seconds 200");
             Assert.True(lift.DurabilityNormalized > 0.98f);
             Assert.Null(workshop.BuildingAspect.Agents[0].CurrentTask);
+
+            game.Run("mouse-world 40 -350", "click", "frames 2");
+            string lines = game.Host.Screen();
+            Assert.Contains("Lines/MechanicSelectionMoveBaseHistoryLine(Clone)/Name: \"(Mechanic workshop #1)\"", lines);
+            Assert.Contains("Lines/MechanicSelectionWorkTargetHistoryLine(Clone)/Name: \"(Chair lift #1)\"", lines);
+            Assert.Contains("Lines/MechanicSelectionMoveTargetHistoryLine(Clone)/Time: \"Day 1 - ", lines);
         }
     }
 }

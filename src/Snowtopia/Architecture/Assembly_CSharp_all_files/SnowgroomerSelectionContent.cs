@@ -16,6 +16,7 @@ public class SnowgroomerSelectionContent : BuildingSelectionContent
     
     [Header("Modifers")]
     [SerializeField] private SelectionUpgradesPassivesWidget m_UpgradesPassivesWidget;
+    [SerializeField] private SelectionAgentsHistoryWidget m_HistoryWidget;
 
     public SnowgroomerWharehouseScript Building => BuildingController.Script as SnowgroomerWharehouseScript;
 
@@ -64,6 +65,7 @@ public class SnowgroomerSelectionContent : BuildingSelectionContent
         m_Autonomy.Inflate(string.Format("{0} "+LocalizationUtils.GetTranslation("COMMON_UNIT_METER"), Building.RuntimeData.Autonomy));
         m_Attractivness.Inflate(ValueFormater.FormatWithColor(Building.BuildingController.Descriptor.AttractivnessValue,"{0:0.####}"));
         m_Security.Inflate(ValueFormater.FormatWithColor(Building.SecurityValue,"{0:0.####}"));
+        m_HistoryWidget.Inflate(Building);
     }
 
     private void ZoomOnTarget(ITargetable a_target)

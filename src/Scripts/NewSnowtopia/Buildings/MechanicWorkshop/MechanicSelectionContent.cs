@@ -19,6 +19,7 @@ public class MechanicSelectionContent : BuildingSelectionContent
 
     [Header("Modifers")]
     [SerializeField] private SelectionUpgradesPassivesWidget m_UpgradesPassivesWidget;
+    [SerializeField] private SelectionAgentsHistoryWidget m_HistoryWidget;
 
     public override GameObject GameObject => gameObject;
 
@@ -71,6 +72,7 @@ public class MechanicSelectionContent : BuildingSelectionContent
 
         m_Attractivness.Inflate(ValueFormater.FormatWithColor(Building.BuildingController.Descriptor.AttractivnessValue, "{0:0.####}"));
         m_Security.Inflate(ValueFormater.FormatWithColor(Building.SecurityValue, "{0:0.####}"));
+        m_HistoryWidget.Inflate(Building);
     }
 
 
