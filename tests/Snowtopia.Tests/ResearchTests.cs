@@ -79,8 +79,9 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
-        public void AResearchedUpgradeActivatedOnALabSpeedsItUpAndIsKeptBySaves()
+        public void AResearchedUpgradeToggledInTheLabsPanelSpeedsItUpAndIsKeptBySaves()
         {
+            const string Toggle = "press UI/HUD/Selection/Panel/Contents/ResearchLab/Upgrades/List/SelectionUpgrade(Clone)";
             using GameHost game = new GameHost();
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 3");
             BuildingController lab = Build<ResearchLabScript>(30f, -350f);
@@ -90,13 +91,16 @@ namespace Snowtopia.Tests
             Assert.Equal(BuildingUpgradeController.UpgradeState.Available, lab.UpgradeController.Upgrades[upgrade]);
             Assert.Equal(22f, LabSpeed(lab));
 
-            lab.UpgradeController.Activate(upgrade);
+            game.Run("mouse-world 30 -350", "click", Toggle);
             Assert.Equal(27f, LabSpeed(lab));
             game.Run("key F5", "seconds 5", "key F9", "seconds 3");
 
             lab = Game.BuildingService.Buildings.Single(b => b.Script is ResearchLabScript);
             Assert.Equal(BuildingUpgradeController.UpgradeState.Active, lab.UpgradeController.Upgrades[upgrade]);
             Assert.Equal(27f, LabSpeed(lab));
+            game.Run("mouse-world 30 -350", "click", Toggle);
+            Assert.Equal(BuildingUpgradeController.UpgradeState.Available, lab.UpgradeController.Upgrades[upgrade]);
+            Assert.Equal(22f, LabSpeed(lab));
         }
     }
 }
