@@ -1,4 +1,3 @@
-using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Polygon;
 using DORBEDEX.Unity.Geometry.Shape;
 using Sirenix.OdinInspector;
@@ -23,16 +22,6 @@ public class CollisionComponent : SerializedMonoBehaviour
     // The shape in world XZ coordinates, a new polygon on each call (callers keep it registered)
     public Polygon GetTransformedPolygon()
     {
-        if (Shape == null || Shape.Polygon == null)
-        {
-            return new Polygon();
-        }
-        Vector2[] _local = Shape.Polygon.Points;
-        Vector2[] _points = new Vector2[_local.Length];
-        for (int i = 0; i < _local.Length; i++)
-        {
-            _points[i] = transform.TransformPoint(_local[i].FromHorizontal()).ToHorizontal();
-        }
-        return new Polygon(_points);
+        return Shape.ToWorld(transform);
     }
 }
