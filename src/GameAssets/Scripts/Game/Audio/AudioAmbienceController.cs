@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FMOD.Studio;
-using FMODUnity;
 using UnityEngine;
 
 // The nature ambience event: parameters move smoothly towards the values asked, trees and birds can be switched off
@@ -10,8 +8,7 @@ public class AudioAmbienceController
     // Fraction of the gap to the target closed per second
     public float Smoothing = 4f;
 
-    private EventInstance m_instance;
-    private bool m_isPlaying;
+    private AudioGeneric2DController m_event = new AudioGeneric2DController { Event = C_AMBIENCE_EVENT };
     private bool m_treesEnabled = true;
     private bool m_birdsEnabled = true;
     private Dictionary<string, float> m_targets = new Dictionary<string, float>();
@@ -20,21 +17,12 @@ public class AudioAmbienceController
 
     public void Play()
     {
-        if (!m_instance.isValid())
-        {
-            m_instance = RuntimeManager.CreateInstance(C_AMBIENCE_EVENT);
-        }
-        m_instance.start();
-        m_isPlaying = true;
+        m_event.Play();
     }
 
     public void Stop()
     {
-        if (m_instance.isValid())
-        {
-            m_instance.stop(STOP_MODE.ALLOWFADEOUT);
-        }
-        m_isPlaying = false;
+        m_event.Stop();
     }
 
     public void EnableTrees(bool a_enabled)
@@ -59,7 +47,7 @@ public class AudioAmbienceController
 
     public void Update()
     {
-        if (!m_isPlaying)
+        if (!m_event.IsPlaying())
         {
             return;
         }
@@ -73,7 +61,7 @@ public class AudioAmbienceController
             }
             float _value = Mathf.Lerp(m_values[_name], _target, _step);
             m_values[_name] = _value;
-            m_instance.setParameterValue(_name, _value);
+            m_event.SetParameter(_name, _value);
         }
     }
 }
