@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using SpiritLand.BuildingSystem;
@@ -16,15 +17,16 @@ public class SelectionUpgradesWidget : MonoBehaviour
             DestroyImmediate(m_UpgradesRoot.GetChild(i).gameObject);
         }
 
-        foreach (BuildingUpgradeDefinition upgrade in a_target.Upgrades.Keys)
+        foreach (KeyValuePair<BuildingUpgradeDefinition, BuildingUpgradeController.UpgradeState> pair in a_target.Upgrades)
         {
-            if (a_target.Upgrades[upgrade] == BuildingUpgradeController.UpgradeState.Locked)
+            if (pair.Value == BuildingUpgradeController.UpgradeState.Locked)
             {
                 continue;
             }
+            BuildingUpgradeDefinition upgrade = pair.Key;
             SelectionToggleWidget instance = Instantiate(m_UpgradeModel, m_UpgradesRoot);
             instance.GetComponentInChildren<TextMeshProUGUI>().text = upgrade.NameLocalized;
-            instance.Inflate(a_target.Upgrades[upgrade] == BuildingUpgradeController.UpgradeState.Active);
+            instance.Inflate(pair.Value == BuildingUpgradeController.UpgradeState.Active);
             instance.OnStateChangedCallback = (bool a_active) =>
             {
                 if (a_active)
