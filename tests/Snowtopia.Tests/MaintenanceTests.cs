@@ -33,6 +33,7 @@ namespace Snowtopia.Tests
             game.Run("seconds 15");
             Assert.IsType<Snowgroomer.SnowgroomerTaskGroom>(garage.BuildingAspect.Agents[0].CurrentTask);
             Assert.True(Game.DurabilityService.GetDurabilityData(slope).IsUnderRepair);
+            Assert.True(Game.ResortService.Slopes[0].SlopeComponent.InterventionFmodEmitter.IsPlaying());
 
             game.Run("seconds 80");
             Assert.InRange(slope.DurabilityNormalized, slope.RepairTargetNormalized - 0.02f, slope.RepairTargetNormalized);
