@@ -65,6 +65,18 @@ namespace Snowtopia.Tests
         }
 
         [Fact]
+        public void BackDropsTheChangesNotSaved()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 5", "press Canvas/MainMenu/Settings", "press Canvas/Settings/General/Language", "type Français",
+                "press Canvas/Settings/Tabs/Audio", "press Canvas/Settings/Audio/Music", "type 0.2", "press Canvas/Settings/Back");
+
+            Game.AudioQueriesService.UserMixSnapshot.getParameterValue("UserMusicVolume", out float music);
+            Assert.Equal(0.8f, music);
+            Assert.Contains("Canvas/MainMenu/Play/Text: \"Play\"", game.Host.Screen());
+        }
+
+        [Fact]
         public void KeyRebindIsSavedAndTheNextGameTogglesTheHudWithIt()
         {
             string config;
