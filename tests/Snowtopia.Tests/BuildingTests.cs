@@ -78,6 +78,8 @@ namespace Snowtopia.Tests
             // A second one on the same spot is refused
             game.Run("press UI/HUD/Toolbar/Services", "press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world 24 -356", "click", "frames 2");
             Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by Restaurant\"", game.Host.Screen());
+            game.Run("mouse-world 0 -380", "frames 2");
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by Ski centre\"", game.Host.Screen());
             game.Run("click right", "frames 2");
             Assert.Single(Game.BuildingService.Buildings, b => b.Descriptor == ghost.Descriptor);
         }

@@ -97,6 +97,7 @@ namespace SpiritLand.BuildingSystem
 
             var buildingDescriptor = ScriptableObject.CreateInstance<BuildingDescriptor>();
             buildingDescriptor.ID = buildingCmp.Guid.ToString();
+            buildingDescriptor.Name = buildingCmp.Name;
             buildingDescriptor.BuildingComponent = buildingCmp;
             buildingDescriptor.ObjectType = BuildingDescriptorObjectType.WorldObject;
             buildingDescriptor.BuildingScript = worldPrefabCmp.Script.Clone();
