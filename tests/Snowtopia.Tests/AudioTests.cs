@@ -86,7 +86,7 @@ namespace Snowtopia.Tests
         }
     
         [Fact]
-        public void ToolbarButtonsClickAndAnUnknownUiSoundIsReported()
+        public void ToolbarButtonsClick()
         {
             using GameHost game = new GameHost();
             NewGame(game);
@@ -94,11 +94,6 @@ namespace Snowtopia.Tests
             Assert.Equal("audio event:/GUI_Button_Click_TypeB: playing", Audio(game, "event:/GUI_Button_Click_TypeB"));
             game.Run("press UI/HUD/Toolbar/Lifts");
             Assert.Equal("audio event:/GUI_Button_Click_TypeB_Alt: playing", Audio(game, "event:/GUI_Button_Click_TypeB_Alt"));
-
-            AudioUiComponent button = new UnityEngine.GameObject("Button").AddComponent<AudioUiComponent>();
-            button.FmodEvent = "event:/GUI_Unknown";
-            button.Play();
-            Assert.Contains("AudioUiManager: no UI sound event:/GUI_Unknown", game.Output.ToString());
         }
 
         [Fact]

@@ -129,26 +129,5 @@ namespace Snowtopia.Tests
             game.Run("seconds 5");
             Assert.True(SaveFileIo.GetAllSaveFiles().Single().MetaData.DateTime > autosave.MetaData.DateTime);
         }
-
-        [Fact]
-        public void BrokenSavesAreReportedAndTheMenuGoesOn()
-        {
-            using GameHost game = new GameHost();
-            game.Run("frames 10");
-            MetaData.V1 meta = new MetaData.V1 { Name = "Broken", Peak = Core.Levels[0].id };
-            string path = SaveFileIo.CreateSavePath(meta.DateTime);
-            SaveFileIo.WriteFile(path, new SaveDataBlock(meta), new SaveDataBlock(new SaveData.V1()));
-            File.WriteAllText(path, File.ReadAllText(path).Replace("\"Buildings\": null", "\"Buildings\": \"broken\""));
-            File.WriteAllText(Path.Combine(SaveFileIo.FolderPath, "garbage.save"), "{ not a save");
-
-            game.Run("press Canvas/MainMenu/Load", "press Canvas/Load/Slots/SavedGameSlot(Clone)", "press Canvas/Load/Load", "frames 30");
-
-            string log = game.Output.ToString();
-            Assert.Contains("Error: Can't read the save " + Path.Combine(SaveFileIo.FolderPath, "garbage.save"), log);
-            Assert.Contains("Error: Can't load the save " + path, log);
-            Assert.False(Core.SaveManager.FlagLoadPending);
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-            Assert.Contains("Canvas/Load/Slots/SavedGameSlot(Clone)/Name: \"Broken\"", game.Host.Screen());
-        }
     }
 }

@@ -258,8 +258,7 @@ public class AudioUiManager
     {
         if( m_enableSoundPlay )
         {
-            if( m_Controllers.TryGetValue(fmodEvent, out AudioGeneric2DController controller) ) controller.Play();
-            else Debug.LogWarning("AudioUiManager: no UI sound " + fmodEvent);
+            m_Controllers[fmodEvent].Play();
         }        
     }
 

@@ -106,15 +106,7 @@ public static class SaveFileIo
         foreach (var file in files)
         {
             string path = Path.Combine(FolderPath, file.Name);
-            MetaData.V1 saveFile = null;
-            try
-            {
-                saveFile = ReadMetaData(path).As<MetaData.V1>();
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("Can't read the save " + path + ": " + e.Message);
-            }
+            var saveFile = ReadMetaData(path).As<MetaData.V1>();
             if (saveFile == null)
             {
                 continue;

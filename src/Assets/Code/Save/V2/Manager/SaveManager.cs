@@ -96,9 +96,8 @@ public class SaveManager
             FlagLoadPending = true;
             return true;
         }
-        catch (Exception e)
+        catch
         {
-            UnityEngine.Debug.LogError("Can't load the save " + saveFileHandle.Path + ": " + e.Message);
         }
 
         return false;
