@@ -230,12 +230,16 @@ namespace Snowtopia.Tests
             Visitor visitor = FallenSkier();
             Assert.Equal(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
             VisitorHistoryEntryFall fall = visitor.History.Entries.OfType<VisitorHistoryEntryFallLight>().Single();
-            visitor.Profile.BaseFallingProbability = 0;
 
-            Assert.True(RunUntil(() => !visitor.Health.IsFallen, 30));
+            // The slope system measures slices only while the skier moves: getting up after a fall does not retrigger one
+            for (int i = 0; i < 3000 && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Falling; i++)
+            {
+                m_game.Run("frames 1");
+            }
+
             Assert.False(fall.IsOpen);
-            m_game.Run("seconds 1");
             Assert.NotEqual(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
+            Assert.Single(visitor.History.Entries.OfType<VisitorHistoryEntryFallLight>());
         }
 
         // A skier of the resort fallen on a slope, with only falls that heal by themselves
@@ -249,22 +253,6 @@ namespace Snowtopia.Tests
             visitor.Profile.BaseFallingProbability = 100;
             Assert.True(RunUntil(() => visitor.Health.IsFallen, 120));
             return visitor;
-        }
-
-        // The slope system measures slices only while the skier moves: getting up after a fall does not retrigger one
-        [Fact]
-        public void AHealedSkierGetsUpWithoutFallingAgainOnTheSameSlice()
-        {
-            using GameHost game = m_game;
-            Visitor visitor = FallenSkier();
-
-            for (int i = 0; i < 3000 && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Falling; i++)
-            {
-                m_game.Run("frames 1");
-            }
-
-            Assert.NotEqual(AgentLocomotionState.Falling, visitor.Agent.LocomotionSystem.LocomotionState);
-            Assert.Single(visitor.History.Entries.OfType<VisitorHistoryEntryFallLight>());
         }
 
         [Fact]
