@@ -28,7 +28,7 @@ namespace Snowtopia.Tests
         private static float LabSpeed(BuildingController lab)
         {
             ResearchLabScript script = (ResearchLabScript)lab.Script;
-            return script.Modifiers.WorkSpeed.Value + 20f;
+            return script.Template.ResearchBaseSpeed + script.Modifiers.WorkSpeed.Value;
         }
 
         [Fact]
