@@ -280,6 +280,12 @@ namespace Snowtopia.Tests
             string screen = m_game.Host.Screen();
             Assert.Contains("Selection/Panel/Type: \"Beginners\"", screen);
             Assert.Contains("Contents/Visitor/Satisfaction/Percent: \"75%\"", screen);
+
+            // Its history lines, taken again from their pool at each new entry, follow the history (newest first)
+            Assert.True(RunUntil(() => visitor.History.Entries.Count() >= 4, 240));
+            Transform lines = GameObject.Find("UI").transform.Find("HUD/Selection/Panel/Contents/Visitor/History/Lines");
+            var shown = Enumerable.Range(0, lines.childCount).Select(i => lines.GetChild(i).GetComponent<VisitorSelectionHistoryLine>().Entry);
+            Assert.Equal(visitor.History.Entries.Take(5), shown);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for DORBEDEX.Unity.PrefabPool<T> (studio framework): instances of a prefab under a parent, deactivated
-// on release and reactivated on the next Activate.
+// and put back under the parent on release, handed out again in the order they were released.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +10,7 @@ namespace DORBEDEX.Unity
         private readonly GameObject m_parent;
         private readonly T m_prefab;
         private readonly List<T> m_active = new List<T>();
-        private readonly Stack<T> m_free = new Stack<T>();
+        private readonly Queue<T> m_free = new Queue<T>();
 
         public PrefabPool(GameObject parent, T prefab)
         {
@@ -23,7 +23,7 @@ namespace DORBEDEX.Unity
             T item;
             if (m_free.Count > 0)
             {
-                item = m_free.Pop();
+                item = m_free.Dequeue();
             }
             else
             {
@@ -45,7 +45,7 @@ namespace DORBEDEX.Unity
                 return;
             }
             item.gameObject.SetActive(false);
-            m_free.Push(item);
+            Free(item);
         }
 
         public void ReleaseAll()
@@ -53,9 +53,19 @@ namespace DORBEDEX.Unity
             foreach (T item in m_active)
             {
                 item.gameObject.SetActive(false);
-                m_free.Push(item);
+                Free(item);
             }
             m_active.Clear();
+        }
+
+        // A free item waits under the pool's parent, as a new one does.
+        private void Free(T item)
+        {
+            if (m_parent != null)
+            {
+                item.transform.SetParent(m_parent.transform, false);
+            }
+            m_free.Enqueue(item);
         }
 
         // Forgets the active instances (they stay in the scene) and destroys the unused ones.
