@@ -1,6 +1,7 @@
 // Stand-in host of Unity's renderer (not a Unity API): renders the frame's cameras (their render callbacks, nothing
 // drawn) and describes what Player and the tests read back from the renderer stand-ins.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
@@ -8,7 +9,11 @@ namespace UnityEngine
 {
     public static class RenderHost
     {
-        internal static void BeginFrame() => Shapes.Draw.s_drawn.Clear();
+        internal static void BeginFrame()
+        {
+            Shapes.Draw.s_drawn.Clear();
+            Graphics.s_drawn.Clear();
+        }
 
         // After LateUpdate, each active camera in depth order culls, renders and ends its render (built-in pipeline).
         internal static void Render()
@@ -40,15 +45,27 @@ namespace UnityEngine
             BeginFrame();
         }
 
-        // "shapes drawn: Line x3, ..." (this frame), "renderer PATH: MATERIAL" for each visible renderer (and "terrain
-        // PATH: MATERIAL" for each active terrain) whose material is no longer the one it was given first, "compute
-        // buffers: N" (created and not released)
+        // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect), Skier x1 (12 instances), ..." (this
+        // frame), "clips playing: Walking x2, ..." (clips blended in with a weight, by how many playing graphs),
+        // "renderer PATH: MATERIAL" for each visible renderer (and "terrain PATH: MATERIAL" for each active
+        // terrain) whose material is no longer the one it was given first, "compute buffers: N" (created and not
+        // released)
         public static string Describe()
         {
             StringBuilder text = new StringBuilder();
             if (Shapes.Draw.s_drawn.Count > 0)
             {
                 text.Append("shapes drawn: ").AppendLine(string.Join(", ", Shapes.Draw.s_drawn.Select(p => p.Key + " x" + p.Value)));
+            }
+            if (Graphics.s_drawn.Count > 0)
+            {
+                text.Append("meshes drawn: ").AppendLine(string.Join(", ", Graphics.s_drawn.Select(p => p.Key + " x" + p.Value.Draws
+                    + (p.Value.Indirect ? " (indirect)" : " (" + p.Value.Instances + " instances)"))));
+            }
+            SortedDictionary<string, int> clips = Playables.GraphData.ClipsPlaying();
+            if (clips.Count > 0)
+            {
+                text.Append("clips playing: ").AppendLine(string.Join(", ", clips.Select(p => p.Key + " x" + p.Value)));
             }
             foreach (Renderer renderer in Object.FindObjectsOfType<Renderer>().Where(r => r.isVisible && r.sharedMaterial != r.m_firstMaterial))
             {

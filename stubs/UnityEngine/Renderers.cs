@@ -166,24 +166,38 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
+        // The meshes asked to be drawn in the frame, by name: draw calls and instances (an indirect draw's instance
+        // count is filled on the GPU, so it counts none)
+        internal static readonly SortedDictionary<string, (int Draws, int Instances, bool Indirect)> s_drawn = new SortedDictionary<string, (int, int, bool)>();
+
+        static void Drawn(Mesh mesh, int instances, bool indirect = false)
+        {
+            string name = mesh != null ? mesh.name : "null";
+            s_drawn.TryGetValue(name, out var drawn);
+            s_drawn[name] = (drawn.Draws + 1, drawn.Instances + instances, drawn.Indirect || indirect);
+        }
+
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) => Drawn(mesh, 1);
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) => Drawn(mesh, 1);
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) => Drawn(mesh, 1);
+        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) => Drawn(mesh, 1);
 
         public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count = 1023, MaterialPropertyBlock properties = null,
             ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
         {
+            Drawn(mesh, Mathf.Min(count, matrices.Length));
         }
 
         public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices, MaterialPropertyBlock properties = null,
             ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
         {
+            Drawn(mesh, matrices.Count);
         }
 
         public static void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, Bounds bounds, ComputeBuffer bufferWithArgs, int argsOffset = 0,
             MaterialPropertyBlock properties = null, ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
         {
+            Drawn(mesh, 0, true);
         }
 
         public static void Blit(Texture source, RenderTexture dest) { }

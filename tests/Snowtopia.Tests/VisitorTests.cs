@@ -4,6 +4,7 @@ using System.Linq;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Curves;
 using UnityEngine;
+using UnityEngine.Playables;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -181,6 +182,26 @@ namespace Snowtopia.Tests
             Assert.False(queue.IsOpen || ride.IsOpen);
             Assert.True(visitor.Agent.SimulationPosition3D.y > 30f);
             Assert.Contains(visitor.Agent.CurrentNode.Services, s => s is SlopeVisitorNodeService);
+        }
+
+        // Up the mountain, far from the camera, a skier is drawn instanced with its LOD mesh; near it, it is an object
+        // whose animation graph blends its skiing clips by its speed
+        [Fact]
+        public void AFarSkierIsDrawnInstancedANearOneBlendsItsSkiingClips()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildMountain();
+            Visitor visitor = Spawn();
+            AgentLodState Lod() => visitor.Agent.DataHandle.Data.LodState[visitor.Agent.DataHandle.EntityId];
+
+            Assert.True(RunUntil(() => Lod() == AgentLodState.Virtual, 120));
+            Assert.Matches("meshes drawn: .*SkierLod[12] x1 \\(1 instances\\)", m_game.Host.Screen());
+
+            Assert.True(RunUntil(() => Lod() == AgentLodState.Full && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Skiing, 120));
+            VisitorAnimationGraph.BlendGroupPlayable skiing = visitor.Component.AnimationController.AnimationGraph.Skiing;
+            Assert.Equal(new[] { "SkiingSlow", "SkiingFast" }, skiing.AnimationClips.Select(a => a.animation.name));
+            Assert.Equal(1f, skiing.Mixer.GetInputWeight(0) + skiing.Mixer.GetInputWeight(1), 3);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Playables (Unity engine): playable graphs keep time, weights and connections; nothing is animated.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Playables
 {
@@ -59,6 +60,35 @@ namespace UnityEngine.Playables
                 if (n.Time >= n.Duration)
                 {
                     n.Done = true;
+                }
+            }
+        }
+
+        // The clips that the playing graphs blend in with a weight, each with the number of graphs playing it
+        internal static SortedDictionary<string, int> ClipsPlaying()
+        {
+            SortedDictionary<string, int> clips = new SortedDictionary<string, int>();
+            foreach (GraphData g in Playing)
+            {
+                foreach (PlayableNode root in g.Nodes.Where(n => !g.Nodes.Any(m => m.Inputs.Contains(n))))
+                {
+                    Weigh(root, 1f, clips);
+                }
+            }
+            return clips;
+        }
+
+        static void Weigh(PlayableNode node, float weight, SortedDictionary<string, int> clips)
+        {
+            if (node.Payload is Object clip && weight > 0f)
+            {
+                clips[clip.name] = clips.GetValueOrDefault(clip.name) + 1;
+            }
+            for (int i = 0; i < node.Inputs.Count; i++)
+            {
+                if (node.Inputs[i] != null)
+                {
+                    Weigh(node.Inputs[i], weight * node.Weights[i], clips);
                 }
             }
         }
