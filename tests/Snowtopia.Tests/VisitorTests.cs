@@ -4,6 +4,7 @@ using System.Linq;
 using DORBEDEX.Unity;
 using DORBEDEX.Unity.Geometry.Curves;
 using UnityEngine;
+using UnityEngine.Playables;
 using Xunit;
 
 namespace Snowtopia.Tests
@@ -183,6 +184,26 @@ namespace Snowtopia.Tests
             Assert.Contains(visitor.Agent.CurrentNode.Services, s => s is SlopeVisitorNodeService);
         }
 
+        // Up the mountain, far from the camera, a skier is drawn instanced with its LOD mesh; near it, it is an object
+        // whose animation graph blends its skiing clips by its speed
+        [Fact]
+        public void AFarSkierIsDrawnInstancedANearOneBlendsItsSkiingClips()
+        {
+            using GameHost game = m_game;
+            NewGame();
+            BuildMountain();
+            Visitor visitor = Spawn();
+            AgentLodState Lod() => visitor.Agent.DataHandle.Data.LodState[visitor.Agent.DataHandle.EntityId];
+
+            Assert.True(RunUntil(() => Lod() == AgentLodState.Virtual, 120));
+            Assert.Matches("meshes drawn: .*SkierLod[12] x1 \\(1 instances\\)", m_game.Host.Screen());
+
+            Assert.True(RunUntil(() => Lod() == AgentLodState.Full && visitor.Agent.LocomotionSystem.LocomotionState == AgentLocomotionState.Skiing, 120));
+            VisitorAnimationGraph.BlendGroupPlayable skiing = visitor.Component.AnimationController.AnimationGraph.Skiing;
+            Assert.Equal(new[] { "SkiingSlow", "SkiingFast" }, skiing.AnimationClips.Select(a => a.animation.name));
+            Assert.Equal(1f, skiing.Mixer.GetInputWeight(0) + skiing.Mixer.GetInputWeight(1), 3);
+        }
+
         [Fact]
         public void AVisitorPlansRunsWithinItsSkiLevelAndGoesForAServiceWhenInNeed()
         {
@@ -268,6 +289,12 @@ namespace Snowtopia.Tests
             string screen = m_game.Host.Screen();
             Assert.Contains("Selection/Panel/Type: \"Beginners\"", screen);
             Assert.Contains("Contents/Visitor/Satisfaction/Percent: \"75%\"", screen);
+
+            // Its history lines, taken again from their pool at each new entry, follow the history (newest first)
+            Assert.True(RunUntil(() => visitor.History.Entries.Count() >= 4, 240));
+            Transform lines = GameObject.Find("UI").transform.Find("HUD/Selection/Panel/Contents/Visitor/History/Lines");
+            var shown = Enumerable.Range(0, lines.childCount).Select(i => lines.GetChild(i).GetComponent<VisitorSelectionHistoryLine>().Entry);
+            Assert.Equal(visitor.History.Entries.Take(5), shown);
         }
 
         [Fact]
