@@ -215,10 +215,14 @@ namespace Snowtopia.Tests
             NewGame();
             BuildResort();
             Visitor visitor = Spawn();
-            visitor.NeedController.ModifyNeed(EVisitorNeed.Food, -60);
-            float food = visitor.NeedController[EVisitorNeed.Food].Value;
 
-            Assert.True(RunUntil(() => visitor.History.Entries.OfType<VisitorHistoryEntryService>().Any(e => !e.IsOpen), 150));
+            // The data's brackets: no food lost for 3 game hours without eating, then 5 an hour
+            Assert.True(RunUntil(() => visitor.NeedController[EVisitorNeed.Food].Value < Game.Data.VisitorsData.NeedsDefautlStartValue, 400));
+            Assert.True(Game.GameTimeHours.Time >= 3f);
+            float food = visitor.NeedController[EVisitorNeed.Food].Value;
+            int meals = visitor.History.Entries.OfType<VisitorHistoryEntryService>().Count(e => !e.IsOpen);
+
+            Assert.True(RunUntil(() => visitor.History.Entries.OfType<VisitorHistoryEntryService>().Count(e => !e.IsOpen) > meals, 150));
 
             Assert.True(visitor.NeedController[EVisitorNeed.Food].Value > food + 20);
         }
