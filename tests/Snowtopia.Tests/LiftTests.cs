@@ -64,5 +64,18 @@ namespace Snowtopia.Tests
             game.Run("click right", "click right", "frames 2");
             Assert.Null(LiftBuilding());
         }
+
+        // A surface lift's path blocks navigation but is no ground footprint: the terrain under it is not flattened
+        [Fact]
+        public void ASurfaceLiftUpTheMountainIsBuiltOnTheGround()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
+                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                "mouse-world 10 -343", "click", "mouse-world 10 -150", "click", "frames 2");
+
+            Assert.Equal(BuildingState.Constructing, LiftBuilding().State);
+            Assert.True(World.Terrain.Project(new Vector2(10, -200)).y > 8f);
+        }
     }
 }
