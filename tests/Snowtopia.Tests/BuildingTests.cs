@@ -82,6 +82,20 @@ namespace Snowtopia.Tests
             Assert.Single(Game.BuildingService.Buildings, b => b.Descriptor == ghost.Descriptor);
         }
 
+        // The world border's walls, obstacles of the level scene, refuse a restaurant half off the terrain at a lift's exit
+        [Fact]
+        public void ABuildingHalfOffTheTerrainIsRefused()
+        {
+            using GameHost game = new GameHost();
+            game.Run(NewGame);
+            game.Run("press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                "mouse-world -40 -360", "click", "mouse-world -40 -490", "click", "frames 2",
+                "press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world -40 -510", "click", "click", "frames 2");
+
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by WorldBorder\"", game.Host.Screen());
+            Assert.Equal(BuildingState.Ghost, Building("Restaurant").State);
+        }
+
         [Fact]
         public void TheGhostShapesTheTerrainUnderItUntilCancelled()
         {
