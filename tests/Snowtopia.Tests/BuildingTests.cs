@@ -94,7 +94,7 @@ namespace Snowtopia.Tests
                 "mouse-world -40 -360", "click", "mouse-world -40 -490", "click", "frames 2",
                 "press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world -40 -510", "click", "click", "frames 2");
 
-            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by WorldBorder\"", game.Host.Screen());
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by the edge of the map\"", game.Host.Screen());
             Assert.Equal(BuildingState.Ghost, Building("Restaurant").State);
         }
 
