@@ -47,17 +47,6 @@ namespace Snowtopia.Tests
         public GameHost(string userConfig = null)
         {
             PlayerHost.Reset();
-            // The notifiers of a game leave the notification service in their finaliser: those left go now, while
-            // there is one, and those of the last service are let go with it
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            foreach (FieldInfo field in typeof(NotificationService).GetFields().Where(f => f.FieldType == typeof(NotifiersHolder)))
-            {
-                if (Interface.NotificationSystem != null && field.GetValue(Interface.NotificationSystem) is NotifiersHolder notifier)
-                {
-                    GC.SuppressFinalize(notifier);
-                }
-            }
             foreach ((FieldInfo field, object value, bool empty) in s_statics)
             {
                 if (!field.IsInitOnly)

@@ -18,19 +18,19 @@ namespace Snowtopia.Tests
             game.Run("frames 2");
 
             string screen = game.Host.Screen();
-            Assert.Contains(widgets + "[0]/Content/Text: \"" + LocalizationUtils.GetTranslation("NOTIF_BUILDING_CLOSED") + "\"", screen);
-            Assert.Contains(widgets + "[1]/Content/Text: \"A volunteer worker has joined the resort\"", screen);
-            Assert.DoesNotContain(widgets + "[0]/Content/Close", screen);
+            Assert.Contains(widgets + "[1]/Content/Text: \"" + LocalizationUtils.GetTranslation("NOTIF_BUILDING_CLOSED") + "\"", screen);
+            Assert.Contains(widgets + "[2]/Content/Text: \"A volunteer worker has joined the resort\"", screen);
+            Assert.DoesNotContain(widgets + "[1]/Content/Close", screen);
 
-            game.Run("press " + widgets + "[0]/Content");
+            game.Run("press " + widgets + "[1]/Content");
             OrbitalCameraController camera = (OrbitalCameraController)Interface.InterfaceService.CameraController;
             Assert.Equal(skiCenter.BuildingRuntimeParameters.CameraTarget.Position, camera.Target);
 
-            game.Run("press " + widgets + "[1]/Content/Close");
+            game.Run("press " + widgets + "[2]/Content/Close");
             NotificationWidget[] shown = Object.FindObjectOfType<NotificationsController>().GetComponentsInChildren<NotificationWidget>();
-            Assert.False(shown[0].IsEmpty);
-            Assert.True(shown[1].IsEmpty);
-            Assert.Equal(0, shown[1].State);
+            Assert.False(shown[1].IsEmpty);
+            Assert.True(shown[2].IsEmpty);
+            Assert.Equal(0, shown[2].State);
         }
     }
 }

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -13,20 +14,24 @@ namespace DORBEDEX.Unity.Framework
         private FrameworkSettings m_settings;
         private readonly List<IModule> m_modules = new List<IModule>();
         private readonly List<string> m_moduleScenes = new List<string>();
+        // The static fields of the holders the modules fill (their Targets), as the program's start has them
+        private Dictionary<FieldInfo, object> m_freshTargets;
 
         public IReadOnlyList<IModule> Modules => m_modules;
 
-        // Ends the modules the new scene doesn't list, loads it beside the scenes loaded additively by the game,
-        // unloads the scene left, then starts the new modules in their order, each once the scenes it needs are loaded
+        // Ends the modules the new scene doesn't list, unloads the scene left, loads the new one beside the scenes loaded
+        // additively by the game, then starts the new modules in their order, each once the scenes it needs are loaded
         // (the interface's scene comes after the game's services exist: its widgets read them on Awake).
         public AsyncOperation ChangeScene(string sceneName)
         {
             Hook();
             List<IModule> wanted = ModulesOf(sceneName);
+            m_freshTargets = m_freshTargets ?? TargetFields(m_settings.Scenes.SelectMany(s => ModulesOf(s.Name))).ToDictionary(f => f, f => f.GetValue(null));
             Scene left = SceneManager.GetActiveScene();
             // Changing to the scene already shown reloads it: its modules start again, but for those every scene runs
             bool reload = left.IsValid() && left.name == sceneName;
             List<IModule> kept = reload ? m_settings.Scenes.Select(s => ModulesOf(s.Name)).Aggregate((a, b) => a.Intersect(b).ToList()) : wanted;
+            List<IModule> ended = m_modules.Where(m => !kept.Contains(m)).ToList();
             for (int i = m_modules.Count - 1; i >= 0; i--)
             {
                 if (!kept.Contains(m_modules[i]))
@@ -42,18 +47,20 @@ namespace DORBEDEX.Unity.Framework
                 SceneManager.UnloadSceneAsync(scene);
                 m_moduleScenes.Remove(scene);
             }
-            if (reload)
+            if (left.IsValid())
             {
                 SceneManager.UnloadSceneAsync(left);
+            }
+            // Once their scenes are gone, the holders that only the ended modules fill go back to how the program's
+            // start has them: the next game starts from them
+            foreach (FieldInfo field in TargetFields(ended).Except(TargetFields(kept)))
+            {
+                field.SetValue(null, m_freshTargets[field]);
             }
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
             operation.completed += _ =>
             {
                 SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
-                if (left.IsValid() && left.isLoaded && left.name != sceneName)
-                {
-                    SceneManager.UnloadSceneAsync(left);
-                }
                 StartModules(wanted, 0);
             };
             return operation;
@@ -107,6 +114,12 @@ namespace DORBEDEX.Unity.Framework
             }
             m_modules.Clear();
             m_moduleScenes.Clear();
+        }
+
+        private static IEnumerable<FieldInfo> TargetFields(IEnumerable<IModule> modules)
+        {
+            return modules.SelectMany(m => m.Targets ?? Enumerable.Empty<System.Type>()).Where(t => t != null).Distinct()
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic));
         }
 
         private List<IModule> ModulesOf(string sceneName)

@@ -360,9 +360,15 @@ public class DemoGameplayController
 
         if (Interface.NotificationSystem == null)
         {
+            // Unlocked as the level starts: announced once the interface is there
+            Interface.OnNotificationSystemReady += () => NotifyProfileUnlocked(profile);
             return;
         }
 
+        NotifyProfileUnlocked(profile);
+    }
+    private void NotifyProfileUnlocked(VisitorProfile profile)
+    {
         Interface.NotificationSystem.RegisterNotification(
             new NotificationData
             {

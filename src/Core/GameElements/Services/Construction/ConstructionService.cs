@@ -21,6 +21,17 @@ public class ConstructionService : BaseGameElementService<ConstructionSiteAspect
             {
                 Interface.NotificationSystem.NotifierBuildingWaitingConstructor.RegisterNotifier(Controller.Guid, m_actionZoom);
             }
+            else
+            {
+                // Restored by a load as the level starts: waits for a constructor once the interface is there
+                Interface.OnNotificationSystemReady += () =>
+                {
+                    if (IsFree)
+                    {
+                        Interface.NotificationSystem.NotifierBuildingWaitingConstructor.RegisterNotifier(Controller.Guid, m_actionZoom);
+                    }
+                };
+            }
 
         }
         public void AddWorker(ITaskBuild a_worker)

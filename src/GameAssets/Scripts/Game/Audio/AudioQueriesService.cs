@@ -410,6 +410,9 @@ public class AudioQueriesService
     {
         m_ambianceController.Stop();
         m_musicController.Stop();
+        m_musicManager.SetAutoPlay(false);
+        mainSnapshot.stop(STOP_MODE.ALLOWFADEOUT);
+        m_userMixSnapshot.stop(STOP_MODE.ALLOWFADEOUT);
     }
 
     public void FillSpheres(Vector3 center)

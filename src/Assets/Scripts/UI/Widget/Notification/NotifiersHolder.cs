@@ -11,13 +11,14 @@ public class NotifiersHolder
     public NotifiersHolder(NotificationData a_notificationData)
     {
         m_notificationData = a_notificationData;
+        m_service = Interface.NotificationSystem;
 
-        Interface.NotificationSystem.OnNotificationFinishedCallback += UnregisterNotification;
+        m_service.OnNotificationFinishedCallback += UnregisterNotification;
     }
 
     ~NotifiersHolder()
     {
-        Interface.NotificationSystem.OnNotificationFinishedCallback -= UnregisterNotification;
+        m_service.OnNotificationFinishedCallback -= UnregisterNotification;
     }
 
     public int GenerateUniqueId()
@@ -67,6 +68,8 @@ public class NotifiersHolder
     }
 
     private NotificationData m_notificationData;
+
+    private NotificationService m_service;
 
     private int Count = 0;
 

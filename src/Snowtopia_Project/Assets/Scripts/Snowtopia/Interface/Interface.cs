@@ -16,5 +16,7 @@ public class Interface
     public static Vector3 InitialCameraTarget;
     public static Vector3 InitialCameraPosition;
     public static TutoBoxSaveData TutoSaveData;
+    // Raised once the level's notification system is there, for what the game raised as the level started
+    public static System.Action OnNotificationSystemReady;
 
 }

@@ -33,6 +33,7 @@ public class InterfaceModule : SerializedScriptableObject, IModule
         m_toggleHUD = Core.InputManager.GetKeyControls(EInputType.ToggleHUD);
 
         FindObjectOfType<NotificationsController>().Inflate(Interface.NotificationSystem);
+        Interface.OnNotificationSystemReady?.Invoke();
         FindObjectOfType<TutoBoxExntriesWidget>().Inflate(Interface.TutoSystem);
 
         Interface.TutoSaveData = null;
