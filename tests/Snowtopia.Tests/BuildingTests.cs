@@ -75,11 +75,14 @@ namespace Snowtopia.Tests
             Assert.True(Game.NavigationSystem.Zones.Values.Single().Polygon.Contains(new Vector2(14f, -356f)));
             Assert.Contains(ghost.GetNodeByName("Entry"), Game.NavigationSystem.Nodes);
 
-            // A second one on the same spot is refused
-            game.Run("press UI/HUD/Toolbar/Services", "press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world 24 -356", "click", "frames 2");
+            // One press of the same item starts the tool again, once placed and once cancelled: a second one on the
+            // same spot is refused, one further south is placed
+            game.Run("press " + Restaurant, "frames 2", "mouse-world 24 -356", "click", "frames 2");
             Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by Restaurant\"", game.Host.Screen());
             game.Run("click right", "frames 2");
             Assert.Single(Game.BuildingService.Buildings, b => b.Descriptor == ghost.Descriptor);
+            game.Run("press " + Restaurant, "frames 2", "mouse-world 27 -372", "click", "click", "frames 2");
+            Assert.Equal(2, Game.BuildingService.Buildings.Count(b => b.Descriptor == ghost.Descriptor && b.State == BuildingState.Constructing));
         }
 
         [Fact]

@@ -53,6 +53,18 @@ public abstract class AToolbarPanel : MonoBehaviour
         }
     }
 
+    // The item whose tool ended (building placed, tool cancelled) is deselected: the next press starts its tool again
+    private void LateUpdate()
+    {
+        foreach (ToolbarPanelItem item in m_items)
+        {
+            if (item.State && item.Tool.Finished)
+            {
+                item.Deactivate();
+            }
+        }
+    }
+
     private void OnItemActivated(ToolbarPanelItem a_item)
     {
         foreach (ToolbarPanelItem item in m_items)
