@@ -30,19 +30,19 @@ namespace Snowtopia.Tests
             game.Run("frames 2");
 
             string screen = game.Host.Screen();
-            Assert.Contains(widgets + "[1]/Content/Text: \"" + LocalizationUtils.GetTranslation("NOTIF_BUILDING_CLOSED") + "\"", screen);
-            Assert.Contains(widgets + "[2]/Content/Text: \"A volunteer worker has joined the resort\"", screen);
-            Assert.DoesNotContain(widgets + "[1]/Content/Close", screen);
+            Assert.Contains(widgets + "[2]/Content/Text: \"" + LocalizationUtils.GetTranslation("NOTIF_BUILDING_CLOSED") + "\"", screen);
+            Assert.Contains(widgets + "[3]/Content/Text: \"A volunteer worker has joined the resort\"", screen);
+            Assert.DoesNotContain(widgets + "[2]/Content/Close", screen);
 
-            game.Run("press " + widgets + "[1]/Content");
+            game.Run("press " + widgets + "[2]/Content");
             OrbitalCameraController camera = (OrbitalCameraController)Interface.InterfaceService.CameraController;
             Assert.Equal(restaurant.BuildingRuntimeParameters.CameraTarget.Position, camera.Target);
 
-            game.Run("press " + widgets + "[2]/Content/Close");
+            game.Run("press " + widgets + "[3]/Content/Close");
             NotificationWidget[] shown = Shown();
-            Assert.False(shown[1].IsEmpty);
-            Assert.True(shown[2].IsEmpty);
-            Assert.Equal(0, shown[2].State);
+            Assert.False(shown[2].IsEmpty);
+            Assert.True(shown[3].IsEmpty);
+            Assert.Equal(0, shown[3].State);
         }
     }
 }
