@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly MaterialProperties m_properties = new MaterialProperties();
+        internal readonly MaterialProperties m_properties = new MaterialProperties();
         readonly HashSet<string> m_keywords = new HashSet<string>();
 
         public Material(Shader shader)

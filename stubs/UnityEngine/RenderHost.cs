@@ -41,7 +41,8 @@ namespace UnityEngine
         }
 
         // "shapes drawn: Line x3, ..." (this frame), "renderer PATH: MATERIAL" for each visible renderer (and "terrain
-        // PATH: MATERIAL" for each active terrain) whose material is no longer the one it was given first, "compute
+        // PATH: MATERIAL" for each active terrain) whose material is no longer the one it was given first (a renderer's
+        // followed by its material's colours), "compute
         // buffers: N" (created and not released)
         public static string Describe()
         {
@@ -52,7 +53,8 @@ namespace UnityEngine
             }
             foreach (Renderer renderer in Object.FindObjectsOfType<Renderer>().Where(r => r.isVisible && r.sharedMaterial != r.m_firstMaterial))
             {
-                text.Append("renderer ").Append(Path(renderer.transform)).Append(": ").AppendLine(renderer.sharedMaterial?.name);
+                text.Append("renderer ").Append(Path(renderer.transform)).Append(": ").Append(renderer.sharedMaterial?.name);
+                text.AppendLine(string.Concat(renderer.sharedMaterial?.m_properties.m_values.Values.OfType<Color>().Select(c => " " + c) ?? new string[0]));
             }
             foreach (Terrain terrain in Object.FindObjectsOfType<Terrain>().Where(t => t.isActiveAndEnabled && t.materialTemplate != t.m_firstMaterial))
             {

@@ -40,7 +40,7 @@ namespace UnityEngine
                 Instance();
                 return sharedMaterial;
             }
-            set => sharedMaterial = value;
+            set { sharedMaterial = value; m_instanced = false; }
         }
 
         public Material[] materials
@@ -50,7 +50,7 @@ namespace UnityEngine
                 Instance();
                 return sharedMaterials;
             }
-            set => sharedMaterials = value;
+            set { sharedMaterials = value; m_instanced = false; }
         }
 
         void Instance()

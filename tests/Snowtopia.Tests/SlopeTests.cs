@@ -71,5 +71,25 @@ namespace Snowtopia.Tests
             game.Run("click right", "click right", "frames 2");
             Assert.Null(SlopeBuilding());
         }
+
+        [Fact]
+        public void EachSlopeOverlayShowsItsOwnRatingColour()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5");
+            DrawSlope(game, "0 -20", "-20 -150", "-15 -344");
+            game.Run("press UI/HUD/Toolbar/Slopes");
+            DrawSlope(game, "40 -30", "35 -150", "5 -344");
+            foreach (BuildingController b in Game.BuildingService.Buildings)
+            {
+                b.GameElement.GetAspectOfType<ConstructionSiteAspect>()?.Advance(1000f);
+            }
+            game.Run("press UI/HUD/Layers/SlopeRating", "mouse-world 35 -150", "click", "frames 2",
+                "press UI/HUD/Selection/Panel/Contents/Slope/Ratings/List/SelectionSlopeRating(Clone)[3]", "frames 2");
+
+            Color[] colors = Game.BuildingService.Buildings.Where(b => b.Script is SlopeScript)
+                .Select(b => ((SlopeScript)b.Script).Slope.OverlayComponent.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_GlobalColor")).ToArray();
+            Assert.Equal(new[] { Game.Data.SlopeData.RatingColors[SlopeRating.Medium], Game.Data.SlopeData.RatingColors[SlopeRating.Hard] }, colors);
+        }
     }
 }
