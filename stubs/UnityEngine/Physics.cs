@@ -238,7 +238,7 @@ namespace UnityEngine
             float Above(float t)
             {
                 Vector3 p = ray.GetPoint(t) - origin;
-                return p.y - terrainData.GetInterpolatedHeight(p.x / size.x, p.z / size.z);
+                return p.x < 0f || p.z < 0f || p.x > size.x || p.z > size.z ? float.MaxValue : p.y - terrainData.GetInterpolatedHeight(p.x / size.x, p.z / size.z);
             }
             float prev = Above(enter);
             if (prev <= 0f)

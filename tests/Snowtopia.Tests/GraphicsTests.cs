@@ -60,6 +60,8 @@ namespace Snowtopia.Tests
 
             game.Run("mouse-world 27 -356", "frames 2");
             Assert.Contains(Preview + "Confirm", game.Host.Screen());
+            game.Run("mouse-world 666 -300", "frames 2");
+            Assert.Contains(Preview + "Confirm", game.Host.Screen());
 
             game.Run("click", "click", "frames 2");
             screen = game.Host.Screen();
