@@ -17,11 +17,6 @@ namespace UnityEngine.UI
             {
             }
 
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
             public string text
             {
                 get => m_Text;
@@ -46,16 +41,6 @@ namespace UnityEngine.UI
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public Text captionText
-        {
-            get => m_CaptionText;
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
-
         public List<OptionData> options
         {
             get => m_Options;
@@ -64,12 +49,6 @@ namespace UnityEngine.UI
                 m_Options = value;
                 RefreshShownValue();
             }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
         public int value
@@ -100,19 +79,6 @@ namespace UnityEngine.UI
                 m_CaptionImage.sprite = data?.image;
                 m_CaptionImage.enabled = m_CaptionImage.sprite != null;
             }
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (var option in options)
-                m_Options.Add(new OptionData(option));
-            RefreshShownValue();
         }
 
         public void ClearOptions()

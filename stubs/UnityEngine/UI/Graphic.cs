@@ -61,13 +61,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        [SerializeField] private Texture m_Texture;
-
-        public Texture texture
-        {
-            get => m_Texture;
-            set => m_Texture = value;
-        }
     }
 
     public class Text : MaskableGraphic

@@ -21,12 +21,6 @@ namespace UnityEngine.UI
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         public SubmitEvent onEndEdit
         {
             get => m_OnEndEdit;
@@ -38,8 +32,6 @@ namespace UnityEngine.UI
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string input, bool sendCallback)
         {

@@ -77,28 +77,6 @@ namespace UnityEngine.UI
     {
     }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        [SerializeField] private Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] private Vector2 m_Spacing;
-
-        public Vector2 cellSize
-        {
-            get => m_CellSize;
-            set => m_CellSize = value;
-        }
-
-        public Vector2 spacing
-        {
-            get => m_Spacing;
-            set => m_Spacing = value;
-        }
-    }
-
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] private bool m_IgnoreLayout;
@@ -135,42 +113,6 @@ namespace UnityEngine.UI
         {
             get => m_PreferredHeight;
             set => m_PreferredHeight = value;
-        }
-    }
-
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode
-        {
-            Unconstrained,
-            MinSize,
-            PreferredSize
-        }
-
-        [SerializeField] private FitMode m_HorizontalFit;
-        [SerializeField] private FitMode m_VerticalFit;
-
-        public FitMode horizontalFit
-        {
-            get => m_HorizontalFit;
-            set => m_HorizontalFit = value;
-        }
-
-        public FitMode verticalFit
-        {
-            get => m_VerticalFit;
-            set => m_VerticalFit = value;
-        }
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-        }
-
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
         }
     }
 }

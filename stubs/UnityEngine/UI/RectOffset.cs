@@ -6,8 +6,6 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left;
-        public int right;
         public int top;
         public int bottom;
     }

@@ -137,32 +137,12 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value, true);
-            }
-        }
-
         public float maxValue
         {
             get => m_MaxValue;
             set
             {
                 m_MaxValue = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
                 Set(m_Value, true);
             }
         }
