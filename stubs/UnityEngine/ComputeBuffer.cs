@@ -35,7 +35,6 @@ namespace UnityEngine
         public int count { get; }
         public int stride { get; }
         public ComputeBufferType type { get; }
-        public bool IsValid() => count > 0;
 
         public void SetData(Array data) => m_data = (Array)data.Clone();
         public void SetData<T>(List<T> data) => m_data = data.ToArray();
@@ -44,14 +43,6 @@ namespace UnityEngine
         {
             m_data ??= Array.CreateInstance(data.GetType().GetElementType(), this.count);
             Array.Copy(data, managedBufferStartIndex, m_data, computeBufferStartIndex, count);
-        }
-
-        public void GetData(Array data)
-        {
-            if (m_data != null)
-            {
-                Array.Copy(m_data, data, Math.Min(m_data.Length, data.Length));
-            }
         }
 
         public void SetCounterValue(uint counterValue) => m_counter = counterValue;

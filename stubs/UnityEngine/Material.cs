@@ -9,33 +9,22 @@ namespace UnityEngine
 
         T Get<T>(int id) => m_values.TryGetValue(id, out object v) && v is T t ? t : default;
 
-        public bool HasProperty(string name) => m_values.ContainsKey(Shader.PropertyToID(name));
-        public bool HasProperty(int nameID) => m_values.ContainsKey(nameID);
         public void SetFloat(string name, float value) => m_values[Shader.PropertyToID(name)] = value;
         public void SetFloat(int nameID, float value) => m_values[nameID] = value;
-        public float GetFloat(string name) => Get<float>(Shader.PropertyToID(name));
-        public float GetFloat(int nameID) => Get<float>(nameID);
         public void SetInt(string name, int value) => m_values[Shader.PropertyToID(name)] = (float)value;
         public void SetInt(int nameID, int value) => m_values[nameID] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) => m_values[Shader.PropertyToID(name)] = value;
         public void SetColor(int nameID, Color value) => m_values[nameID] = value;
         public Color GetColor(string name) => Get<Color>(Shader.PropertyToID(name));
         public Color GetColor(int nameID) => Get<Color>(nameID);
         public void SetVector(string name, Vector4 value) => m_values[Shader.PropertyToID(name)] = value;
         public void SetVector(int nameID, Vector4 value) => m_values[nameID] = value;
-        public Vector4 GetVector(string name) => Get<Vector4>(Shader.PropertyToID(name));
-        public Vector4 GetVector(int nameID) => Get<Vector4>(nameID);
-        public void SetMatrix(string name, Matrix4x4 value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetMatrix(int nameID, Matrix4x4 value) => m_values[nameID] = value;
         public void SetTexture(string name, Texture value) => m_values[Shader.PropertyToID(name)] = value;
         public void SetTexture(int nameID, Texture value) => m_values[nameID] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name));
         public Texture GetTexture(int nameID) => Get<Texture>(nameID);
         public void SetBuffer(string name, ComputeBuffer value) => m_values[Shader.PropertyToID(name)] = value;
         public void SetBuffer(int nameID, ComputeBuffer value) => m_values[nameID] = value;
-        public void SetFloatArray(string name, float[] values) => m_values[Shader.PropertyToID(name)] = values;
-        public void SetVectorArray(string name, Vector4[] values) => m_values[Shader.PropertyToID(name)] = values;
     }
 
     public class Material : Object
@@ -62,50 +51,24 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public bool enableInstancing { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        public void EnableKeyword(string keyword) => m_keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => m_keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => m_keywords.Contains(keyword);
-        public void CopyPropertiesFromMaterial(Material mat) => m_properties.m_values = new Dictionary<int, object>(mat.m_properties.m_values);
-
-        public bool HasProperty(string name) => m_properties.HasProperty(name);
-        public bool HasProperty(int nameID) => m_properties.HasProperty(nameID);
         public void SetFloat(string name, float value) => m_properties.SetFloat(name, value);
         public void SetFloat(int nameID, float value) => m_properties.SetFloat(nameID, value);
-        public float GetFloat(string name) => m_properties.GetFloat(name);
-        public float GetFloat(int nameID) => m_properties.GetFloat(nameID);
-        public void SetInt(string name, int value) => m_properties.SetInt(name, value);
-        public void SetInt(int nameID, int value) => m_properties.SetInt(nameID, value);
-        public int GetInt(string name) => m_properties.GetInt(name);
         public void SetColor(string name, Color value) => m_properties.SetColor(name, value);
         public void SetColor(int nameID, Color value) => m_properties.SetColor(nameID, value);
         public Color GetColor(string name) => m_properties.GetColor(name);
         public Color GetColor(int nameID) => m_properties.GetColor(nameID);
         public void SetVector(string name, Vector4 value) => m_properties.SetVector(name, value);
         public void SetVector(int nameID, Vector4 value) => m_properties.SetVector(nameID, value);
-        public Vector4 GetVector(string name) => m_properties.GetVector(name);
-        public Vector4 GetVector(int nameID) => m_properties.GetVector(nameID);
-        public void SetMatrix(string name, Matrix4x4 value) => m_properties.SetMatrix(name, value);
-        public void SetMatrix(int nameID, Matrix4x4 value) => m_properties.SetMatrix(nameID, value);
         public void SetTexture(string name, Texture value) => m_properties.SetTexture(name, value);
         public void SetTexture(int nameID, Texture value) => m_properties.SetTexture(nameID, value);
-        public Texture GetTexture(string name) => m_properties.GetTexture(name);
-        public Texture GetTexture(int nameID) => m_properties.GetTexture(nameID);
-        public void SetBuffer(string name, ComputeBuffer value) => m_properties.SetBuffer(name, value);
-        public void SetBuffer(int nameID, ComputeBuffer value) => m_properties.SetBuffer(nameID, value);
-        public void SetFloatArray(string name, float[] values) => m_properties.SetFloatArray(name, values);
-        public void SetVectorArray(string name, Vector4[] values) => m_properties.SetVectorArray(name, values);
-        public bool SetPass(int pass) => true;
 
         internal override Object CloneObject() => new Material(this);
     }
 
     public sealed class MaterialPropertyBlock : MaterialProperties
     {
-        public bool isEmpty => m_values.Count == 0;
         public void Clear() => m_values.Clear();
     }
 }

@@ -19,14 +19,12 @@ namespace UnityEngine
         public int triangleIndex { get; set; }
         public Vector3 barycentricCoordinate { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component
     {
         internal bool m_enabled = true;
 
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
         public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
@@ -40,8 +38,6 @@ namespace UnityEngine
             hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this, triangleIndex = triangle };
             return true;
         }
-
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
 
         internal virtual bool RaycastWorld(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangle)
         {
@@ -108,55 +104,9 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            }
-        }
-
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2f);
-
-        internal override bool RaycastWorld(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangle)
-        {
-            triangle = -1;
-            normal = Vector3.up;
-            distance = 0f;
-            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
-            float r = WorldRadius;
-            float b = Vector3.Dot(oc, ray.direction), cc = oc.sqrMagnitude - r * r;
-            float disc = b * b - cc;
-            if (disc < 0f)
-            {
-                return false;
-            }
-            float sq = Mathf.Sqrt(disc);
-            float t = -b - sq;
-            if (t < 0f)
-            {
-                t = -b + sq;
-            }
-            if (t < 0f || t > maxDistance)
-            {
-                return false;
-            }
-            distance = t;
-            normal = (ray.GetPoint(t) - c).normalized;
-            return true;
-        }
-    }
-
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
 
         public override Bounds bounds
         {
@@ -278,8 +228,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int IgnoreRaycastLayer = 4;
-        public const int AllLayers = -1;
         public static bool queriesHitTriggers { get; set; } = true;
 
         internal static bool RayTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c, out float t)
@@ -334,29 +282,9 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray, out _, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(ray, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
         }
     }
 }

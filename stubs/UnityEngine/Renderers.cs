@@ -9,12 +9,8 @@ namespace UnityEngine
         Material[] m_sharedMaterials = new Material[0];
         internal Material m_firstMaterial;
         bool m_instanced;
-        MaterialPropertyBlock m_block;
 
         public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
         public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
@@ -43,16 +39,6 @@ namespace UnityEngine
             set { sharedMaterial = value; m_instanced = false; }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return sharedMaterials;
-            }
-            set { sharedMaterials = value; m_instanced = false; }
-        }
-
         void Instance()
         {
             if (m_instanced)
@@ -65,40 +51,6 @@ namespace UnityEngine
                 if (m_sharedMaterials[i] != null)
                 {
                     m_sharedMaterials[i] = new Material(m_sharedMaterials[i]) { name = m_sharedMaterials[i].name + " (Instance)" };
-                }
-            }
-        }
-
-        public virtual Bounds bounds
-        {
-            get
-            {
-                MeshFilter f = GetComponent<MeshFilter>();
-                if (f == null || f.sharedMesh == null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds local = f.sharedMesh.bounds;
-                Bounds b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
-                Vector3 e = local.extents;
-                for (int i = 0; i < 8; i++)
-                {
-                    b.Encapsulate(transform.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-                }
-                return b;
-            }
-        }
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_block = properties;
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            if (m_block != null)
-            {
-                foreach (KeyValuePair<int, object> pair in m_block.m_values)
-                {
-                    dest.m_values[pair.Key] = pair.Value;
                 }
             }
         }
@@ -149,14 +101,12 @@ namespace UnityEngine
             return k;
         }
 
-        public bool HasKernel(string name) => true;
         public void SetInt(string name, int val) => m_values.SetInt(name, val);
         public void SetInt(int nameID, int val) => m_values.SetInt(nameID, val);
         public void SetFloat(string name, float val) => m_values.SetFloat(name, val);
         public void SetFloat(int nameID, float val) => m_values.SetFloat(nameID, val);
         public void SetVector(string name, Vector4 val) => m_values.SetVector(name, val);
         public void SetVector(int nameID, Vector4 val) => m_values.SetVector(nameID, val);
-        public void SetMatrix(string name, Matrix4x4 val) => m_values.SetMatrix(name, val);
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => m_values.SetBuffer(name, buffer);
         public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => m_values.SetBuffer(nameID, buffer);
         public void SetTexture(int kernelIndex, string name, Texture texture) => m_values.SetTexture(name, texture);
@@ -191,13 +141,6 @@ namespace UnityEngine
 
     public static class GeometryUtility
     {
-        public static Plane[] CalculateFrustumPlanes(Camera camera)
-        {
-            Plane[] planes = new Plane[6];
-            CalculateFrustumPlanes(camera, planes);
-            return planes;
-        }
-
         public static void CalculateFrustumPlanes(Camera camera, Plane[] planes) => CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix, planes);
 
         public static void CalculateFrustumPlanes(Matrix4x4 m, Plane[] planes)
@@ -211,28 +154,11 @@ namespace UnityEngine
                 planes[i] = new Plane(n / len, eq[i].w / len);
             }
         }
-
-        public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
-        {
-            foreach (Plane p in planes)
-            {
-                Vector3 n = p.normal, e = bounds.extents;
-                float r = e.x * Mathf.Abs(n.x) + e.y * Mathf.Abs(n.y) + e.z * Mathf.Abs(n.z);
-                if (p.GetDistanceToPoint(bounds.center) < -r)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static string[] names { get; } = { "Low", "Medium", "High", "Ultra" };
-        public static int GetQualityLevel() => s_level;
         public static void SetQualityLevel(int index) => s_level = index;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_level = index;
         static int s_level = 2;
@@ -246,12 +172,9 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
 }

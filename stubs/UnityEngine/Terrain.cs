@@ -12,9 +12,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool enableRandomWrite { get; set; }
-        public bool Create() => true;
-        public void Release() { }
         public static RenderTexture active { get; set; }
     }
 
@@ -41,14 +38,7 @@ namespace UnityEngine
         public int heightmapHeight => heightmapResolution;
         public Vector3 size { get => m_size; set => m_size = value; }
         public Bounds bounds => new Bounds(m_size * 0.5f, m_size);
-        public Vector3 heightmapScale => new Vector3(m_size.x / (heightmapResolution - 1), m_size.y, m_size.z / (heightmapResolution - 1));
         public RenderTexture heightmapTexture => m_heightmapTexture ??= new RenderTexture(heightmapResolution, heightmapResolution, 0) { name = name + " Heightmap" };
-
-        public float GetHeight(int x, int y)
-        {
-            int r = heightmapResolution - 1;
-            return m_heights[Math.Clamp(y, 0, r), Math.Clamp(x, 0, r)] * m_size.y;
-        }
 
         public float GetInterpolatedHeight(float x, float y)
         {
@@ -69,8 +59,6 @@ namespace UnityEngine
             float hy = GetInterpolatedHeight(x, y + dy) - GetInterpolatedHeight(x, y - dy);
             return new Vector3(-hx / (2f * dx * m_size.x), 1f, -hy / (2f * dy * m_size.z)).normalized;
         }
-
-        public float GetSteepness(float x, float y) => Vector3.Angle(GetInterpolatedNormal(x, y), Vector3.up);
 
         public float[,] GetHeights(int xBase, int yBase, int width, int height)
         {
@@ -97,7 +85,6 @@ namespace UnityEngine
         }
 
         public void SetHeightsDelayLOD(int xBase, int yBase, float[,] heights) => SetHeights(xBase, yBase, heights);
-        public void SyncHeightmap() { }
 
         internal override Object CloneObject()
         {
@@ -148,51 +135,7 @@ namespace UnityEngine
                 m_firstMaterial ??= value;
             }
         }
-        public bool drawHeightmap { get; set; } = true;
-        public bool drawInstanced { get; set; }
-        public float heightmapPixelError { get; set; } = 5f;
-        public float basemapDistance { get; set; } = 1000f;
-        public bool allowAutoConnect { get; set; }
 
-        public static Terrain activeTerrain
-        {
-            get
-            {
-                foreach (Object o in Engine.FindAll(typeof(Terrain), false))
-                {
-                    if (((Terrain)o).isActiveAndEnabled)
-                    {
-                        return (Terrain)o;
-                    }
-                }
-                return null;
-            }
-        }
-
-        public static Terrain[] activeTerrains
-        {
-            get
-            {
-                List<Terrain> list = new List<Terrain>();
-                foreach (Object o in Engine.FindAll(typeof(Terrain), false))
-                {
-                    list.Add((Terrain)o);
-                }
-                return list.ToArray();
-            }
-        }
-
-        public Vector3 GetPosition() => transform.position;
-
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            Vector3 p = worldPosition - transform.position;
-            Vector3 size = terrainData.size;
-            return terrainData.GetInterpolatedHeight(p.x / size.x, p.z / size.z);
-        }
-
-        public void Flush() { }
         public void ApplyDelayedHeightmapModification() { }
-        public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { }
     }
 }
