@@ -41,44 +41,8 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_keys.Count;
-        public Keyframe this[int index] => m_keys[index];
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_keys.Count && m_keys[i].time < key.time)
-            {
-                i++;
-            }
-            if (i < m_keys.Count && m_keys[i].time == key.time)
-            {
-                return -1;
-            }
-            m_keys.Insert(i, key);
-            return i;
-        }
-
-        public void RemoveKey(int index) => m_keys.RemoveAt(index);
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_keys.RemoveAt(index);
-            return AddKey(key);
-        }
 
         public float Evaluate(float time)
         {
@@ -163,22 +127,6 @@ namespace UnityEngine
                 m_colorKeys = (GradientColorKey[])value.Clone();
                 Array.Sort(m_colorKeys, (a, b) => a.time.CompareTo(b.time));
             }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => m_alphaKeys;
-            set
-            {
-                m_alphaKeys = (GradientAlphaKey[])value.Clone();
-                Array.Sort(m_alphaKeys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
         }
 
         public Color Evaluate(float time)
