@@ -3,9 +3,5 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
-        public int samples { get; set; }
-        public int channels { get; set; } = 2;
-        public int frequency { get; set; } = 44100;
     }
 }

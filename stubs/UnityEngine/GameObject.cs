@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, null) { }
-        public GameObject(string name, params Type[] components) : this(name, false, components) { }
 
         internal GameObject(string name, bool rect, Type[] components, bool asset = false)
         {
@@ -42,7 +41,6 @@ namespace UnityEngine
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public string tag { get => m_tag; set => m_tag = value ?? "Untagged"; }
         public bool CompareTag(string tag) => m_tag == tag;
         public Scene scene => new Scene(m_scene);
@@ -135,41 +133,10 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (c.GetType().Name == type && !c.m_destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             GetComponents(list);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_components)
-            {
-                if (type.IsInstanceOfType(c) && !c.m_destroyed)
-                {
-                    list.Add(c);
-                }
-            }
             return list.ToArray();
         }
 
@@ -224,13 +191,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectChildren(type, includeInactive, list, false);
-            return list.ToArray();
-        }
-
         void CollectChildren(Type type, bool includeInactive, List<Component> list, bool firstOnly)
         {
             if (!includeInactive && !m_activeSelf)
@@ -265,21 +225,6 @@ namespace UnityEngine
             T[] all = GetComponentsInParent<T>(includeInactive);
             return all.Length > 0 ? all[0] : default;
         }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                Component c = t.m_gameObject.GetComponent(type);
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
 
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {

@@ -13,17 +13,13 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => s_mousePosition;
         public static Vector2 mouseScrollDelta { get; internal set; }
-        public static bool anyKey => s_held.Count > 0;
         public static bool anyKeyDown => s_down.Count > 0;
-        public static bool mousePresent => true;
         public static string inputString { get; internal set; } = "";
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         public static float GetAxis(string axisName)
         {
@@ -43,8 +39,6 @@ namespace UnityEngine
                     return 0f;
             }
         }
-
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         static float Axis(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
 

@@ -169,28 +169,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static List<Object> LoadAll(string folder, Type type)
-        {
-            List<Object> result = new List<Object>();
-            string dir = Path.Combine(PlayerHost.ResourcesRoot, Normalise(folder));
-            if (!Directory.Exists(dir))
-            {
-                return result;
-            }
-            string[] files = Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories);
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (string f in files)
-            {
-                string rel = Path.GetRelativePath(PlayerHost.ResourcesRoot, f);
-                Object o = Load(rel, type);
-                if (o != null)
-                {
-                    result.Add(o);
-                }
-            }
-            return result;
-        }
-
         static Object Adapt(Object obj, Type type)
         {
             if (obj == null || type.IsInstanceOfType(obj))

@@ -11,9 +11,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Advance(float dt)

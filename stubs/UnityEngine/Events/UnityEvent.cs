@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public class PersistentCall
@@ -70,9 +68,6 @@ namespace UnityEngine.Events
         [SerializeField]
         List<PersistentCall> m_calls = new List<PersistentCall>();
 
-        public int GetPersistentEventCount() => m_calls.Count;
-        public string GetPersistentMethodName(int index) => m_calls[index].method;
-        public Object GetPersistentTarget(int index) => m_calls[index].target;
         public void RemoveAllListeners() => m_listeners.Clear();
 
         internal void Add(Delegate d)
@@ -82,8 +77,6 @@ namespace UnityEngine.Events
                 m_listeners.Add(d);
             }
         }
-
-        internal void Remove(Delegate d) => m_listeners.Remove(d);
 
         internal void Raise(params object[] args)
         {
@@ -109,7 +102,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => Raise();
     }
 
@@ -117,15 +109,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => Raise(arg0);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => Raise(arg0, arg1);
     }
 }

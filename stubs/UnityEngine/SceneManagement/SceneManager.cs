@@ -27,11 +27,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_data = data; }
 
         public string name => m_data?.Name;
-        public string path => m_data?.Path;
-        public int buildIndex => m_data?.BuildIndex ?? -1;
         public bool isLoaded => m_data != null && m_data.IsLoaded;
         public int handle => m_data?.Handle ?? 0;
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => m_data != null;
 
         public GameObject[] GetRootGameObjects()
@@ -53,8 +50,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static bool operator ==(Scene a, Scene b) => a.m_data == b.m_data;
-        public static bool operator !=(Scene a, Scene b) => a.m_data != b.m_data;
         public bool Equals(Scene other) => m_data == other.m_data;
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -66,10 +61,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> s_pending = new List<(string, LoadSceneMode, AsyncOperation)>();
         static SceneData s_active;
         static SceneData s_dontDestroy;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static SceneData ActiveSceneData
         {
@@ -96,9 +87,7 @@ namespace UnityEngine.SceneManagement
             {
                 return false;
             }
-            Scene previous = GetActiveScene();
             s_active = scene.m_data;
-            activeSceneChanged?.Invoke(previous, scene);
             return true;
         }
 
@@ -114,21 +103,8 @@ namespace UnityEngine.SceneManagement
             return default;
         }
 
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData s in s_scenes)
-            {
-                if (s.BuildIndex == buildIndex)
-                {
-                    return new Scene(s);
-                }
-            }
-            return default;
-        }
-
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => s_pending.Add((sceneName, mode, null));
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -197,7 +173,6 @@ namespace UnityEngine.SceneManagement
             }
             JsonAssets.LoadScene(data);
             data.IsLoaded = true;
-            sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
         static void Unload(SceneData data)
@@ -215,7 +190,6 @@ namespace UnityEngine.SceneManagement
             {
                 s_active = s_scenes.Count > 0 ? s_scenes[0] : null;
             }
-            sceneUnloaded?.Invoke(new Scene(data));
         }
 
         internal static void Reset()
@@ -224,9 +198,6 @@ namespace UnityEngine.SceneManagement
             s_scenes.Clear();
             s_active = null;
             s_dontDestroy = null;
-            sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }
