@@ -15,8 +15,6 @@ namespace UnityEngine.Animations
         {
             return new AnimationMixerPlayable(graph.CreateNode(inputCount, normalizeWeights));
         }
-
-        public static implicit operator Playable(AnimationMixerPlayable playable) => new Playable(playable.m_handle);
     }
 
     public struct AnimationClipPlayable : IPlayable
@@ -25,7 +23,6 @@ namespace UnityEngine.Animations
 
         AnimationClipPlayable(PlayableHandle handle) { m_handle = handle; }
         public PlayableHandle GetHandle() => m_handle;
-        public AnimationClip GetAnimationClip() => (AnimationClip)m_handle.m_node.Payload;
 
         public static AnimationClipPlayable Create(PlayableGraph graph, AnimationClip clip)
         {
@@ -33,8 +30,6 @@ namespace UnityEngine.Animations
             handle.m_node.Duration = clip != null ? clip.length : 0.0;
             return new AnimationClipPlayable(handle);
         }
-
-        public static implicit operator Playable(AnimationClipPlayable playable) => new Playable(playable.m_handle);
     }
 
     public struct AnimationPlayableOutput : IPlayableOutput
@@ -43,8 +38,6 @@ namespace UnityEngine.Animations
 
         AnimationPlayableOutput(PlayableOutputHandle handle) { m_handle = handle; }
         public PlayableOutputHandle GetHandle() => m_handle;
-        public Animator GetTarget() => (Animator)m_handle.m_output.Target;
-        public void SetTarget(Animator value) => m_handle.m_output.Target = value;
 
         public static AnimationPlayableOutput Create(PlayableGraph graph, string name, Animator target)
         {

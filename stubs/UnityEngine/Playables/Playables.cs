@@ -79,7 +79,6 @@ namespace UnityEngine.Playables
         internal PlayableNode m_node;
 
         internal PlayableHandle(PlayableNode node) { m_node = node; }
-        public bool IsValid() => m_node != null;
     }
 
     public struct PlayableOutputHandle
@@ -87,7 +86,6 @@ namespace UnityEngine.Playables
         internal OutputData m_output;
 
         internal PlayableOutputHandle(OutputData output) { m_output = output; }
-        public bool IsValid() => m_output != null;
     }
 
     internal sealed class OutputData
@@ -97,22 +95,10 @@ namespace UnityEngine.Playables
         public Object Target;
     }
 
-    public struct Playable : IPlayable
-    {
-        readonly PlayableHandle m_handle;
-
-        internal Playable(PlayableHandle handle) { m_handle = handle; }
-        public static Playable Null => default;
-        public PlayableHandle GetHandle() => m_handle;
-
-        public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable(graph.CreateNode(inputCount, null));
-    }
-
     public struct PlayableGraph
     {
         internal GraphData m_data;
 
-        public static PlayableGraph Create() => Create(null);
         public static PlayableGraph Create(string name) => new PlayableGraph { m_data = new GraphData { Name = name } };
 
         internal PlayableHandle CreateNode(int inputCount, object payload)
@@ -123,12 +109,7 @@ namespace UnityEngine.Playables
             return new PlayableHandle(node);
         }
 
-        public bool IsValid() => m_data != null;
-        public bool IsPlaying() => m_data != null && m_data.IsPlaying;
-        public string GetEditorName() => m_data?.Name;
-        public int GetPlayableCount() => m_data.Nodes.Count;
         public void SetTimeUpdateMode(DirectorUpdateMode value) => m_data.Mode = value;
-        public DirectorUpdateMode GetTimeUpdateMode() => m_data.Mode;
 
         public void Play()
         {
@@ -144,9 +125,6 @@ namespace UnityEngine.Playables
             m_data.IsPlaying = false;
             GraphData.Playing.Remove(m_data);
         }
-
-        public void Evaluate() => Evaluate(0f);
-        public void Evaluate(float deltaTime) => m_data.Advance(deltaTime);
 
         public void Destroy()
         {
@@ -179,9 +157,7 @@ namespace UnityEngine.Playables
     {
         static PlayableNode Node<U>(U playable) where U : struct, IPlayable => playable.GetHandle().m_node;
 
-        public static bool IsValid<U>(this U playable) where U : struct, IPlayable => Node(playable) != null;
         public static void Destroy<U>(this U playable) where U : struct, IPlayable => Node(playable).Graph.Nodes.Remove(Node(playable));
-        public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable => new PlayableGraph { m_data = Node(playable).Graph };
         public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable
         {
             PlayableNode n = Node(playable);
@@ -189,21 +165,9 @@ namespace UnityEngine.Playables
             n.Done = value >= n.Duration;
         }
 
-        public static double GetTime<U>(this U playable) where U : struct, IPlayable => Node(playable).Time;
-        public static void SetDuration<U>(this U playable, double value) where U : struct, IPlayable => Node(playable).Duration = value;
-        public static double GetDuration<U>(this U playable) where U : struct, IPlayable => Node(playable).Duration;
         public static bool IsDone<U>(this U playable) where U : struct, IPlayable => Node(playable).Done;
-        public static void SetDone<U>(this U playable, bool value) where U : struct, IPlayable => Node(playable).Done = value;
-        public static void SetSpeed<U>(this U playable, double value) where U : struct, IPlayable => Node(playable).Speed = value;
-        public static double GetSpeed<U>(this U playable) where U : struct, IPlayable => Node(playable).Speed;
         public static void Play<U>(this U playable) where U : struct, IPlayable => Node(playable).State = PlayState.Playing;
-        public static void Pause<U>(this U playable) where U : struct, IPlayable => Node(playable).State = PlayState.Paused;
-        public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable => Node(playable).State;
-        public static int GetInputCount<U>(this U playable) where U : struct, IPlayable => Node(playable).Inputs.Count;
-        public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable => Node(playable).SetInputCount(value);
         public static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable => Node(playable).Weights[inputIndex] = weight;
-        public static float GetInputWeight<U>(this U playable, int inputIndex) where U : struct, IPlayable => Node(playable).Weights[inputIndex];
-        public static Playable GetInput<U>(this U playable, int inputIndex) where U : struct, IPlayable => new Playable(new PlayableHandle(Node(playable).Inputs[inputIndex]));
 
         public static void ConnectInput<U, V>(this U playable, int inputIndex, V sourcePlayable, int sourceOutputIndex) where U : struct, IPlayable where V : struct, IPlayable
         {
@@ -211,8 +175,6 @@ namespace UnityEngine.Playables
             n.SetInputCount(inputIndex + 1);
             n.Inputs[inputIndex] = Node(sourcePlayable);
         }
-
-        public static void DisconnectInput<U>(this U playable, int inputPort) where U : struct, IPlayable => Node(playable).Inputs[inputPort] = null;
     }
 
     public static class PlayableOutputExtensions
@@ -221,8 +183,5 @@ namespace UnityEngine.Playables
         {
             output.GetHandle().m_output.Source = value.GetHandle().m_node;
         }
-
-        public static Playable GetSourcePlayable<U>(this U output) where U : struct, IPlayableOutput => new Playable(new PlayableHandle(output.GetHandle().m_output.Source));
-        public static bool IsOutputValid<U>(this U output) where U : struct, IPlayableOutput => output.GetHandle().IsValid();
     }
 }

@@ -4,12 +4,8 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         public bool isPlaying { get; private set; }
-        public bool isLooping { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public string url { get; set; }
         public double time { get; set; }
         public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
 
         public void Stop()
         {
