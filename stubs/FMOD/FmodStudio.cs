@@ -152,11 +152,6 @@ namespace FMOD.Studio
         {
             return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
-
-        public RESULT unloadSampleData()
-        {
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
     }
 
     public struct EventInstance
@@ -262,17 +257,6 @@ namespace FMOD.Studio
             return getParameterValue(name, out value, out float _);
         }
 
-        public RESULT setParameterValueByIndex(int index, float value)
-        {
-            RESULT result = Check(out EventState state);
-            if (state == null || index < 0 || index >= state.ParameterValues.Count)
-            {
-                return result == RESULT.OK ? RESULT.ERR_INVALID_PARAM : result;
-            }
-            state.ParameterValues[index] = value;
-            return RESULT.OK;
-        }
-
         public RESULT getParameterCount(out int count)
         {
             RESULT result = Check(out EventState state);
@@ -288,13 +272,6 @@ namespace FMOD.Studio
             return inRange ? RESULT.OK : result == RESULT.OK ? RESULT.ERR_INVALID_PARAM : result;
         }
 
-        public RESULT getParameter(string name, out ParameterInstance instance)
-        {
-            RESULT result = Check(out EventState state);
-            instance = state != null ? new ParameterInstance(m_handle, state.IndexOf(name)) : default;
-            return result;
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
             RESULT result = Check(out EventState state);
@@ -302,17 +279,6 @@ namespace FMOD.Studio
             {
                 state.Attributes = attributes;
             }
-            return result;
-        }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            RESULT result = Check(out EventState state);
-            if (state != null && state.AttachedTo != null)
-            {
-                state.Attributes = FMODUnity.RuntimeUtils.To3DAttributes(state.AttachedTo);
-            }
-            attributes = state != null ? state.Attributes : default;
             return result;
         }
     }
@@ -350,16 +316,6 @@ namespace FMOD.Studio
         {
             value = isValid() ? EventState.Get(m_handle).ParameterValues[m_index] : 0f;
             return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
-        public RESULT setValue(float value)
-        {
-            if (!isValid())
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            EventState.Get(m_handle).ParameterValues[m_index] = value;
-            return RESULT.OK;
         }
     }
 }

@@ -38,11 +38,6 @@ namespace FMODUnity
         {
             return new ATTRIBUTES_3D { position = transform.position.ToFMODVector(), forward = transform.forward.ToFMODVector(), up = transform.up.ToFMODVector() };
         }
-
-        public static ATTRIBUTES_3D To3DAttributes(this GameObject gameObject)
-        {
-            return gameObject.transform.To3DAttributes();
-        }
     }
 
     public static class RuntimeManager
@@ -105,7 +100,6 @@ namespace FMODUnity
         protected EventInstance instance;
         readonly Dictionary<string, float> m_parameters = new Dictionary<string, float>();
 
-        public EventDescription EventDescription => eventDescription;
         public EventInstance EventInstance => instance;
 
         protected virtual void Start()

@@ -15,12 +15,6 @@ namespace ModelShark
             m_texts[parameterName] = text;
         }
 
-        public string GetText(string parameterName)
-        {
-            m_texts.TryGetValue(parameterName, out string text);
-            return text;
-        }
-
         public void TurnSectionOn(string sectionName)
         {
             m_sectionsOff.Remove(sectionName);
@@ -29,11 +23,6 @@ namespace ModelShark
         public void TurnSectionOff(string sectionName)
         {
             m_sectionsOff.Add(sectionName);
-        }
-
-        public bool IsSectionOn(string sectionName)
-        {
-            return !m_sectionsOff.Contains(sectionName);
         }
     }
 }

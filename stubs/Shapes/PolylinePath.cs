@@ -11,11 +11,6 @@ namespace Shapes
 
         public int Count => m_points.Count;
 
-        public void AddPoint(Vector3 point)
-        {
-            m_points.Add(point);
-        }
-
         public void AddPoints(IEnumerable<Vector3> points)
         {
             m_points.AddRange(points);

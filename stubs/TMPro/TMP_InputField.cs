@@ -48,8 +48,6 @@ namespace TMPro
             set => SetText(value, true);
         }
 
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
-
         private void SetText(string input, bool sendCallback)
         {
             input ??= "";

@@ -31,8 +31,6 @@ namespace TMPro
             get => m_fontStyle;
             set => m_fontStyle = value;
         }
-
-        public void SetText(string sourceText) => text = sourceText;
     }
 
     public class TextMeshProUGUI : TMP_Text

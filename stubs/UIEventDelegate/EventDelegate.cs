@@ -27,11 +27,6 @@ namespace UIEventDelegate
         {
         }
 
-        public EventDelegate(Action callback)
-        {
-            m_callback = callback;
-        }
-
         public void Execute()
         {
             if (m_callback != null)

@@ -8,7 +8,6 @@ namespace DORBEDEX.Unity
     {
         string Name { get; }
         void Write(string message);
-        void Warning(string message);
         void Error(string message);
         void Assert(bool condition, string message = null);
     }
@@ -30,11 +29,6 @@ namespace DORBEDEX.Unity
         public void Write(string message)
         {
             Console.Out.WriteLine("[" + Name + "] " + message);
-        }
-
-        public void Warning(string message)
-        {
-            Write("Warning: " + message);
         }
 
         public void Error(string message)
@@ -67,7 +61,6 @@ namespace DORBEDEX.Unity
         public ILog this[string name] => m_provider.Get(name).Log;
 
         public void Write(string message) => m_log.Write(message);
-        public void Warning(string message) => m_log.Warning(message);
         public void Error(string message) => m_log.Error(message);
         public void Assert(bool condition, string message = null) => m_log.Assert(condition, message);
     }

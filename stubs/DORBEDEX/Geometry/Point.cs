@@ -18,10 +18,5 @@ namespace DORBEDEX.Structures
         public override bool Equals(object obj) => obj is Point other && Equals(other);
         public override int GetHashCode() => (x * 73856093) ^ (y * 19349663);
         public override string ToString() => $"({x}, {y})";
-
-        public static bool operator ==(Point a, Point b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Point a, Point b) => !(a == b);
-        public static Point operator +(Point a, Point b) => new Point(a.x + b.x, a.y + b.y);
-        public static Point operator -(Point a, Point b) => new Point(a.x - b.x, a.y - b.y);
     }
 }

@@ -89,11 +89,6 @@ namespace DORBEDEX.Structures
             return new Vector2(Min.x + (x + 0.5f) * CellSize.x, Min.y + (y + 0.5f) * CellSize.y);
         }
 
-        public Vector2 GetCellCenter(Point index)
-        {
-            return GetCellCenter(index.x, index.y);
-        }
-
         public (Point Min, Point Max) GetMinMaxIndices(Vector2 min, Vector2 max)
         {
             return (GetCellIndexBounded(min), GetCellIndexBounded(max));

@@ -93,12 +93,6 @@ namespace I2.Loc
             return s_languages.ConvertAll(l => l.Name);
         }
 
-        public static List<string> GetAllLanguagesCode()
-        {
-            Load();
-            return s_languages.ConvertAll(l => l.Code);
-        }
-
         public static string GetLanguageCode(string language)
         {
             return FindLanguage(l => l.Name == language)?.Code ?? string.Empty;

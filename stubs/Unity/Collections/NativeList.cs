@@ -25,8 +25,6 @@ namespace Unity.Collections
             m_Data = new Data { Items = NativeArray<T>.Allocate(Math.Max(initialCapacity, 1), NativeArrayOptions.ClearMemory) };
         }
 
-        public bool IsCreated => m_Data != null;
-
         public int Length => m_Data.Length;
 
         public T this[int index]

@@ -9,7 +9,6 @@ namespace DORBEDEX.Unity.Geometry.Curves
         float Length { get; }
         Bounds2D Bounds { get; }
         CurveSamplePoint Start { get; }
-        CurveSamplePoint End { get; }
 
         Vector2 GetAtTime(float time);
         CurveSamplePoint GetPointAtTime(float time);
