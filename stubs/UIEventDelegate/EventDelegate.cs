@@ -1,6 +1,5 @@
-// Stand-in for UIEventDelegate (EventDelegate, ReorderableEventList): a list of callbacks, each a C# delegate or a
-// target object with the name of a method and its parameters (an object, or a value; optional ones may be left out),
-// invoked in order.
+// Stand-in for UIEventDelegate (EventDelegate, ReorderableEventList): a list of callbacks, each a target object with
+// the name of a method and its parameters (an object, or a value; optional ones may be left out), invoked in order.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -20,8 +19,6 @@ namespace UIEventDelegate
         public UnityEngine.Object Target;
         public string MethodName;
         public List<Parameter> Parameters = new List<Parameter>();
-        [NonSerialized]
-        Action m_callback;
 
         public EventDelegate()
         {
@@ -29,11 +26,6 @@ namespace UIEventDelegate
 
         public void Execute()
         {
-            if (m_callback != null)
-            {
-                m_callback();
-                return;
-            }
             if (Target == null || string.IsNullOrEmpty(MethodName))
             {
                 return;

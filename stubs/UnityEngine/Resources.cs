@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset (Unity engine): assets loaded from JSON/text files under PlayerHost.ResourcesRoot.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

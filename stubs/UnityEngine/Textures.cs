@@ -25,13 +25,6 @@ namespace UnityEngine
         MirrorOnce
     }
 
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
@@ -87,7 +80,6 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
-        static readonly Dictionary<int, object> s_globals = new Dictionary<int, object>();
 
         public static Shader Find(string name) => new Shader { name = name };
 

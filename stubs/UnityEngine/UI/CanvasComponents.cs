@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UI.CanvasScaler, GraphicRaycaster and ScrollRect (Unity UI): components that UI views
-// carry; they keep their settings (no scaling, raycasting or scrolling is computed).
+// Stand-in for UnityEngine.UI.CanvasScaler and GraphicRaycaster (Unity UI): components that UI views carry; they
+// keep their settings (no scaling or raycasting is computed).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -1,5 +1,5 @@
-// Stand-in for the UnityEngine.UI layout components (Unity UI): layout groups, layout elements and fitters keep
-// their settings; no layout is computed since nothing is drawn.
+// Stand-in for the UnityEngine.UI layout components (Unity UI): layout groups and layout elements keep their
+// settings; no layout is computed since nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
