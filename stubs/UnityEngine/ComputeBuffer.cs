@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.ComputeBuffer (Unity engine): GPU buffer kept as managed data, nothing uploaded.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -37,7 +36,6 @@ namespace UnityEngine
         public ComputeBufferType type { get; }
 
         public void SetData(Array data) => m_data = (Array)data.Clone();
-        public void SetData<T>(List<T> data) => m_data = data.ToArray();
         public void SetData<T>(Unity.Collections.NativeArray<T> data) where T : struct => m_data = data.ToArray();
         public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count)
         {

@@ -160,15 +160,6 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectChildren(type, includeInactive, list, true);
-            return list.Count > 0 ? list[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -177,8 +168,6 @@ namespace UnityEngine
             GetComponentsInChildren(includeInactive, list);
             return list.ToArray();
         }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {

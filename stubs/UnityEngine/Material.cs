@@ -10,21 +10,13 @@ namespace UnityEngine
         T Get<T>(int id) => m_values.TryGetValue(id, out object v) && v is T t ? t : default;
 
         public void SetFloat(string name, float value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int nameID, float value) => m_values[nameID] = value;
         public void SetInt(string name, int value) => m_values[Shader.PropertyToID(name)] = (float)value;
-        public void SetInt(int nameID, int value) => m_values[nameID] = (float)value;
         public void SetColor(string name, Color value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetColor(int nameID, Color value) => m_values[nameID] = value;
         public Color GetColor(string name) => Get<Color>(Shader.PropertyToID(name));
-        public Color GetColor(int nameID) => Get<Color>(nameID);
         public void SetVector(string name, Vector4 value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetVector(int nameID, Vector4 value) => m_values[nameID] = value;
         public void SetTexture(string name, Texture value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetTexture(int nameID, Texture value) => m_values[nameID] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name));
-        public Texture GetTexture(int nameID) => Get<Texture>(nameID);
         public void SetBuffer(string name, ComputeBuffer value) => m_values[Shader.PropertyToID(name)] = value;
-        public void SetBuffer(int nameID, ComputeBuffer value) => m_values[nameID] = value;
     }
 
     public class Material : Object
@@ -54,15 +46,10 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
         public void SetFloat(string name, float value) => m_properties.SetFloat(name, value);
-        public void SetFloat(int nameID, float value) => m_properties.SetFloat(nameID, value);
         public void SetColor(string name, Color value) => m_properties.SetColor(name, value);
-        public void SetColor(int nameID, Color value) => m_properties.SetColor(nameID, value);
         public Color GetColor(string name) => m_properties.GetColor(name);
-        public Color GetColor(int nameID) => m_properties.GetColor(nameID);
         public void SetVector(string name, Vector4 value) => m_properties.SetVector(name, value);
-        public void SetVector(int nameID, Vector4 value) => m_properties.SetVector(nameID, value);
         public void SetTexture(string name, Texture value) => m_properties.SetTexture(name, value);
-        public void SetTexture(int nameID, Texture value) => m_properties.SetTexture(nameID, value);
 
         internal override Object CloneObject() => new Material(this);
     }

@@ -102,15 +102,10 @@ namespace UnityEngine
         }
 
         public void SetInt(string name, int val) => m_values.SetInt(name, val);
-        public void SetInt(int nameID, int val) => m_values.SetInt(nameID, val);
         public void SetFloat(string name, float val) => m_values.SetFloat(name, val);
-        public void SetFloat(int nameID, float val) => m_values.SetFloat(nameID, val);
         public void SetVector(string name, Vector4 val) => m_values.SetVector(name, val);
-        public void SetVector(int nameID, Vector4 val) => m_values.SetVector(nameID, val);
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => m_values.SetBuffer(name, buffer);
-        public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => m_values.SetBuffer(nameID, buffer);
         public void SetTexture(int kernelIndex, string name, Texture texture) => m_values.SetTexture(name, texture);
-        public void SetTexture(int kernelIndex, int nameID, Texture texture) => m_values.SetTexture(nameID, texture);
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
     }
 

@@ -73,11 +73,6 @@ namespace DORBEDEX.Structures
             return position.x >= Min.x && position.x <= Max.x && position.y >= Min.y && position.y <= Max.y;
         }
 
-        public bool Contains(Point index)
-        {
-            return index.x >= 0 && index.x < CountX && index.y >= 0 && index.y < CountY;
-        }
-
         public Point GetCellIndex(int linearIndex)
         {
             return new Point(linearIndex % CountX, linearIndex / CountX);

@@ -14,7 +14,6 @@ namespace Unity.Mathematics
         public half(float v) { value = BitConverter.HalfToUInt16Bits((Half)v); }
 
         public static explicit operator half(float v) => new half(v);
-        public static explicit operator half(double v) => new half((float)v);
         public static implicit operator float(half d) => (float)BitConverter.UInt16BitsToHalf(d.value);
     }
 }
