@@ -48,8 +48,8 @@ namespace UnityEngine
         // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect), Skier x1 (12 instances), ..." (this
         // frame), "clips playing: Walking x2, ..." (clips blended in with a weight, by how many playing graphs),
         // "renderer PATH: MATERIAL" for each visible renderer (and "terrain PATH: MATERIAL" for each active
-        // terrain) whose material is no longer the one it was given first, "compute buffers: N" (created and not
-        // released)
+        // terrain) whose material is no longer the one it was given first (a renderer's followed by its material's
+        // colours), "compute buffers: N" (created and not released)
         public static string Describe()
         {
             StringBuilder text = new StringBuilder();
@@ -69,7 +69,8 @@ namespace UnityEngine
             }
             foreach (Renderer renderer in Object.FindObjectsOfType<Renderer>().Where(r => r.isVisible && r.sharedMaterial != r.m_firstMaterial))
             {
-                text.Append("renderer ").Append(Path(renderer.transform)).Append(": ").AppendLine(renderer.sharedMaterial?.name);
+                text.Append("renderer ").Append(Path(renderer.transform)).Append(": ").Append(renderer.sharedMaterial?.name);
+                text.AppendLine(string.Concat(renderer.sharedMaterial?.m_properties.m_values.Values.OfType<Color>().Select(c => " " + c) ?? new string[0]));
             }
             foreach (Terrain terrain in Object.FindObjectsOfType<Terrain>().Where(t => t.isActiveAndEnabled && t.materialTemplate != t.m_firstMaterial))
             {
