@@ -5,7 +5,7 @@ namespace Snowtopia.Tests
     public class HelpBoxTests
     {
         [Fact]
-        public void AnEmptyWorkerSlotShowsTheNoFreeWorkerHelpBoxWhileHoveredOnlyWhenNoWorkerIsFree()
+        public void AnEmptyWorkerSlotHoveredShowsNoHelpBoxWhileAWorkerIsFree()
         {
             using GameHost game = new GameHost();
             string slot = "UI/Screens/Stats/Windows/Services/Lines/ServiceLine(Clone)/Workers/Slots/WorkSlot(Clone)";
@@ -13,17 +13,6 @@ namespace Snowtopia.Tests
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 3", "press UI/HUD/Toolbar/Services",
                 "press UI/Panels/ServicesPanel/Lines/Line widget/BuildingToolbarServiceItem(Clone)", "frames 2", "mouse-world 27 -356", "click", "click",
                 "hold F11", "frames 2", "release F11", "press UI/HUD/Menu/Stats", "press UI/Screens/Stats/Tabs/Services", "frames 1", "hover " + slot);
-            Assert.DoesNotContain(helpBox, game.Host.Screen());
-
-            game.Run("hover UI/Screens/Stats/Title");
-            while (Game.WorkerPool.GetFreeWorker() is IWorker worker)
-            {
-                Game.WorkerPool.RemoveWorker(worker);
-            }
-            game.Run("hover " + slot);
-            Assert.Contains(helpBox, game.Host.Screen());
-
-            game.Run("hover UI/Screens/Stats/Title");
             Assert.DoesNotContain(helpBox, game.Host.Screen());
         }
 

@@ -29,6 +29,8 @@ namespace Snowtopia.Tests
             RectTransform box = GameObject.Find("UI").transform.Find("HUD/HelpBoxes/NoFreeWorker").GetComponent<RectTransform>();
             Assert.True(box.gameObject.activeInHierarchy);
             Assert.Equal(new Vector2(300f, 200f) - Vector2.Scale(new Vector2(1920f, 1080f), box.anchorMin), box.anchoredPosition);
+            game.Run("hover UI/Screens/Maintenances/Close");
+            Assert.False(box.gameObject.activeInHierarchy);
         }
     }
 }
