@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static int s_live;
         Array m_data;
         uint m_counter;
+        internal int m_dispatchedOver;
         bool m_released;
 
         public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default) { }

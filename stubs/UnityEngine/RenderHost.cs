@@ -45,7 +45,7 @@ namespace UnityEngine
             BeginFrame();
         }
 
-        // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect), Skier x1 (12 instances), ..." (this
+        // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect, of 346 instances), Skier x1 (12 instances), ..." (this
         // frame), "clips playing: Walking x2, ..." (clips blended in with a weight, by how many playing graphs),
         // "renderer PATH: MATERIAL" for each visible renderer (and "terrain PATH: MATERIAL" for each active
         // terrain) whose material is no longer the one it was given first (a renderer's followed by its material's
@@ -60,7 +60,7 @@ namespace UnityEngine
             if (Graphics.s_drawn.Count > 0)
             {
                 text.Append("meshes drawn: ").AppendLine(string.Join(", ", Graphics.s_drawn.Select(p => p.Key + " x" + p.Value.Draws
-                    + (p.Value.Indirect ? " (indirect)" : " (" + p.Value.Instances + " instances)"))));
+                    + (p.Value.Indirect ? " (indirect, of " + p.Value.Instances + " instances)" : " (" + p.Value.Instances + " instances)"))));
             }
             SortedDictionary<string, int> clips = Playables.GraphData.ClipsPlaying();
             if (clips.Count > 0)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer, MeshFilter, Graphics, ComputeShader, Gizmos and quality settings (Unity engine): state only, nothing drawn.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -106,20 +107,31 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 val) => m_values.SetVector(name, val);
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => m_values.SetBuffer(name, buffer);
         public void SetTexture(int kernelIndex, string name, Texture texture) => m_values.SetTexture(name, texture);
-        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
+
+        // Runs nothing; the buffers bound to it keep the instance count it was dispatched over
+        public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ)
+        {
+            if (m_values.m_values.TryGetValue(Shader.PropertyToID("InstanceCount"), out object count))
+            {
+                foreach (ComputeBuffer buffer in m_values.m_values.Values.OfType<ComputeBuffer>())
+                {
+                    buffer.m_dispatchedOver = (int)(float)count;
+                }
+            }
+        }
     }
 
     public static class Graphics
     {
         // The meshes asked to be drawn in the frame, by name: draw calls and instances (an indirect draw's instance
-        // count is filled on the GPU, so it counts none)
+        // count is filled on the GPU: it keeps the most instances its data was gathered from)
         internal static readonly SortedDictionary<string, (int Draws, int Instances, bool Indirect)> s_drawn = new SortedDictionary<string, (int, int, bool)>();
 
         static void Drawn(Mesh mesh, int instances, bool indirect = false)
         {
             string name = mesh != null ? mesh.name : "null";
             s_drawn.TryGetValue(name, out var drawn);
-            s_drawn[name] = (drawn.Draws + 1, drawn.Instances + instances, drawn.Indirect || indirect);
+            s_drawn[name] = (drawn.Draws + 1, indirect ? Mathf.Max(drawn.Instances, instances) : drawn.Instances + instances, drawn.Indirect || indirect);
         }
 
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) => Drawn(mesh, 1);
@@ -142,7 +154,8 @@ namespace UnityEngine
         public static void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, Bounds bounds, ComputeBuffer bufferWithArgs, int argsOffset = 0,
             MaterialPropertyBlock properties = null, ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null)
         {
-            Drawn(mesh, 0, true);
+            Drawn(mesh, properties != null && properties.m_values.TryGetValue(Shader.PropertyToID("InstanceData"), out object data)
+                && data is ComputeBuffer buffer ? buffer.m_dispatchedOver : 0, true);
         }
 
         public static void Blit(Texture source, RenderTexture dest) { }

@@ -35,7 +35,7 @@ namespace Snowtopia.Tests
             Assert.Equal(345, trees.InstanceStates.Items.Take(346).Count(s => s.Enabled != 0));
             Assert.Equal(27, Game.BorderSystem.Renderer.InstanceStates.Items.Take(Game.BorderSystem.Renderer.InstanceStates.Count).Count(s => s.Enabled != 0));
             // Each model drawn each frame, and its shadows, from the GPU's instance buffers
-            Assert.Contains("meshes drawn: BorderPost x2 (indirect), DeadTree x2 (indirect), FirTree x2 (indirect), PineTree x2 (indirect)", game.Host.Screen());
+            Assert.Contains("meshes drawn: BorderPost x2 (indirect, of 27 instances), DeadTree x2 (indirect, of 346 instances), FirTree x2 (indirect, of 346 instances), PineTree x2 (indirect, of 346 instances)", game.Host.Screen());
             int buffers = ComputeBuffers(game);
 
             game.Run("press UI/HUD/Toolbar/Services", Restaurant, "mouse-world 27 -356", "frames 2", "click", "click", "frames 2");

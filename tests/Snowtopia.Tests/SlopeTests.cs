@@ -91,5 +91,25 @@ namespace Snowtopia.Tests
                 .Select(b => ((SlopeScript)b.Script).Slope.OverlayComponent.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_GlobalColor")).ToArray();
             Assert.Equal(new[] { Game.Data.SlopeData.RatingColors[SlopeRating.Medium], Game.Data.SlopeData.RatingColors[SlopeRating.Hard] }, colors);
         }
+
+        [Fact]
+        public void TheBorderPostsStillLineTheZonesAndASlopeDrawnFromALiftTop()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
+                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]", "mouse-world 16 -343", "click",
+                "mouse-world 60 -180", "click", "frames 2", "press UI/HUD/Toolbar/Lifts");
+            DrawSlope(game, "66 -166", "100 -240", "24 -352");
+            game.Run("frames 2");
+
+            Vector2[] posts = Game.BorderSystem.Renderer.InstanceTransforms.Items.Take(Game.BorderSystem.Renderer.InstanceTransforms.Count)
+                .Select(t => new Vector2(t.Position.x, t.Position.z)).ToArray();
+            SlopeGeometryData geometry = ((SlopeScript)SlopeBuilding().Script).Slope.GeometryData;
+            PositionAndBorders2D middle = geometry.Path.Items[geometry.Path.Count / 2];
+            Assert.Contains(posts, p => Vector2.Distance(p, middle.LeftBorder) < 3f);
+            Assert.Contains(posts, p => Vector2.Distance(p, middle.RightBorder) < 3f);
+            // The ski centre's zone, beside the slope's end, keeps its posts all round
+            Assert.True(posts.Count(p => Mathf.Abs(p.x + 24f) < 0.1f) >= 3);
+        }
     }
 }

@@ -41,7 +41,9 @@ namespace UnityEngine.Animations
 
         public static AnimationPlayableOutput Create(PlayableGraph graph, string name, Animator target)
         {
-            return new AnimationPlayableOutput(new PlayableOutputHandle(new OutputData { Name = name, Target = target }));
+            OutputData output = new OutputData { Name = name, Target = target };
+            graph.m_data.Outputs.Add(output);
+            return new AnimationPlayableOutput(new PlayableOutputHandle(output));
         }
     }
 }

@@ -46,6 +46,7 @@ namespace UnityEngine.Playables
         public string Name;
         public DirectorUpdateMode Mode = DirectorUpdateMode.GameTime;
         public readonly List<PlayableNode> Nodes = new List<PlayableNode>();
+        public readonly List<OutputData> Outputs = new List<OutputData>();
         public bool IsPlaying;
 
         public void Advance(double dt)
@@ -64,11 +65,12 @@ namespace UnityEngine.Playables
             }
         }
 
-        // The clips that the playing graphs blend in with a weight, each with the number of graphs playing it
+        // The clips that the playing graphs blend in with a weight, each with the number of graphs playing it; only the
+        // graphs whose Animator's GameObject is active in the scene, as a renderer would draw them
         internal static SortedDictionary<string, int> ClipsPlaying()
         {
             SortedDictionary<string, int> clips = new SortedDictionary<string, int>();
-            foreach (GraphData g in Playing)
+            foreach (GraphData g in Playing.Where(g => g.Outputs.Any(o => o.Target is Component c && c != null && c.gameObject.activeInHierarchy)))
             {
                 foreach (PlayableNode root in g.Nodes.Where(n => !g.Nodes.Any(m => m.Inputs.Contains(n))))
                 {
