@@ -323,7 +323,7 @@ namespace Snowtopia.Player
             return null;
         }
 
-        // The active UI: each element's path, text and state.
+        // The active UI: each element's path, text and state (an element faded out by its CanvasGroup is not shown).
         public string Screen()
         {
             StringBuilder text = new StringBuilder();
@@ -338,7 +338,8 @@ namespace Snowtopia.Player
 
         private static void Describe(Transform transform, string path, StringBuilder text)
         {
-            if (!transform.gameObject.activeSelf)
+            CanvasGroup group = transform.GetComponent<CanvasGroup>();
+            if (!transform.gameObject.activeSelf || (group != null && group.alpha == 0f))
             {
                 return;
             }

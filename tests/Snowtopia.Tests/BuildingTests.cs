@@ -101,6 +101,24 @@ namespace Snowtopia.Tests
             Assert.Equal(BuildingState.Ghost, Building("Restaurant").State);
         }
 
+        // Each of the three validations names a rock of the scene by the cliff's term
+        [Fact]
+        public void ABuildingALiftAndASlopeOnARockAreBlockedByACliff()
+        {
+            using GameHost game = new GameHost();
+            game.Run(NewGame);
+            game.Run("press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world 150 -200", "frames 2");
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by a cliff\"", game.Host.Screen());
+
+            game.Run("click right", "press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                "mouse-world 150 -260", "click", "mouse-world 150 -120", "frames 2");
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by a cliff\"", game.Host.Screen());
+
+            game.Run("click right", "click right", "press UI/HUD/Toolbar/Lifts", "press UI/HUD/Toolbar/Slopes",
+                "press UI/Panels/SlopesPanel/Lines/Line widget/BuildingToolbarSlopeItem(Clone)", "mouse-world 150 -120", "click", "mouse-world 150 -260", "frames 2");
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by a cliff\"", game.Host.Screen());
+        }
+
         [Fact]
         public void TheGhostShapesTheTerrainUnderItUntilCancelled()
         {

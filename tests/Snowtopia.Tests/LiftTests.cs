@@ -77,5 +77,22 @@ namespace Snowtopia.Tests
             Assert.Equal(BuildingState.Constructing, LiftBuilding().State);
             Assert.True(World.Terrain.Project(new Vector2(10, -200)).y > 8f);
         }
+
+        // Towers keep a usual span from the stations: a surface lift straight up the mountainside is built, on a
+        // mountain twice as high it is too steep
+        [Fact]
+        public void ASurfaceLiftStraightUpTheMountainsideIsRefusedOnlyWhereTooSteep()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
+                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                "mouse-world 200 -230", "click", "mouse-world 230 20", "click", "frames 2");
+            Assert.Equal(BuildingState.Constructing, LiftBuilding().State);
+
+            World.TerrainSystem.RuntimeHeightmap.TerrainData.size = new Vector3(1024f, 600f, 1024f);
+            game.Run("press UI/HUD/Toolbar/Lifts", "press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                "mouse-world 250 -230", "click", "mouse-world 280 20", "frames 2");
+            Assert.Contains("ConstructionTooltip/Panel/Text: \"Too steep\"", game.Host.Screen());
+        }
     }
 }

@@ -26,8 +26,17 @@ namespace Snowtopia.Tests
             Assert.Null(Core.MenuController.CurrentMenu);
             Assert.DoesNotContain("UI/GameMenus/Game/", screen);
             Assert.Contains("UI/GameMenus/Thanks/Title: \"Thanks for playing", screen);
+            Assert.DoesNotContain("Feedback", screen);
 
-            game.Run("press UI/GameMenus/Thanks/Email", "type skier@example.com", "press UI/GameMenus/Thanks/Subscribe", "press UI/GameMenus/Thanks/Quit", "seconds 5");
+            // The feedback of an empty address, then of one sent
+            game.Run("press UI/GameMenus/Thanks/Subscribe");
+            Assert.Contains("UI/GameMenus/Thanks/EmptyFeedback/Text: \"Please enter your e-mail address\"", game.Host.Screen());
+            game.Run("press UI/GameMenus/Thanks/Email", "type skier@example.com", "press UI/GameMenus/Thanks/Subscribe");
+            screen = game.Host.Screen();
+            Assert.DoesNotContain("EmptyFeedback", screen);
+            Assert.Contains("UI/GameMenus/Thanks/ValidationFeedback/Text: \"Thank you! We will keep you posted\"", screen);
+
+            game.Run("press UI/GameMenus/Thanks/Quit", "seconds 5");
             Assert.Equal("skier@example.com;", File.ReadAllText(Path.Combine(game.DataPath, "event_contact.csv")).Trim());
             Assert.Contains("Canvas/MainMenu/Play: button", game.Host.Screen());
         }

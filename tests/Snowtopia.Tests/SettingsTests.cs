@@ -25,6 +25,13 @@ namespace Snowtopia.Tests
                 next.Run("frames 5");
 
                 Assert.Contains("Canvas/MainMenu/Play/Text: \"Jouer\"", next.Host.Screen());
+
+                // The level's HUD in French, without a raw key
+                next.Run("press Canvas/MainMenu/Play", "seconds 10");
+                string hud = next.Host.Screen();
+                Assert.Contains("NotificationWidget(Clone)/Content/Text: \"Nouveaux visiteurs : Débutants\"", hud);
+                Assert.Contains("UI/HUD/TutoEntries/Content/Title: \"Bienvenue à Snowtopia\"", hud);
+                Assert.DoesNotMatch("\"[A-Z0-9]+(_[A-Z0-9{}]+)+\"", hud);
             }
         }
 
@@ -74,6 +81,13 @@ namespace Snowtopia.Tests
             Game.AudioQueriesService.UserMixSnapshot.getParameterValue("UserMusicVolume", out float music);
             Assert.Equal(0.8f, music);
             Assert.Contains("Canvas/MainMenu/Play/Text: \"Play\"", game.Host.Screen());
+
+            // A resolution applied but not saved: reopened, the graphics tab shows the one in effect again
+            game.Run("press Canvas/MainMenu/Settings", "press Canvas/Settings/Tabs/Graphics", "press Canvas/Settings/Graphics/Resolution",
+                "type 1280 x 720", "press Canvas/Settings/Graphics/Apply", "press Canvas/Settings/Back", "press Canvas/MainMenu/Settings",
+                "press Canvas/Settings/Tabs/Graphics");
+            Assert.Contains("Canvas/Settings/Graphics/Resolution: dropdown 5 \"1920 x 1080\"", game.Host.Screen());
+            Assert.DoesNotContain("Canvas/Settings/Graphics/Unsaved", game.Host.Screen());
         }
 
         [Fact]

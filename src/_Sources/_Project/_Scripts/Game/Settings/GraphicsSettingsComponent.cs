@@ -79,6 +79,7 @@ public class GraphicsSettingsComponent : UI.Unity.DisplayableComponent
     {
         m_settingsHolder.Reset();
         m_localSettings = m_settingsHolder.CurrentSettings;
+        UpdateView();
         Core.GameSettings.ApplyVideoSettings();
     }
     public void SetScreenMode(int p_screenModeIndex)
