@@ -45,8 +45,8 @@ namespace UnityEngine
             BeginFrame();
         }
 
-        // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect, of 346 instances), Skier x1 (12 instances), ..." (this
-        // frame), "clips playing: Walking x2, ..." (clips blended in with a weight, by how many playing graphs),
+        // "shapes drawn: Line x3, ..." and "meshes drawn: Tree x2 (indirect, of 346 instances), Skier x1 (12 instances),
+        // ..." (this frame), "clips playing: Walking x2, ..." (clips blended in with a weight, by how many playing graphs),
         // "renderer PATH: MATERIAL" for each visible renderer (and "terrain PATH: MATERIAL" for each active
         // terrain) whose material is no longer the one it was given first (a renderer's followed by its material's
         // colours), "compute buffers: N" (created and not released)
