@@ -93,7 +93,7 @@ namespace Snowtopia.Tests
         {
             using GameHost game = new GameHost();
             game.Run(NewGame);
-            game.Run("press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+            game.Run("press UI/HUD/Toolbar/Lifts", LiftTests.SurfaceLiftItem,
                 "mouse-world -40 -360", "click", "mouse-world -40 -490", "click", "frames 2",
                 "press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world -40 -510", "click", "click", "frames 2");
 
@@ -110,7 +110,7 @@ namespace Snowtopia.Tests
             game.Run("press UI/HUD/Toolbar/Services", "press " + Restaurant, "frames 2", "mouse-world 150 -200", "frames 2");
             Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by a cliff\"", game.Host.Screen());
 
-            game.Run("click right", "press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+            game.Run("click right", "press UI/HUD/Toolbar/Lifts", LiftTests.SurfaceLiftItem,
                 "mouse-world 150 -260", "click", "mouse-world 150 -120", "frames 2");
             Assert.Contains("ConstructionTooltip/Panel/Text: \"Blocked by a cliff\"", game.Host.Screen());
 

@@ -7,6 +7,7 @@ namespace Snowtopia.Tests
 {
     public class LiftTests
     {
+        internal const string SurfaceLiftItem = "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]";
         private const string ChairLiftItem = "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[1]";
 
         private static BuildingController LiftBuilding()
@@ -71,7 +72,7 @@ namespace Snowtopia.Tests
         {
             using GameHost game = new GameHost();
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
-                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                SurfaceLiftItem,
                 "mouse-world 10 -343", "click", "mouse-world 10 -150", "click", "frames 2");
 
             Assert.Equal(BuildingState.Constructing, LiftBuilding().State);
@@ -85,12 +86,12 @@ namespace Snowtopia.Tests
         {
             using GameHost game = new GameHost();
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
-                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+                SurfaceLiftItem,
                 "mouse-world 200 -230", "click", "mouse-world 230 20", "click", "frames 2");
             Assert.Equal(BuildingState.Constructing, LiftBuilding().State);
 
             World.TerrainSystem.RuntimeHeightmap.TerrainData.size = new Vector3(1024f, 600f, 1024f);
-            game.Run("press UI/HUD/Toolbar/Lifts", "press UI/HUD/Toolbar/Lifts", "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]",
+            game.Run("press UI/HUD/Toolbar/Lifts", "press UI/HUD/Toolbar/Lifts", SurfaceLiftItem,
                 "mouse-world 250 -230", "click", "mouse-world 280 20", "frames 2");
             Assert.Contains("ConstructionTooltip/Panel/Text: \"Too steep\"", game.Host.Screen());
         }

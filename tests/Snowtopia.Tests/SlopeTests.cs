@@ -97,7 +97,7 @@ namespace Snowtopia.Tests
         {
             using GameHost game = new GameHost();
             game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts",
-                "press UI/Panels/LiftsPanel/Lines/Line widget/LiftBuildingToolbarItem(Clone)[0]", "mouse-world 16 -343", "click",
+                LiftTests.SurfaceLiftItem, "mouse-world 16 -343", "click",
                 "mouse-world 60 -180", "click", "frames 2", "press UI/HUD/Toolbar/Lifts");
             DrawSlope(game, "66 -166", "100 -240", "24 -352");
             game.Run("frames 2");

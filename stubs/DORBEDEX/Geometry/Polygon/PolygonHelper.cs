@@ -210,11 +210,11 @@ namespace DORBEDEX.Unity.Geometry.Polygon
         // Outer border of the union (the largest counter-clockwise ring of the merged shape).
         public static Polygon Union(IEnumerable<Polygon> polygons)
         {
-            List<Polygon> rings = UnionComplex(polygons.ToList()).ToList();
-            Polygon best = rings.OrderByDescending(SignedArea).FirstOrDefault();
+            List<Polygon> list = polygons.ToList();
+            Polygon best = UnionComplex(list).OrderByDescending(SignedArea).FirstOrDefault();
             if (best == null || SignedArea(best) <= 0f)
             {
-                return polygons.Where(p => p != null).OrderByDescending(p => Math.Abs(SignedArea(p))).FirstOrDefault() ?? new Polygon();
+                return list.Where(p => p != null).OrderByDescending(p => Math.Abs(SignedArea(p))).FirstOrDefault() ?? new Polygon();
             }
             return best;
         }
