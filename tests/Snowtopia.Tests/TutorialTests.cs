@@ -8,7 +8,11 @@ namespace Snowtopia.Tests
         public void AChapterListsItsEntriesAndItsConclusionPausesTheGameUntilClosed()
         {
             using GameHost game = new GameHost();
-            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 10");
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 2.5");
+            Assert.Contains("UI/HUD/Toolbar/Lifts", game.Host.Screen());
+            Assert.DoesNotContain("UI/HUD/TutoEntries", game.Host.Screen());
+
+            game.Run("seconds 7.5");
 
             Assert.Contains("UI/HUD/TutoEntries/Content/Title: \"Welcome to Snowtopia\"", game.Host.Screen());
             game.Run("hold W", "seconds 1", "release W");
