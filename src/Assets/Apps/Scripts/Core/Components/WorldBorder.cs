@@ -14,7 +14,7 @@ public class WorldBorder : ObstacleComponent
         transform.position = Vector3.zero;
 
         while (transform.childCount > 0)
-            DestroyImmediate(transform.GetChild(0));
+            DestroyImmediate(transform.GetChild(0).gameObject);
 
 
         if (World.Terrain == null)
@@ -48,8 +48,8 @@ public class WorldBorder : ObstacleComponent
                 {
                                 from,
                                 to,
-                                diagA,
-                                diagB
+                                diagB,
+                                diagA
                             }
             }
         });
