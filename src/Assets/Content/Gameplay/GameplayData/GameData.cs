@@ -56,7 +56,8 @@ public class GameData : Sirenix.OdinInspector.SerializedScriptableObject
     public bool[] ContourEntries;
     private void OnEnable()
     {
-        ContourEntries = new bool[16];
+        if (ContourEntries == null || ContourEntries.Length != 16)
+            System.Array.Resize(ref ContourEntries, 16);
     }
     #endregion
 }
