@@ -43,6 +43,11 @@ namespace Snowtopia.Tests
             Assert.False(shown[2].IsEmpty);
             Assert.True(shown[3].IsEmpty);
             Assert.Equal(0, shown[3].State);
+
+            // The closed restaurant is destroyed: its notification goes with it
+            restaurant.Destroy();
+            game.Run("frames 2");
+            Assert.True(Shown()[2].IsEmpty);
         }
     }
 }

@@ -166,6 +166,8 @@ public class VisitorNeedBuildingScript : ASimpleBuildingScript
         {
             Modifiers.WorkersCount.OnChange -= CreateWorkers;
         }
+
+        base.OnDestroy();
     }
 
     public override IBuildingScript Clone()
@@ -176,6 +178,7 @@ public class VisitorNeedBuildingScript : ASimpleBuildingScript
             WorkersCount = WorkersCount,
             Capacity = Capacity,
             Duration = Duration,
+            Category = Category,
         };
     }
 }
