@@ -337,7 +337,7 @@ public class DemoGameplayController
 
         if ( ProfilControllers.Count + 1 == Game.DemoData.MinProfilesCountForNotification )  
         {
-            Interface.NotificationSystem.RegisterNotification(
+            Action notifyMinProfiles = () => Interface.NotificationSystem.RegisterNotification(
                 new NotificationData()
                 {
                     Properties = Interface.NotificationSystem.Controller.ObjectiveUnlockProfilesData,
@@ -347,6 +347,14 @@ public class DemoGameplayController
                         Game.DemoData.MinProfilesCountForNotification);
                     }
                 }, new NotificationActionDummy());
+            if (Interface.NotificationSystem == null)
+            {
+                Interface.OnNotificationSystemReady += notifyMinProfiles;
+            }
+            else
+            {
+                notifyMinProfiles();
+            }
         }
         DemoVisitorProfileController ctrl = new DemoVisitorProfileController(profile);
         this.ProfilControllers.Add(ctrl);
