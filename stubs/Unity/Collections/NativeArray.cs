@@ -62,6 +62,8 @@ namespace Unity.Collections
 
         public static void Copy(NativeArray<T> src, T[] dst) => Array.Copy(src.m_Array, dst, src.m_Length);
 
+        public static void Copy(T[] src, NativeArray<T> dst, int length) => Array.Copy(src, dst.m_Array, length);
+
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)new ArraySegment<T>(m_Array, 0, m_Length)).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

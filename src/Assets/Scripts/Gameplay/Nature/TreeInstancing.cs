@@ -24,15 +24,15 @@ public class TreeInstanceBuffer
 	public void SetInstances(InstanceTransform[] transforms)
 	{
 		InstanceCount = transforms.Length;
-		InstanceTransforms.CopyFrom(transforms);
+		NativeArray<InstanceTransform>.Copy(transforms, InstanceTransforms, transforms.Length);
 		for (int i = 0; i < transforms.Length; ++i)
 			InstancesStates[i] = new InstanceState { Enabled = 1, ModelId = (uint)((i % 20 == 0) ? (2) : (i) % 2)	};
 	}
     public void SetInstances(InstanceTransform[] transforms , InstanceState[] states)
     {
         InstanceCount = transforms.Length;
-		InstanceTransforms.CopyFrom(transforms);
-		InstancesStates.CopyFrom(states);
+		NativeArray<InstanceTransform>.Copy(transforms, InstanceTransforms, transforms.Length);
+		NativeArray<InstanceState>.Copy(states, InstancesStates, states.Length);
     }
 	public void SetInstanceState(int i, bool state)
 	{
