@@ -231,7 +231,7 @@ namespace Snowtopia.Graphics.Instancing
                     new ComputeBuffer(
                         MaxInstances,
                         TransformBufferStride,
-                        ComputeBufferType.Default
+                        ComputeBufferType.Append
                     ),
                 ArgsBuffer =
                     new ComputeBuffer(
