@@ -52,6 +52,25 @@ namespace Snowtopia.Tests
             Assert.Same(lift.AgentSystem, building.GameElement.GetAspectOfType<LiftAgentSystem>());
         }
 
+        // A damaged lift lowers the security around its stations until the damage ends, or the lift is demolished
+        [Fact]
+        public void ALiftDemolishedWhileDamagedLeavesNoSecurityPenalty()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5");
+            float security = Game.InfluenceMaps.Security[new Vector2(10f, -343f)];
+            game.Run("press UI/HUD/Toolbar/Lifts", ChairLiftItem, "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
+            LiftBuilding().GameElement.GetAspectOfType<ConstructionSiteAspect>().Advance(1000f);
+            game.Run("frames 2");
+
+            Lift lift = ((LiftScript)LiftBuilding().Script).Lift;
+            lift.SetCurrentDamage(lift.Template.Damages[0].Damage);
+            Assert.True(Game.InfluenceMaps.Security[new Vector2(10f, -343f)] < security);
+            LiftBuilding().Destroy();
+            game.Run("frames 2");
+            Assert.Equal(security, Game.InfluenceMaps.Security[new Vector2(10f, -343f)]);
+        }
+
         [Fact]
         public void ALiftTooShortIsRefused()
         {

@@ -234,6 +234,11 @@ public class Lift
             TerrainPath = null;
         }
 
+        if (m_sources.Count > 0)
+        {
+            SetCurrentDamage(null);
+        }
+
         Game.ResortService.Lifts.Remove(this);
     }
 
