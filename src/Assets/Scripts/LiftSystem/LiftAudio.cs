@@ -72,7 +72,7 @@ public class LiftAudio
             {
                 m_engineFmodEmiter.Stop();
             }
-            if (m_interventionFmodEmitter.IsPlaying())
+            if (m_interventionFmodEmitter != null && m_interventionFmodEmitter.IsPlaying())
             {
                 m_interventionFmodEmitter.Stop();
             }
@@ -269,12 +269,18 @@ public class LiftAudio
                     m_engineFmodEmiter.StartInstance();
                 }
             }
-            m_interventionFmodEmitter.SetParameter("Focus", 1);
-            m_interventionFmodEmitter.SetParameter("AutoHiCut", 0f);
+            if (m_interventionFmodEmitter != null)
+            {
+                m_interventionFmodEmitter.SetParameter("Focus", 1);
+                m_interventionFmodEmitter.SetParameter("AutoHiCut", 0f);
+            }
         }
         else
         {
-            m_interventionFmodEmitter.SetParameter("Focus", 0);
+            if (m_interventionFmodEmitter != null)
+            {
+                m_interventionFmodEmitter.SetParameter("Focus", 0);
+            }
             m_entryStationFmodEmitter.SetParameter("Focus", 0);
             m_entryStationFmodEmitter.SetParameter("FocusInstant", 0);
             m_exitStationFmodEmitter.SetParameter("Focus", 0);
@@ -290,7 +296,10 @@ public class LiftAudio
         m_entryStationFmodEmitter.Stop();
         m_exitStationFmodEmitter.Stop();
         m_engineFmodEmiter.Stop();
-        m_interventionFmodEmitter.Stop();
+        if (m_interventionFmodEmitter != null)
+        {
+            m_interventionFmodEmitter.Stop();
+        }
     }
 
     public void Destroy()
