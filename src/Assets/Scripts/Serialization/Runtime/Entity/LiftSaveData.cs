@@ -73,6 +73,7 @@ public static class LiftSaveData
             WorkerCount = source.WorkerCount,
             VersionCode = source.VersionCode,
             QualityPriorityLevel = Game.Data.LiftData.DefaultPriority.Data.Value,
+            QualityRatio = source.QualityRatio,
             RemainingTimeBeforeDamage = source.RemainingTimeBeforeDamage,
             RemainingTimeEndDamage = source.RemainingTimeEndDamage,
             CurrentDamage = source.CurrentDamage,
