@@ -79,7 +79,7 @@ public abstract class AWorkAgentBuildingScript : ASimpleBuildingScript
         MaintenanceBuilding.V1 data = a_data.As<MaintenanceBuilding.V1>();
 
         BuildingAgentAspect buildingAspect = BuildingController.GameElement.GetAspectOfType<BuildingAgentAspect>();
-        for (int i = 0; i < buildingAspect.Agents.Count; i++)
+        for (int i = 0; buildingAspect != null && i < buildingAspect.Agents.Count && i < data.WorkAgents.Count; i++)
         {
             buildingAspect.Agents[i].LoadSaveData(data.WorkAgents[i]);
         }
