@@ -22,7 +22,7 @@ public class PathMeshBuilder
         // Compute widths
         Vector2 _pointVector = direction.OrthogonalLeft();
         Vector2 horDir = width * _pointVector;
-        AddPoint(position + (width * horDir.FromHorizontal()), position - (width * horDir.FromHorizontal()), color);
+        AddPoint(position + horDir.FromHorizontal(), position - horDir.FromHorizontal(), color);
     }
     public void AddPoint(Vector3 left, Vector3 right, Color color)
     {
