@@ -35,9 +35,9 @@ public class InputSourceKeyGamepad : InputSourceKey
 
     private void UpdateValue()
     {
-        if (DateTime.Now.Ticks != m_prevousTime)
+        if (Time.frameCount != m_prevousTime)
         {
-            m_prevousTime = DateTime.Now.Ticks;
+            m_prevousTime = Time.frameCount;
             m_previousValue = m_currentValue;
             m_currentValue = Input.GetAxis(AxisName);
         }
