@@ -61,7 +61,7 @@ public class VisitorHistoryController: IHistoryLog
     {
         if (m_Entries.Count > 0)
         {
-            ( m_Entries[0] as VisitorHistoryEntryNew ).Close(VisitorState.Create(Visitor));
+            CloseEntry(m_Entries[0] as VisitorHistoryEntryNew);
         }
         var instance = a_creator();
         instance.Start(VisitorState.Create(Visitor));
