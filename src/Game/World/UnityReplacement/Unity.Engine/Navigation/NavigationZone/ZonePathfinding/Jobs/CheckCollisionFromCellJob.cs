@@ -14,7 +14,6 @@ public struct CheckCollisionFromCellJob : IJob
     public NativeSpatialContainer.NativeCellData CellData;
     public int PolygonIndex;
     public NativeSpatialGrid<int> WorkBuffer;
-    [WriteOnly]
     public NativeSpatialGrid<int> ResultGrid;
 
     public void Execute()
