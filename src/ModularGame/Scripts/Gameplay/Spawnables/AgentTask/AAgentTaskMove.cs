@@ -33,7 +33,7 @@ public abstract class AAgentTaskMove<T> : AAgentTask<T> where T : AgentTaskData,
     {
         float initialDistance = Vector3.Distance(StartData.Position, TargetPosition);
         float remainingDistance = Vector3.Distance(Mover.Position, TargetPosition);
-        if (Mathf.Abs(remainingDistance - initialDistance) < float.Epsilon)
+        if (initialDistance < float.Epsilon)
             return 1;
         else
             return Mathf.Clamp01(1.0f - (remainingDistance / initialDistance));
@@ -49,7 +49,7 @@ public abstract class AAgentTaskMove<T> : AAgentTask<T> where T : AgentTaskData,
         end.Autonomy -= dist;
         if (end.Autonomy < 0) end.Autonomy = 0;
 
-        end.Time = dist / Mover.Speed;
+        end.Time += dist / Mover.Speed;
         end.Position = TargetPosition;
 
         return end;
