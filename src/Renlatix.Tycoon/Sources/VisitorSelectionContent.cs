@@ -88,7 +88,7 @@ public class VisitorSelectionContent : BaseSelectionContent
         }
         else
         {
-            m_RemainingDaysWidget.SetValue(hours);
+            m_RemainingDaysWidget.SetValue(days * Game.GameTimeMapping.DayLengthInHours + hours);
             m_RemainingDaysWidget.Gauge.SetTextValue(string.Format("{0:0}" + LocalizationUtils.GetTranslation("COMMON_UNIT_DAY") + " {1:0}" + LocalizationManager.GetTranslation("COMMON_UNIT_HOUR"), days, hours));
         }
 
