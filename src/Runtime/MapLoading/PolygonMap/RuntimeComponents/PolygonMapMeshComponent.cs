@@ -192,6 +192,11 @@ public class PolygonMapMeshComponent : MonoBehaviour
 
     private void BuildMesh()
     {
+        if (m_meshBuffer == null)
+        {
+            return;
+        }
+
         Vector3[] vertices;
 
         if (m_showHeight)
