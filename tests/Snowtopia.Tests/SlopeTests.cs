@@ -39,6 +39,8 @@ namespace Snowtopia.Tests
             Assert.Equal(slope.ControlCurve.Samples.Length, geometry.Path.Count);
             Assert.Equal(4f, Vector2.Distance(geometry.Path.Items[10].Center, geometry.Path.Items[10].LeftBorder), 2);
             Assert.True(geometry.AdjustedElevation.Items[0].Position.y > geometry.AdjustedElevation.Items[geometry.AdjustedElevation.Count - 1].Position.y + 30f);
+            PositionAndDirection3D end = geometry.AdjustedElevation.Items[geometry.AdjustedElevation.Count - 1];
+            Assert.Equal(Vector3.Normalize(end.Position - geometry.AdjustedElevation.Items[geometry.AdjustedElevation.Count - 2].Position), end.Direction);
             Assert.Equal(3 * geometry.Path.Count, geometry.PathMesh.vertexCount);
             Assert.NotNull(slope.TerrainPath);
             Assert.True(building.BuildingRuntimeParameters.Construction.ConstructionCost > 0f);

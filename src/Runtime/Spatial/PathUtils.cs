@@ -69,7 +69,7 @@ public static class PathUtils
             {
                 forward = elevationBuffer.Items[i + 1].Position - elevationBuffer.Items[i].Position;
             }
-            else if (i == elevationBuffer.Items.Length - 1)
+            else if (i == elevationBuffer.Count - 1)
             {
                 forward = elevationBuffer.Items[i].Position - elevationBuffer.Items[i - 1].Position;
             }
@@ -151,7 +151,7 @@ public static class PathUtils
             {
                 forward = elevationBuffer.Items[i + 1].Position - elevationBuffer.Items[i].Position;
             }
-            else if (i == elevationBuffer.Items.Length - 1)
+            else if (i == elevationBuffer.Count - 1)
             {
                 forward = elevationBuffer.Items[i].Position - elevationBuffer.Items[i - 1].Position;
             }
@@ -205,7 +205,7 @@ public static class PathUtils
             {
                 forward = elevationBuffer.Items[i + 1].Position - elevationBuffer.Items[i].Position;
             }
-            else if (i == elevationBuffer.Items.Length - 1)
+            else if (i == elevationBuffer.Count - 1)
             {
                 forward = elevationBuffer.Items[i].Position - elevationBuffer.Items[i - 1].Position;
             }
