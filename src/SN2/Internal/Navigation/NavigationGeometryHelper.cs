@@ -133,6 +133,20 @@ public static class NavGeometryHelper
         if (r1.EndOnBorder != r2.EndOnBorder)
             return false;
 
+        if (r1.Intersections == null || r2.Intersections == null)
+            return r1.Intersections == r2.Intersections;
+
+        if (r1.Intersections.Count != r2.Intersections.Count)
+            return false;
+
+        for (int i = 0; i < r1.Intersections.Count; i++)
+        {
+            var a = r1.Intersections[i];
+            var b = r2.Intersections[i];
+            if (a.Position != b.Position || a.PathTime != b.PathTime || a.IsEntering != b.IsEntering || a.IsExiting != b.IsExiting)
+                return false;
+        }
+
         return true;
     }
 }
