@@ -29,7 +29,7 @@ namespace SpiritLand.BuildingSystem
             Upgrades = new Dictionary<BuildingUpgradeDefinition, UpgradeState>();
 
             Game.GameplaySession.Upgrades.OnItemUnlocked += BuildingService_OnUpgradesChanged;
-            Game.GameplaySession.Upgrades.OnItemRemoved += BuildingService_OnUpgradesChanged;
+            Game.GameplaySession.Upgrades.OnItemRemoved += BuildingService_OnUpgradeRemoved;
         }
 
         public void AddUpgrade(BuildingUpgradeDefinition upgrade)
@@ -48,6 +48,12 @@ namespace SpiritLand.BuildingSystem
         {
             if (Upgrades.ContainsKey(upgrade) && Upgrades[upgrade] == UpgradeState.Locked)
                 Upgrades[upgrade] = UpgradeState.Available;
+        }
+
+        private void BuildingService_OnUpgradeRemoved(BuildingUpgradeDefinition upgrade)
+        {
+            if (Upgrades.ContainsKey(upgrade) && Upgrades[upgrade] == UpgradeState.Available)
+                Upgrades[upgrade] = UpgradeState.Locked;
         }
 
         public void Activate(BuildingUpgradeDefinition upgrade)
