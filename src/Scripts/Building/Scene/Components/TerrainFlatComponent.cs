@@ -99,7 +99,7 @@ namespace SpiritLand.BuildingSystem
             m_zone.Center = transform.position.ToHorizontal();
             m_zone.Direction = transform.forward.ToHorizontal().OrthogonalRight();
             m_zone.Height = transform.transform.position.y;
-            m_zone.Bounds = new DORBEDEX.Unity.Geometry.Bounds2D(m_zone.Center, m_zone.Width, m_zone.Height);
+            m_zone.Bounds = new DORBEDEX.Unity.Geometry.Bounds2D(m_zone.Center, m_zone.Width, m_zone.Length);
         }
 
         public void OnDrawGizmosSelected()
