@@ -85,7 +85,7 @@ namespace SpiritLand.BuildingSystem
             m_gradient.BasePosition = transform.position.ToHorizontal();
             m_gradient.Direction = transform.forward.ToHorizontal().OrthogonalRight();
             m_gradient.Height = transform.transform.position.y;
-            m_gradient.Bounds = new DORBEDEX.Unity.Geometry.Bounds2D(m_gradient.BasePosition, m_gradient.Width, m_gradient.Height);
+            m_gradient.Bounds = new DORBEDEX.Unity.Geometry.Bounds2D(m_gradient.BasePosition, m_gradient.Width, m_gradient.FlatLength + m_gradient.BlendLength);
         }
 
         public void OnDrawGizmosSelected()
