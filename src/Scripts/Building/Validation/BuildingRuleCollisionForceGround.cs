@@ -32,7 +32,7 @@ namespace SpiritLand.BuildingSystem
                         name = bSpatialComponent.Controller.Descriptor.NameLocalized;
                     else if (item.Owner != null)
                         name = (item.Owner.GetType().Name).GetTranslation();
-                    else if (item.GameObject.GetComponent<ProceduralRock>() != null)
+                    else if (item.GameObject != null && item.GameObject.GetComponent<ProceduralRock>() != null)
                         name = ("COMMON_CLIFF_ROCK").GetTranslation();
                     else if (item.GameObject != null)
                         name = (item.GameObject.name).GetTranslation();
