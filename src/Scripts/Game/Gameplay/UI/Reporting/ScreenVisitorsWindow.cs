@@ -56,12 +56,15 @@ public class ScreenVisitorsWindow : StatsWindow
 			m_widgets.Add(widget);
 		}
 
-		if (m_previousWidgetSelected == null)
+		if (m_previousWidgetSelected == null && m_widgets.Count > 0)
 		{
 			m_previousWidgetSelected = m_widgets[0];
 		}
 
-		OnProfileSelected(m_previousWidgetSelected);
+		if (m_previousWidgetSelected != null)
+		{
+			OnProfileSelected(m_previousWidgetSelected);
+		}
 
 		m_ProfilesCountText.text = string.Format("{0:0}", Game.DemoGameplayControler.ProfilControllers.Count);
 	}
@@ -87,12 +90,15 @@ public class ScreenVisitorsWindow : StatsWindow
 			Build();
 		}
 
-		if (m_previousWidgetSelected == null)
+		if (m_previousWidgetSelected == null && m_widgets.Count > 0)
 		{
 			m_previousWidgetSelected = m_widgets[0];
 		}
 
-		OnProfileSelected(m_previousWidgetSelected);
+		if (m_previousWidgetSelected != null)
+		{
+			OnProfileSelected(m_previousWidgetSelected);
+		}
 
 		if (OnStatsWindowProfilesShownCallback != null)
 		{
