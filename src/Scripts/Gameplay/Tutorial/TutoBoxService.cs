@@ -107,7 +107,7 @@ public class TutoBoxService
 
     private void ValidatePending()
     {
-        if (m_pendingValidations.Count == 0)
+        if (m_pendingValidations.Count == 0 && !CurrentChapter.Entries.TrueForAll(IsValidated))
         {
             return;
         }
