@@ -666,6 +666,9 @@ public class TutoUnlockProfileScript : ITutoBoxScript, IUpdatable
         if (IsProfilesCount && list.Count < ProfileCount)
             return;
 
+        if (!IsProfilesCount && !AnyProfile && list.Count < Profiles.Distinct().Count())
+            return;
+
         OnValidate?.Invoke();
     }
 }
