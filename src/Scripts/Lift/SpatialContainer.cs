@@ -171,8 +171,8 @@ public class SpatialContainer : ISpatialPolygonContainer
             Owner = owner,
         };
 
-        Point minIndex = m_cells.GetCellIndex(polygon.Bounds.Min);
-        Point maxIndex = m_cells.GetCellIndex(polygon.Bounds.Max);
+        Point minIndex = m_cells.GetCellIndexBounded(polygon.Bounds.Min);
+        Point maxIndex = m_cells.GetCellIndexBounded(polygon.Bounds.Max);
 
         for (int x = minIndex.x; x <= maxIndex.x; x++)
         {
