@@ -67,7 +67,10 @@ public class SlopeCreationController
   public void Create(SlopePathGeometry slopePathGeometry)
   {
     if (slopePathGeometry.IsEmpty || slopePathGeometry.IsSinglePoint)
+    {
       Core.Debug["Slope"].Log.Write("Can't create slope, geometry is invalid or incomplete");
+      return;
+    }
     Geometry = slopePathGeometry;
     m_slope.AgentSystem = new SlopeAgentSystem(m_slope);
     m_slope.NavigationController.SetupNavigation(slopePathGeometry);
