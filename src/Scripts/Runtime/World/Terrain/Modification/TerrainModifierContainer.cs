@@ -68,6 +68,8 @@ public class TerrainModifierContainer
     {
         if (modifier is TerrainModificationGradient gradient)
         {
+            Gradients.Add(gradient);
+            GradientsNative.Add(TerrainModification.NativeGradientData.FromGradient(gradient));
         }
         else if (modifier is TerrainModificationPath path)
         {
