@@ -5,7 +5,7 @@ public class GettingUpVisitorAnimationState : BaseVisitorAnimationState
 {
     public bool IsComplete(VisitorAnimationGraph graph)
     {
-        return graph.GettingUp.AnimationClipPlayable.IsDone();
+        return graph.GettingUp.AnimationClipPlayable.GetTime() >= graph.GettingUp.AnimationClipPlayable.GetAnimationClip().length;
     }
 
     public override void InitAnimationGraphState(VisitorAnimationGraph graph)

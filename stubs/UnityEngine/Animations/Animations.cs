@@ -26,10 +26,10 @@ namespace UnityEngine.Animations
 
         public static AnimationClipPlayable Create(PlayableGraph graph, AnimationClip clip)
         {
-            PlayableHandle handle = graph.CreateNode(0, clip);
-            handle.m_node.Duration = clip != null ? clip.length : 0.0;
-            return new AnimationClipPlayable(handle);
+            return new AnimationClipPlayable(graph.CreateNode(0, clip));
         }
+
+        public AnimationClip GetAnimationClip() => (AnimationClip)m_handle.m_node.Payload;
     }
 
     public struct AnimationPlayableOutput : IPlayableOutput

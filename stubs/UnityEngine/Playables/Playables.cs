@@ -22,9 +22,7 @@ namespace UnityEngine.Playables
     {
         public GraphData Graph;
         public double Time;
-        public double Duration = double.MaxValue;
         public double Speed = 1.0;
-        public bool Done;
         public PlayState State = PlayState.Playing;
         public readonly List<PlayableNode> Inputs = new List<PlayableNode>();
         public readonly List<float> Weights = new List<float>();
@@ -58,10 +56,6 @@ namespace UnityEngine.Playables
                     continue;
                 }
                 n.Time += dt * n.Speed;
-                if (n.Time >= n.Duration)
-                {
-                    n.Done = true;
-                }
             }
         }
 
@@ -190,14 +184,8 @@ namespace UnityEngine.Playables
         static PlayableNode Node<U>(U playable) where U : struct, IPlayable => playable.GetHandle().m_node;
 
         public static void Destroy<U>(this U playable) where U : struct, IPlayable => Node(playable).Graph.Nodes.Remove(Node(playable));
-        public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable
-        {
-            PlayableNode n = Node(playable);
-            n.Time = value;
-            n.Done = value >= n.Duration;
-        }
-
-        public static bool IsDone<U>(this U playable) where U : struct, IPlayable => Node(playable).Done;
+        public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable => Node(playable).Time = value;
+        public static double GetTime<U>(this U playable) where U : struct, IPlayable => Node(playable).Time;
         public static void Play<U>(this U playable) where U : struct, IPlayable => Node(playable).State = PlayState.Playing;
         public static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable => Node(playable).Weights[inputIndex] = weight;
         public static float GetInputWeight<U>(this U playable, int inputIndex) where U : struct, IPlayable => Node(playable).Weights[inputIndex];
