@@ -66,7 +66,7 @@ public class Snowgroomer : WorkAgent, ITaskMove, ITaskRepair, ITaskWork
         BasePosition = a_base.Component.transform.position;
         Position = BasePosition;
 
-        Autonomy = Base.Template.Autonomy;
+        Autonomy = Base.RuntimeData.Autonomy;
 
         a_base.RuntimeData.OnValueChanged += OnBaseValueChanged;
     }
@@ -118,7 +118,7 @@ public class Snowgroomer : WorkAgent, ITaskMove, ITaskRepair, ITaskWork
 
         if (CurrentTask == null && !IsOnBase)
         {
-            CurrentTask = new AgentTaskMoveBase(this, this, Base.Component.transform.position, () => Base.Template.Autonomy);
+            CurrentTask = new AgentTaskMoveBase(this, this, Base.Component.transform.position, () => Base.RuntimeData.Autonomy);
         }
 
         if (CurrentTask != null)
@@ -176,7 +176,7 @@ public class Snowgroomer : WorkAgent, ITaskMove, ITaskRepair, ITaskWork
         if (currentData.Autonomy <= 0)
         {
             AgentTaskMoveBase returnToHome = new AgentTaskMoveBase(this, this, Base.BuildingComponent.transform.position,
-                () => Base.Template.Autonomy, true);
+                () => Base.RuntimeData.Autonomy, true);
             returnToHome.StartData = currentData;
             currentData = returnToHome.EstimateEnd();
 
