@@ -402,9 +402,13 @@ public class NavigationGeometrySystem
 
     void ZoneSystem_OnZoneDeleted(NavigationAreaGroup zone)
     {
-        foreach (var path in m_paths)
+        foreach (var existing in m_intersections.Where(i => i.AreaGroup == zone).ToArray())
         {
-            UpdatePathZoneIntersection(zone, path);
+            foreach (var node in existing.PathNodes)
+            {
+                DisconnectPathNode(node);
+            }
+            m_intersections.Remove(existing);
         }
 
         if (OnGeometryChanged != null)
