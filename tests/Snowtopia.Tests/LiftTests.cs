@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DORBEDEX.Unity;
 using UnityEngine;
@@ -69,6 +70,25 @@ namespace Snowtopia.Tests
             LiftBuilding().Destroy();
             game.Run("frames 2");
             Assert.Equal(security, Game.InfluenceMaps.Security[new Vector2(10f, -343f)]);
+        }
+
+        // A slope drawn from the lift's top station shares its node: destroying the slope leaves the lift its exit
+        [Fact]
+        public void ASlopeDrawnFromTheLiftTopIsDestroyedAndTheLiftKeepsItsExit()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 5", "press UI/HUD/Toolbar/Lifts", ChairLiftItem,
+                "mouse-world 10 -343", "click", "mouse-world 10 -40", "click", "frames 2");
+            LiftBuilding().GameElement.GetAspectOfType<ConstructionSiteAspect>().Advance(1000f);
+            game.Run("frames 2");
+            Lift lift = ((LiftScript)LiftBuilding().Script).Lift;
+            Vector2 exit = lift.NavigationExitNode.Position;
+            SlopeTests.DrawSlope(game, FormattableString.Invariant($"{exit.x} {exit.y}"), "-20 -150", "-15 -344");
+            BuildingController slope = Game.BuildingService.Buildings.Single(b => b.Script is SlopeScript);
+
+            slope.Destroy();
+            game.Run("frames 2");
+            Assert.Contains(lift.NavigationExitNode, Game.NavigationSystem.Nodes);
         }
 
         [Fact]

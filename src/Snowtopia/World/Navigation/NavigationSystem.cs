@@ -84,6 +84,8 @@ public class NavigationNode
 [Serializable]
 public class NavigationSystem
 {
+	private const string PathNodeName = "NavigationPathNode";
+
 	private List<NavigationNode> m_nodes;
 
 	private Dictionary<NavigationAreaGroup, NavigationZone> m_navigationZones;
@@ -158,6 +160,7 @@ public class NavigationSystem
 			if(Game.NavigationGeometryService.QueryZoneContainsPosition(areaGroup, node.Position) == false)
 			{
 				RemoveNodeFromZone (zone, node);
+				m_orphanNodes.Add (node);
 			}
 		}
 	}
@@ -178,7 +181,7 @@ public class NavigationSystem
 
 	void NavigationGeometryService_OnPathNodeCreated (NavigationPathNode pathNode)
 	{
-		var newNode = CreateNavigationNode ("NavigationPathNode", pathNode.Position);
+		var newNode = CreateNavigationNode (PathNodeName, pathNode.Position);
 
 		if(newNode.AreaGroup == null && pathNode.ConnectedAreaGroup != null)
 		{
@@ -190,7 +193,11 @@ public class NavigationSystem
 
 	void NavigationGeometryService_OnPathNodeDeleted (NavigationPathNode pathNode)
 	{
-		RemoveNavigationNode (m_pathNodes[pathNode]);
+		// Not a node the path node reused (a building's, a lift station's)
+		if (m_pathNodes[pathNode].Name == PathNodeName)
+		{
+			RemoveNavigationNode (m_pathNodes[pathNode]);
+		}
 		m_pathNodes.Remove (pathNode);
 	}
 
