@@ -50,6 +50,7 @@ public class InterfaceController : MonoBehaviour, IInterfaceService
         {
             m_orbitalCamera.Target = m_followTarget.position;
             m_orbitalCamera.Position = m_followTarget.position + m_followTarget.rotation * FollowOffset;
+            m_orbitalCamera.ApplyToCamera();
         }
         else
         {

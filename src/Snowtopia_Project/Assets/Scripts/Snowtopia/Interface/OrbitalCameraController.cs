@@ -142,7 +142,7 @@ public class OrbitalCameraController : ICameraController
         Debug.DrawLine(Position, Target, Color.yellow);
     }
 
-    private void ApplyToCamera()
+    public void ApplyToCamera()
     {
         Camera camera = Camera.main;
         if (camera == null)
