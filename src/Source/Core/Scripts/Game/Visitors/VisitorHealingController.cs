@@ -159,9 +159,10 @@ public class VisitorHealingController
 
         Visitor.History.CloseEntry(m_fallingEntry);
         Visitor.History.CloseEntry(m_healingEntry);
+        var fallingData = FallingData;
         FallingData = null;
 
-        OnFallingUnregistered?.Invoke(FallingData);
+        OnFallingUnregistered?.Invoke(fallingData);
     }
 
     public SaveDataBlock GetSaveData()
