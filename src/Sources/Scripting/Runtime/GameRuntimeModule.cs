@@ -190,7 +190,7 @@ public class GameRuntimeModule : SerializedScriptableObject, IModule
 
         Game.ResearchService.SetupResearchData();
 
-        Game.GameplaySession.StartNewSession(levelData.id);
+        Game.GameplaySession.StartNewSession(levelData != null ? levelData.id : Guid.Empty);
 
         foreach (var descriptor in Game.BuildingService.WorldBuildings.Where(desc => desc.ObjectType == BuildingDescriptorObjectType.WorldObject).Where(desc => desc.BuildingComponent.GetComponent<BuildingWorldPrefabComponent>().BuildAtStart))
         {
