@@ -52,7 +52,7 @@ public class AgentLodJobScheduler
             AudioLodParameters = new AudioLodParameters { MaxAgentCount = AgentLodJobScheduler.MaxAudioAgentCount, MaxDistanceCulled = 40.0f, MaxDistanceVisible = 120.0f},
         };
         // Data shared
-        GeometryUtility.CalculateFrustumPlanes(Camera.main, m_frustrumPlaneArray);
+        GeometryUtility.CalculateFrustumPlanes(camera, m_frustrumPlaneArray);
         m_frustumPlanes.CopyFrom(m_frustrumPlaneArray);
         job.FrustumPlanes = m_frustumPlanes;
         job.CameraPosition = camera.transform.position;
