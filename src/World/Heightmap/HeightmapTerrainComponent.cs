@@ -94,8 +94,8 @@ public class HeightmapTerrainComponent : MonoBehaviour
     {
         TerrainData data = Terrain.terrainData;
         Vector2 local = worldPosition - Terrain.transform.position.ToHorizontal();
-        float x = local.x / (float)data.size.x * data.heightmapResolution;
-        float z = local.y / (float)data.size.z * data.heightmapResolution;
+        float x = local.x / (float)data.size.x * (data.heightmapResolution - 1);
+        float z = local.y / (float)data.size.z * (data.heightmapResolution - 1);
         int nx = Mathf.RoundToInt(x);
         int nz = Mathf.RoundToInt(z);
         return new Vector2Int(nx, nz);
@@ -105,8 +105,8 @@ public class HeightmapTerrainComponent : MonoBehaviour
     {
         TerrainData data = Terrain.terrainData;
         Vector2 local = worldPosition - Terrain.transform.position.ToHorizontal();
-        float x = local.x / (float)data.size.x * data.heightmapResolution;
-        float z = local.y / (float)data.size.z * data.heightmapResolution;
+        float x = local.x / (float)data.size.x * (data.heightmapResolution - 1);
+        float z = local.y / (float)data.size.z * (data.heightmapResolution - 1);
         return new Vector2(x, z);
     }
 
