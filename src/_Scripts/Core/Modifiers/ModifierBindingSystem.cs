@@ -85,6 +85,7 @@ public class ModifierBindingSystem
 
     public void RemoveModifier(Modifier modifier)
     {
+        m_modifiers.Remove(modifier);
         foreach (var existingBinding in m_bindings)
         {
             if (existingBinding.Modifiers.Contains(modifier))
