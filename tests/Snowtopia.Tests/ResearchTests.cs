@@ -57,6 +57,19 @@ namespace Snowtopia.Tests
             Assert.Equal(20f, Game.GameplaySession.ResearchPoints, 0);
         }
 
+        // The cheat finishes every research at once, the queued one too: it leaves the queue and its building is unlocked
+        [Fact]
+        public void AQueuedResearchFinishedByTheCheatUnlocksItsBuilding()
+        {
+            using GameHost game = new GameHost();
+            game.Run("frames 10", "press Canvas/MainMenu/Play", "seconds 3", "press UI/HUD/Toolbar/Research", "frames 2",
+                "press " + Tree + "[0]/Researches/ResearchWidget(Clone)[0]", "key F12", "press UI/Screens/Cheat/UnlockResearches");
+
+            BuildingDescriptor workshop = Game.Data.BuildingsData.Buildings.First(b => b.BuildingScript is MechanicWorkshopScript);
+            Assert.Empty(Game.ResearchService.ResearchesQueue);
+            Assert.True(Game.GameplaySession.Buildings.IsUnlocked(workshop));
+        }
+
         [Fact]
         public void ReachingTheNextAgeLetsThePlayerChooseASpeciality()
         {

@@ -90,17 +90,16 @@ public class ResearchService
         if(ResearchesQueue.Contains(researchItem))
         {
             DequeueResearch(a_research);
-        } else
-        {
-            foreach (var item in researchItem.Researchable.Unlockables)
-            {
-                Game.UnlockableService.Unlock(item);
-            }
-
-            UpdateResearchesStatus();
-
-            OnResearchFinished?.Invoke(researchItem.Researchable);
         }
+
+        foreach (var item in researchItem.Researchable.Unlockables)
+        {
+            Game.UnlockableService.Unlock(item);
+        }
+
+        UpdateResearchesStatus();
+
+        OnResearchFinished?.Invoke(researchItem.Researchable);
 
         
     }
