@@ -317,7 +317,7 @@ namespace TerrainModification
                 {
                     Vector2 v = (ChunkWorldPositions[i] - Zone.Center);
 
-                    float borderWidthFadeFactor = Mathf.Min(Zone.Width, Zone.Height) * 0.2f;
+                    float borderWidthFadeFactor = Mathf.Min(Zone.Width, Zone.Length) * 0.2f;
                     float d = Vector2.Max(new Vector2(Mathf.Abs(Vector2.Dot(v, Zone.Direction)) - Zone.Length * 0.5f,
                         Mathf.Abs(Vector2.Dot(v, binormal)) - Zone.Width * 0.5f), Vector2.zero).magnitude - borderWidthFadeFactor;
                     float weight = 1 - Unit.SmoothStep(0, Zone.FadeDistance, d);
