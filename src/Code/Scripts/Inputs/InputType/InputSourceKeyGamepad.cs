@@ -7,7 +7,7 @@ public class InputSourceKeyGamepad : InputSourceKey
     [SerializeField] public EInputSourceAxisJoystickButton Button;
 
     private float m_previousValue = 0;
-    private long m_prevousTime = 0;
+    private int m_previousFrame = 0;
     private float m_currentValue = 0;
 
     protected override bool KeyDown()
@@ -35,9 +35,9 @@ public class InputSourceKeyGamepad : InputSourceKey
 
     private void UpdateValue()
     {
-        if (Time.frameCount != m_prevousTime)
+        if (Time.frameCount != m_previousFrame)
         {
-            m_prevousTime = Time.frameCount;
+            m_previousFrame = Time.frameCount;
             m_previousValue = m_currentValue;
             m_currentValue = Input.GetAxis(AxisName);
         }
